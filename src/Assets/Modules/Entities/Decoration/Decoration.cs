@@ -1,0 +1,55 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Decoration", menuName = "Entity/Decoration")]
+public class Decoration : PhysicalEntity, IPurchasable
+{
+	[FromCSV(new string[] { }, NestedObject = true)]
+	public PurchasableEntityData Purchasable;
+
+	[FromCSV(new string[] { "type" }, Importer = typeof(EnumImporter))]
+	public DecorationType Type;
+
+	[FromCSV(new string[] { "bonus" }, Importer = typeof(IntImporter))]
+	public int Bonus;
+
+	[FromCSV(new string[] { "range" }, Importer = typeof(IntImporter))]
+	public int Range;
+
+	[FromCSV(new string[] { "limited" }, Importer = typeof(EnumImporter))]
+	public DecorationLimitation Limitation;
+
+	public PurchasableEntityData GetPurchasable()
+	{
+		return Purchasable;
+	}
+
+	public void OnEntityPlaced()
+	{
+		switch (Limitation)
+		{
+		case DecorationLimitation.BronzeMedal:
+		case DecorationLimitation.SilverMedal:
+		case DecorationLimitation.GoldMedal:
+		{
+			IMedalsService service2 = Singleton<ServiceLocator>.Instance.GetService<IMedalsService>();
+			service2.ReserveForDisplay(Limitation.ToMedal());
+			break;
+		}
+		}
+	}
+
+	public void OnEntityRemoved()
+	{
+		switch (Limitation)
+		{
+		case DecorationLimitation.BronzeMedal:
+		case DecorationLimitation.SilverMedal:
+		case DecorationLimitation.GoldMedal:
+		{
+			IMedalsService service2 = Singleton<ServiceLocator>.Instance.GetService<IMedalsService>();
+			service2.ReturnFromDisplay(Limitation.ToMedal());
+			break;
+		}
+		}
+	}
+}

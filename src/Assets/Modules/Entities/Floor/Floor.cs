@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Floor", menuName = "Entity/Floor")]
+public class Floor : PhysicalEntity
+{
+	public FloorType FloorType;
+}

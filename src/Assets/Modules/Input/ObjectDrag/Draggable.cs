@@ -1,0 +1,99 @@
+using UniRx;
+using UnityEngine;
+
+public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModule
+{
+	public Transform DragTransform;
+
+	public float DragStep = 1f;
+
+	private Camera _camera;
+
+	private Vector3 _lastPlanePos;
+
+	private Vector3 _dragAccumolator;
+
+	private Plane _objectDragPlane;
+
+	private InputSettings _inputSettings;
+
+	private Subject<Unit> _dragSubject;
+
+	public InputModulePriority Priority => InputModulePriority.ObjectDrag;
+
+	public GameObject GetGameObject()
+	{
+		return base.gameObject;
+	}
+
+	public IObservable<Unit> OnDrag()
+	{
+		return _dragSubject ?? (_dragSubject = new Subject<Unit>());
+	}
+
+	public bool OnHoldStarted(Vector2 mousePos)
+	{
+		_lastPlanePos = _camera.GetPointOnPlaneFromScreenPoint(_objectDragPlane, mousePos);
+		_dragAccumolator = Vector3.zero;
+		_dragSubject.OnNext(Unit.Default);
+		return true;
+	}
+
+	public void OnHoldMoving(Vector2 mousePos)
+	{
+		Vector3 pointOnPlaneFromScreenPoint = _camera.GetPointOnPlaneFromScreenPoint(_objectDragPlane, mousePos);
+		Vector3 vector = pointOnPlaneFromScreenPoint - _lastPlanePos;
+		_dragAccumolator += new Vector3(vector.x, 0f, vector.z);
+		if (Mathf.Abs(_dragAccumolator.x) >= DragStep)
+		{
+			int num = (int)(_dragAccumolator.x / DragStep);
+			_dragAccumolator.x -= DragStep * (float)num;
+			DragTransform.position += new Vector3((float)num * DragStep, 0f, 0f);
+			_dragSubject.OnNext(Unit.Default);
+		}
+		if (Mathf.Abs(_dragAccumolator.z) >= DragStep)
+		{
+			int num2 = (int)(_dragAccumolator.z / DragStep);
+			_dragAccumolator.z -= DragStep * (float)num2;
+			DragTransform.position += new Vector3(0f, 0f, (float)num2 * DragStep);
+			_dragSubject.OnNext(Unit.Default);
+		}
+		_lastPlanePos = pointOnPlaneFromScreenPoint;
+	}
+
+	public bool OnHoldEnded()
+	{
+		return true;
+	}
+
+	public float GetMinDragDistance()
+	{
+		return _inputSettings.MinDistDraggableObject;
+	}
+
+	public DragDirections GetDragDirections()
+	{
+		return new DragDirections
+		{
+			x = true,
+			y = false,
+			z = true
+		};
+	}
+
+	private void Start()
+	{
+		_camera = Camera.main;
+		_objectDragPlane = new Plane(Vector3.up, Vector3.zero);
+		if (DragTransform == null)
+		{
+			DragTransform = base.transform;
+		}
+		_inputSettings = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<InputSettings>();
+	}
+
+	private void SetGameObjectLayer(int newLayer)
+	{
+		base.gameObject.layer = newLayer;
+	}
+}

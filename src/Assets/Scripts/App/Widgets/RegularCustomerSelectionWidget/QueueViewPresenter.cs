@@ -1,0 +1,34 @@
+using MVC;
+using UnityEngine;
+
+namespace RegularCustomerSelectionWidget
+{
+    public class QueueViewPresenter : BaseViewPresenter, IQueueViewPresenter
+    {
+        [SerializeField]
+        private Transform Panel;
+
+        private CommandViewPresenter[] _commandViewPresenters;
+
+        private CommandViewPresenter[] CommandViewPresenters
+        {
+            get
+            {
+                if (_commandViewPresenters == null)
+                {
+                    _commandViewPresenters = new CommandViewPresenter[Panel.childCount];
+                    for (int i = 0; i < Panel.childCount; i++)
+                    {
+                        _commandViewPresenters[i] = Panel.GetChild(i).GetComponent<CommandViewPresenter>();
+                    }
+                }
+                return _commandViewPresenters;
+            }
+        }
+
+        public ICommandViewPresenter GetCommandViewPresenterAt(int index)
+        {
+            return CommandViewPresenters[index];
+        }
+    }
+}

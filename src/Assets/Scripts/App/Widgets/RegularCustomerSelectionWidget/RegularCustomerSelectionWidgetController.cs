@@ -1,0 +1,212 @@
+using System;
+using UniRx;
+using UnityEngine;
+using XPLevelWidget;
+
+namespace RegularCustomerSelectionWidget
+{
+    public class RegularCustomerSelectionWidgetController : IRegularCustomerSelectionWidgetController, IService
+    {
+        private int _subscriptionCounter;
+        private readonly IRegularCustomerSelectionWidgetViewPresenter _regularCustomerSelectionWidgetViewPresenter;
+        private readonly IInfoPanelViewPresenter _infoPanelViewPresenter;
+        private readonly IBaseInfoViewPresenter _baseInfoPresenter;
+        private readonly IQueueViewPresenter _queueViewPresenter;
+        private readonly IXPLevelWidgetController _xPLevelWidgetController;
+        private readonly IAnalyticsService _analytics;
+        private readonly CustomerSettings _customerSettings;
+        private readonly CompositeDisposable _disposables;
+        private IConfirmationDialogBoxController _confirmationDialogBoxController;
+
+        public RegularCustomerSelectionWidgetController(
+            IRegularCustomerSelectionWidgetViewPresenter regularCustomerSelectionWidgetViewPresenter,
+            IInfoPanelViewPresenter infoPanelViewPresenter,
+            IBaseInfoViewPresenter baseInfoPresenter,
+            IQueueViewPresenter queueViewPresenter,
+            IXPLevelWidgetController xPLevelWidgetController
+            )
+        {
+            SelectedRegular = new ReactiveProperty<IRegularCustomerModel>();
+            _regularCustomerSelectionWidgetViewPresenter = regularCustomerSelectionWidgetViewPresenter;
+            _infoPanelViewPresenter = infoPanelViewPresenter;
+            _baseInfoPresenter = baseInfoPresenter;
+            _queueViewPresenter = queueViewPresenter;
+            _xPLevelWidgetController = xPLevelWidgetController;
+
+            _analytics = Singleton<ServiceLocator>.Instance.GetService<IAnalyticsService>();
+            _customerSettings = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<CustomerSettings>();
+
+            _disposables = new CompositeDisposable();
+
+            regularCustomerSelectionWidgetViewPresenter.Close();
+            regularCustomerSelectionWidgetViewPresenter.OnAwake().Subscribe((_) =>
+            {
+                regularCustomerSelectionWidgetViewPresenter.Close();
+            }).AddTo(regularCustomerSelectionWidgetViewPresenter);
+
+            SelectedRegular.Subscribe((model) =>
+            {
+                SelectRegular(model);
+            }).AddTo(regularCustomerSelectionWidgetViewPresenter);
+        }
+
+        private IConfirmationDialogBoxController ConfirmationDialogBoxController
+        {
+            get
+            {
+                if (_confirmationDialogBoxController == null)
+                {
+                    _confirmationDialogBoxController = Singleton<ServiceLocator>.Instance.GetService<IConfirmationDialogBoxController>();
+                }
+
+                return _confirmationDialogBoxController;
+            }
+        }
+
+        public ReactiveProperty<IRegularCustomerModel> SelectedRegular { get; private set; }
+
+        private void SelectRegular(IRegularCustomerModel regularCustomerModel)
+        {
+            var commandsDisposable = new CompositeDisposable();
+
+            if (regularCustomerModel == null)
+            {
+                _regularCustomerSelectionWidgetViewPresenter.Close();
+                return;
+            }
+
+            _regularCustomerSelectionWidgetViewPresenter.Open();
+
+            regularCustomerModel.Portrait.Subscribe((sprite) =>
+            {
+                _baseInfoPresenter.SetPortrait(sprite);
+                _xPLevelWidgetController.SetPortrait(sprite);
+            }).AddTo(commandsDisposable);
+
+            _baseInfoPresenter.SetName(regularCustomerModel.Name);
+            _baseInfoPresenter.OnCloseButtonClicked.Subscribe((_) => regularCustomerModel.Deselect()).AddTo(commandsDisposable);
+
+            regularCustomerModel.Stats.Subscribe((stats) =>
+            {
+                _infoPanelViewPresenter.SetBeauty(stats.Beauty.ToString());
+                _infoPanelViewPresenter.SetStrength(stats.Strength.ToString());
+                _infoPanelViewPresenter.SetSpeed(stats.Speed.ToString());
+
+                var targetXP = stats.GetLevelTarget(StatName.Strength);
+                var currentXP = stats.StrengthXP;
+                var progress = (float)currentXP / (float)targetXP;
+                _infoPanelViewPresenter.SetStrengthProgress(currentXP, progress);
+
+                targetXP = stats.GetLevelTarget(StatName.Speed);
+                currentXP = stats.SpeedXP;
+                progress = (float)currentXP / (float)targetXP;
+                _infoPanelViewPresenter.SetSpeedProgress(currentXP, progress);
+
+                targetXP = stats.GetLevelTarget(StatName.Beauty);
+                currentXP = stats.BeautyXP;
+                progress = (float)currentXP / (float)targetXP;
+                _infoPanelViewPresenter.SetBeautyProgress(currentXP, progress);
+            }).AddTo(commandsDisposable);
+
+            regularCustomerModel.Injury.Subscribe((injury) =>
+            {
+                if (!regularCustomerModel.Injury.Value)
+                {
+                    _infoPanelViewPresenter.HideInjury();
+                }
+                else
+                {
+                    _infoPanelViewPresenter.SetInjury("Injured");
+                    _infoPanelViewPresenter.SetInjuryTime(string.Empty);
+                }
+            }).AddTo(commandsDisposable);
+
+            regularCustomerModel.IsInRecoveryState.Subscribe((inRecovery) =>
+            {
+                _infoPanelViewPresenter.SetSpeedUpButtonVisible(inRecovery);
+            }).AddTo(commandsDisposable);
+
+            _infoPanelViewPresenter.OnInjurySpeedUpButtonPressed().Subscribe((_) =>
+            {
+                var speedUpCost = _customerSettings.RegularInjurySpeedUpGemCost;
+                ConfirmationDialogBoxController.ShowPopup(
+                    "Speedup Injury Recovery",
+                    string.Format("Do you want to speed up injury recovery for {0} Gems?", speedUpCost),
+                    () =>
+                    {
+                        var onConfirm = new Action(() =>
+                        {
+                            regularCustomerModel.SpeedUpInjury();
+                            _analytics.TrackRegularInjurySpeedup();
+                        });
+
+                        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(
+                            PurchaseType.Gems,
+                            speedUpCost,
+                            onConfirm,
+                            "injuryQuickRecovery",
+                            "other",
+                            "regularSelect"
+                        );
+                    }
+                );
+            }).AddTo(commandsDisposable);
+
+            regularCustomerModel.InjuryCountdown.Subscribe((injuryCountdown) =>
+            {
+                if (!regularCustomerModel.Injury.Value || injuryCountdown < 0)
+                {
+                    _infoPanelViewPresenter.SetInjuryTime(string.Empty);
+                }
+                else
+                {
+                    var minutes = Mathf.FloorToInt(injuryCountdown / 60);
+                    var seconds = Mathf.RoundToInt(injuryCountdown % 60);
+                    _infoPanelViewPresenter.SetInjuryTime(string.Format("{0:00}:{1:00}", minutes, seconds));
+                }
+            }).AddTo(commandsDisposable);
+
+            int closedSubscription = _subscriptionCounter;
+            Action<IRegularCustomerModel, IQueueViewPresenter> subscribe = delegate (IRegularCustomerModel model, IQueueViewPresenter queueViewPresenter)
+            {
+                model.OnCommandsChanged.Subscribe((_) =>
+                {
+                    for (int i = 0; i < model.Commands.Count; i++)
+                    {
+                        var cmd = model.Commands[i];
+                        var viewPresenter = queueViewPresenter.GetCommandViewPresenterAt(i);
+                        RegularUtil.SetUseTimer(cmd.UseTime, (timeleft) =>
+                        {
+                            if (closedSubscription != _subscriptionCounter)
+                            {
+                                return;
+                            }
+
+                            viewPresenter.SetData(timeleft, cmd.GetIcon());
+                        }).AddTo(commandsDisposable);
+
+                        var index = i;
+                        viewPresenter.OnCancelCommandButtonClicked.Subscribe((_) =>
+                        {
+                            model.CancelCommand(index);
+                        }).AddTo(commandsDisposable);
+                    }
+                }).AddTo(commandsDisposable);
+            };
+
+            subscribe(regularCustomerModel, _queueViewPresenter);
+
+            this._subscriptionCounter++;
+
+            _regularCustomerSelectionWidgetViewPresenter.OnAwake().Subscribe((_) =>
+            {
+                _queueViewPresenter.Open();
+            }).AddTo(commandsDisposable);
+
+            _regularCustomerSelectionWidgetViewPresenter.OnClose().Subscribe((_) =>
+            {
+                _queueViewPresenter.Close();
+            }).AddTo(commandsDisposable);
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using MVC;
+using UniRx;
+
+namespace HardCurrencyShop
+{
+    public partial class HardCurrencyShopController : IHardCurrencyShopController
+    {
+        private readonly IInAppPurchaseService _purchaseAppService;
+        private readonly IPurchaseService _purchaseService;
+        private readonly IWindowService _windowService;
+        private IHardCurrencyShopViewPresenter _viewPresenter;
+        private CompositeDisposable _disposables;
+        public HardCurrencyShopController(IHardCurrencyShopViewPresenter viewPresenter)
+        {
+            _viewPresenter = viewPresenter;
+            _disposables = new CompositeDisposable();
+            
+            var model = new HardCurrencyShopModel();
+            IsOpened = new ReactiveProperty<bool>();
+            
+            _windowService = Singleton<ServiceLocator>.Instance.GetService<IWindowService>();
+            _purchaseService = Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>();
+            _purchaseAppService = Singleton<ServiceLocator>.Instance.GetService<IInAppPurchaseService>();
+
+            _purchaseAppService.HasInitialized
+                .Subscribe(hasInitialized =>
+                {
+                    if (!hasInitialized)
+                    {
+                        return;
+                    }
+
+                    HardCurrencyItem[] hcItems = model.GetHCItems();
+                    PopulateFromServer(hcItems);
+                })
+                .AddTo(_viewPresenter);
+            
+            _windowService
+                .Register(WindowType.GemShop, IsOpened);
+            
+            IsOpened
+                .Subscribe(open =>
+                {
+                    _viewPresenter.Open(open);
+                    if (open)
+                    {
+                        _purchaseService.ActionUponPurchase = null;
+                    }
+                })
+                .AddTo(_viewPresenter);
+            
+            _viewPresenter
+                .OnCloseButtonClicked()
+                .Subscribe(_ => { IsOpened.Value = false; })
+                .AddTo(_viewPresenter);
+        }
+        
+        private void SendPurchaseToServer(Purchasable purchasable)
+        {
+            _purchaseAppService.Purchase(purchasable);
+            IsOpened.Value = false;
+        }
+
+        public ReactiveProperty<bool> IsOpened { get; set; }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using UniRx;
+
+namespace EntitySelection
+{
+    public class EntityModel : IDisposable
+    {
+        private readonly IEntityView _entityView;
+        private readonly IDecorationService _decorationService;
+        private readonly Subject<string> _timeLeftSubject;
+
+        private readonly CompositeDisposable _disposables;
+
+        public PhysicalEntity Entity { get { return _entityView.Entity; } }
+
+        public IObservable<string> TimeLeft
+        {
+            get
+            {
+                return _timeLeftSubject.StartWith(FormatEquipmentUsageTimeString());
+            }
+        }
+
+        public void Highlight()
+        {
+            var decoration = _entityView.Entity as Decoration;
+
+            if (decoration == null)
+            {
+                return;
+            }
+
+            _decorationService.HideAuraHighlights();
+            _decorationService.HighlightAura(decoration, _entityView.Position, _entityView.Rotation);
+        }
+
+        public void Dispose()
+        {
+            _disposables.Dispose();
+
+            if (_entityView.Entity is Decoration)
+            {
+                _decorationService.HideAuraHighlights();
+            }
+        }
+
+        private string FormatEquipmentUsageTimeString()
+        {
+            var equipment = Entity as Equipment;
+
+            if (equipment != null)
+            {
+                var usageTime = equipment.Usable.UseTime;
+                var timeString = TimeUtil.UsageTimeToString(usageTime);
+                return timeString;
+            }
+
+            return null;
+        }
+
+        private void OnTimeLeftChanged(float timeLeft)
+        {
+            string timeString;
+            if (timeLeft < 0)
+            {
+                timeString = FormatEquipmentUsageTimeString();
+            }
+            else
+            {
+                timeString = TimeUtil.UsageTimeToString(timeLeft);
+            }
+
+            _timeLeftSubject.OnNext(timeString);
+        }
+    }
+}

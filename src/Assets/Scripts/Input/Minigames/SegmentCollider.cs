@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Minigames
+{
+    public class SegmentCollider : MonoBehaviour
+    {
+        public bool IsLine1;
+    }
+}

@@ -1,0 +1,18 @@
+using MVC;
+using UnityEngine;
+
+namespace RegularCustomerSelectionButton
+{
+    public class RegularCustomerSelectionButtonInstaller : Installer<RegularCustomerSelectionButtonController>
+    {
+        [SerializeField] private RegularCustomerSelectionButtonViewPresenter ViewPresenter;
+
+        protected override void Install()
+        {
+            base.Install();
+            var model = new RegularCustomerSelectionButtonModel();
+            _controller = new RegularCustomerSelectionButtonController(ViewPresenter, model);
+            Singleton<ServiceLocator>.Instance.RegisterService(_controller);
+        }
+    }
+}

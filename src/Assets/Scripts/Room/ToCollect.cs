@@ -1,0 +1,14 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ToCollect
+{
+    public Vector2 Position;
+    public int Amount;
+
+    public ToCollect(Vector2 position, int coins)
+    {
+        Position = position;
+        Amount = coins;
+    }
+}

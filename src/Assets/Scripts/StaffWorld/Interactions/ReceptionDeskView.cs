@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ReceptionDeskView : MonoBehaviour 
+{
+    public Transform StaffPos;
+    public Transform CheckinPos;
+}

@@ -1,0 +1,90 @@
+using System;
+using UniRx;
+using System.Linq;
+using UnityEngine;
+
+namespace Quests {
+    [CreateAssetMenu(menuName="Quests/Check/DailyCheckRandomEquipmentUse")]
+    partial class DailyCheckRandomEquipmentUse : QuestCheck, IProgressCheck, IDisposable {
+        class State {
+            public string EquipmentName;
+            public ReactiveProperty<int> EquipmentUsedAccumulator;
+            public int Target;
+
+            public State() {
+                this.EquipmentUsedAccumulator = new ReactiveProperty<int>(0);
+            }
+        }
+        State _state;
+
+        // configs
+        [SerializeField] int BaseTarget = 15;
+        [SerializeField] int GymLevelDivisor = 20;
+
+        // single output subject
+        Subject<int> _onProgress;
+
+        // disposables
+        CompositeDisposable _lifecycleDisposable;
+        CompositeDisposable _equipementDisposable;
+
+        public void Dispose() {
+            if(_lifecycleDisposable != null) {
+                _lifecycleDisposable.Dispose();
+                _equipementDisposable.Dispose();
+            }
+        }
+
+        public IObservable<string> OnDescriptionChange(string description) {
+            return
+                OnProgress()
+                .Select(progress => FormatDesciption(description, progress))
+                .StartWith(FormatDesciption(description, _state.EquipmentUsedAccumulator.Value));
+        }
+
+        public IObservable<int> OnProgress() {
+            return _onProgress.StartWith(_state.EquipmentUsedAccumulator.Value);
+        }
+
+        void SubscribeToEquipmentUse() {
+            var gymService = ServiceLocator.Instance.GetService<IGymService>();
+
+            _equipementDisposable.Clear();
+            gymService.AllEquipmentViews
+                .Where(e => e.Equipment.Name == _state.EquipmentName)
+                .ForEach(e => {
+                    e.OnEquipmentFinishedUse()
+                    .Subscribe(_ => _state.EquipmentUsedAccumulator.Value += 1)
+                    .AddTo(_equipementDisposable);
+                });
+        }
+
+        string FormatDesciption(string description, int progress) {
+            if(progress > GetTargetProgress()) {
+                progress = GetTargetProgress();
+            }
+            return string.Format(
+                description,
+                _state.EquipmentName,
+                progress,
+                GetTargetProgress()
+            );
+        }
+
+        void SelectGymEquipment() {
+            var gymService = ServiceLocator.Instance.GetService<IGymService>();
+
+            if(string.IsNullOrEmpty(_state.EquipmentName)) {
+                var levelService = ServiceLocator.Instance.GetService<ILevelXPService>();
+
+                var equipment = gymService.AllEquipmentViews.ToArray().xGetRandomItem();
+                _state.EquipmentName = equipment.Equipment.Name;
+                _state.Target = BaseTarget - (levelService.Level.Value / GymLevelDivisor);
+            }
+        }
+
+        public int GetTargetProgress() {
+            return _state.Target;
+        }
+    }
+}

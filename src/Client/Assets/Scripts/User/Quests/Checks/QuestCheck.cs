@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Quests {
+    public abstract class QuestCheck : ScriptableObject {
+        public abstract UniRx.IObservable<bool> OnCheckChanged(string id);
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using UniRx;
+
+using DarkTonic.MasterAudio;
+
+public class DecorationView : MonoBehaviour, ICollectableView
+{
+    public ReactiveProperty<int> CrownsToCollect { get; private set;}
+
+    public Decoration Decoration { get { return GetComponent<EntityView>().Entity as Decoration; } }
+    
+    [Header("References")][SerializeField] private Transform SpawnFylingTextPos;
+    [SerializeField] private GameObject CrownsToCollectObject;
+    
+    private ICrownsService _crownsService;
+    private IFlyingTextService _flyingTextService;
+    private IAnalyticsService _analyticsService;
+
+    public void Collect()
+    {
+        int CrownsToGive = CrownsToCollect.Value;
+
+        if (CrownsToGive == 0) { return; }
+        
+        _flyingTextService.ShowFlyingText(new FlyingTextOptions {WorldPos = SpawnFylingTextPos.transform.position, Type = FlyingTextType.Crowns, Value = CrownsToGive });
+        _crownsService.Crowns.Value += CrownsToGive;
+        CrownsToCollect.Value = 0;
+        _analyticsService.TrackCrownsSource("decor", "other", CrownsToGive);
+    }
+
+    void OnCrownsChanged(int crowns)
+    {
+        CrownsToCollectObject.SetActive(crowns > 0);
+    }
+}

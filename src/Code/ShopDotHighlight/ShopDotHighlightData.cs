@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+[System.Serializable]
+public class ShopDotHighlightData
+{
+    [JsonProperty("N")]
+    public string EntityName;
+
+    public ShopWidget.ShopSection ShopSection;
+
+    public DotHighlightState State;
+}

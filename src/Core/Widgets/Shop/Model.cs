@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace ShopWidget
+{
+	public interface IShopModel
+	{
+		List<Furniture> GetFurnitureData();
+		List<GymEquipment> GetEquipmentData();
+		List<Decoration> GetDecorationData();
+		List<Room> GetRoomsData();
+		void PlaceEnity(PhysicalEntity entity);
+		void PlaceRoom(Room room);
+	}
+}

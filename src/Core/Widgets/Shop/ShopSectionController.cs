@@ -1,0 +1,18 @@
+using MVC;
+using StaminaWidget;
+using UniRx;
+using XPLevelWidget;
+using Utils;
+using TournamentWindow;
+using TutorialSystem.Utility;
+using Assets.Scripts.Utils;
+
+namespace ShopWidget
+{
+	public interface IShopSectionController
+	{
+		void Focus(int focusItem = -1);
+		void Unfocus();
+		IPurchasable GetItemAt(int index);
+	}
+}

@@ -1,0 +1,22 @@
+using System.Reflection;
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PrefabImporter : ICSVImporter
+{
+    public void Import(object instance, FieldInfo field, IEnumerable<CSVData> data)
+    {
+        if (data.Count() == 0)
+        {
+            Debug.LogWarning(string.Format("Failed to import {0} because no data!", field.Name));
+            return;
+        }
+
+        var value = data.First().Data;
+
+        GameObject loaded = Resources.Load<GameObject>("Prefabs/" + value);
+
+        field.SetValue(instance, loaded);
+    }
+}

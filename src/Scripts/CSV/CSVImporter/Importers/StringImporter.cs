@@ -1,0 +1,18 @@
+using System.Reflection;
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class StringImporter : ICSVImporter
+{
+    public void Import(object instance, FieldInfo field, IEnumerable<CSVData> data)
+    {
+        if (data.Count() == 0)
+        {
+            Debug.LogWarning(string.Format("Failed to import {0} because no data!", field.Name));
+            return;
+        }
+
+        field.SetValue(instance, data.First().Data);
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using Cloud;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
+using GameSparks.Core;
+using UniRx;
+using UnityEngine;
+
+public class UserRegRequest : BaseRequest, IRequest
+{
+    public bool Success { get; private set; }
+
+    public IObservable<Unit> Execute(string displayName, string username, string password)
+    {
+        Success = false;
+        
+        new RegistrationRequest()
+            .SetDisplayName(displayName)
+            .SetUserName(username)
+            .SetPassword(password)
+            .Send((_) => { OnLoadResponseCallback(_); });
+        
+        return GetLoadSubject();
+    }
+
+    protected override void OnLoadedSuccess(GSTypedResponse response)
+    {
+        var authResponse = (RegistrationResponse) response;
+        Debug.LogFormat("UserPasswordAuthRequest success with UserID:{0} DisplayName:{1}", authResponse.UserId, authResponse.DisplayName);
+        Success = true;
+    }
+}

@@ -1,0 +1,7 @@
+namespace AI
+{
+    public class ExitGymEntity : IEntity
+    {
+        public bool Exit;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace AI
+{
+    public class FollowTarget : IEntity, ITargetPosition
+    {
+        public Transform Target { get; set; }
+    }
+}

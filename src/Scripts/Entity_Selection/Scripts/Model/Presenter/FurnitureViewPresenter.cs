@@ -1,0 +1,23 @@
+using UniRx;
+using UnityEngine.UI;
+using UnityEngine;
+using Assets.Scripts.Model.Controller;
+
+namespace EntitySelection
+{
+    public class FurnitureViewPresenter : EquipmentViewPresenter, IFurnitureViewPresenter
+    {
+        [SerializeField] private Text FurnitureFlavour;
+        [SerializeField] private Text Retention;
+
+        public void SetFurnitureFlavour(string text)
+        {
+            FurnitureFlavour.text = text;
+        }
+
+        public void SetRetention(string text)
+        {
+            Retention.text = text;
+        }
+    }
+}

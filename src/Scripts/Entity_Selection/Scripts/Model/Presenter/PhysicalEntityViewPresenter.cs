@@ -1,0 +1,10 @@
+using UniRx;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace EntitySelection
+{
+    public class PhysicalEntityViewPresenter : EntityViewPresenter, IPhysicalEntityViewPresenter
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Texts", menuName = "Settings/Texts")]
+public class TextsSettings : GymWorld.Settings
+{
+    public string[] AscensionWidgetTips;
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using UniRx;
+
+public partial class SoundService : ISoundService, IInitializable, IService
+{
+	Dictionary<string, AudioClip> _allBgmSounds;
+	Dictionary<string, AudioClip> _allSfxSounds;
+
+	public ReactiveProperty<float> BgmVolume { get => _bgmVolume; set => _bgmVolume = value; }
+	public ReactiveProperty<float> SfxVolume { get => _sfxVolume; set => _sfxVolume = value; }
+
+	ReactiveProperty<float> _bgmVolume, _sfxVolume;
+
+	AudioSource[] _bgmPlayers;
+	GameObject _sfxPrefab;
+
+	SoundSettings _soundSettings;
+
+	public void PlayBgm(string name)
+	{
+		if (!_allBgmSounds.ContainsKey(name))
+			return;
+
+		CrossfadeBGM(name);
+	}
+
+	public void CrossfadeBGM(string name)
+	{
+		//If no music is playing, start playing the track on player1.
+		if (!_bgmPlayers[0].isPlaying && !_bgmPlayers[1].isPlaying)
+		{
+			_bgmPlayers[0].clip = _allBgmSounds[name];
+			_bgmPlayers[0].Play();
+			return;
+		}
+
+		float maxSound = BgmVolume.Value * _soundSettings.MaxBgmVolume;
+		_bgmPlayers[0].volume = maxSound;
+		_bgmPlayers[1].volume = 0f;
+		_bgmPlayers[1].clip = _allBgmSounds[name];
+		_bgmPlayers[1].Play();
+
+		DOTween.To(x =>
+		{
+			_bgmPlayers[0].volume = maxSound - x;
+			_bgmPlayers[1].volume = x;
+		},
+		0, maxSound, _soundSettings.CrossFadeDuration).SetUpdate(true).OnComplete(() =>
+		{
+			//Stop the old track, make the new track the main one and send the old player to the back of the track queue.
+			_bgmPlayers[0].Stop();    
+            _bgmPlayers[1].volume = maxSound;
+            var tempPlayer = _bgmPlayers[0];
+            _bgmPlayers[0] = _bgmPlayers[1];
+            _bgmPlayers[1] = tempPlayer;
+        });
+    }
+
+	public void PlaySfx(string name)
+	{
+		if (!_allSfxSounds.ContainsKey(name))
+			return;
+
+		AudioSource audioSource = Object.Instantiate(_sfxPrefab).GetComponent<AudioSource>();
+		audioSource.volume = _sfxVolume.Value;
+		audioSource.clip = _allSfxSounds[name];
+		audioSource.Play();
+	}
+
+	void OnBgmVolumeChanged(float volume)
+	{
+		_bgmPlayers[0].volume = volume * _soundSettings.MaxBgmVolume;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Quests
+{
+    public abstract class QuestAction : ScriptableObject
+    {
+        public abstract void Execute(Quest quest);
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using UniRx;
+using System.Linq;
+using CustomerBehaviourSystem;
+
+namespace Quests
+{
+    [CreateAssetMenu(menuName = "Quests/Check/FirstRegularStatIncrease")]
+    class CheckFirstRegularStatIncrease : QuestCheck
+    {
+        class State
+        {
+            public int StartingValue;
+
+            public State()
+            {
+                StartingValue = -1;
+            }
+        }
+
+        [SerializeField]
+        StatName StatName;
+
+        [SerializeField]
+        int Increase;
+
+        public override IObservable<bool> OnCheckChanged(string id)
+        {
+            State state = Singleton<ServiceLocator>.Instance.GetService<QuestService>().GetQuestState<State>(id);
+            IVisitDirectorService visitDirectorService = Singleton<ServiceLocator>.Instance.GetService<IVisitDirectorService>();
+            ReactiveCollection<RegularCustomer> regulars = visitDirectorService.RegularCustomers;
+            if (regulars.Count > 0)
+                return ObserveAffinityChanges(regulars[0], state);
+
+            return regulars.ObserveAdd()
+                .SelectMany(e => ObserveAffinityChanges(e.Value, state));
+        }
+
+        IObservable<bool> ObserveAffinityChanges(RegularCustomer regularCustomer, State state)
+        {
+            state.StartingValue = regularCustomer.Stats.GetStat(StatName);
+            return regularCustomer.Stats.OnChanged.Select(_ =>
+            {
+                var newValue = regularCustomer.Stats.GetStat(StatName);
+                return newValue - state.StartingValue >= Increase;
+            });
+        }
+    }
+}

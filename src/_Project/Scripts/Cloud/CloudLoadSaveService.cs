@@ -1,0 +1,25 @@
+using System;
+using ModestTree;
+using GameSparks.Api.Messages;
+using GameSparks.Api.Requests;
+using GameSparks.Core;
+using GameSparks.RT;
+using Newtonsoft.Json;
+using TinyIoC;
+using UnityEngine;
+using UniRx;
+
+namespace Cloud
+{
+    public interface ICloudLoadSaveService : IService
+    {
+        string UserID { get; }
+        
+        PlayerCloudData GetPlayerData();
+
+        T GetRequest<T> () where T : IRequest;
+        
+        void LocalPersist();
+        IObservable<Unit> PersistToServer(bool important = false);
+    }
+}

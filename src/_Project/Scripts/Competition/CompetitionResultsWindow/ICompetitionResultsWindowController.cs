@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace CompetitionResultsWindow
+{
+    public interface ICompetitionResultsWindowController : IService
+    {
+        void ShowResults(List<CompetitionPlacement> placements);
+    }
+}

@@ -1,0 +1,7 @@
+public enum Medal
+{
+    Gold,
+    Silver,
+    Bronze,
+    None
+}

@@ -1,0 +1,10 @@
+namespace Mono.Csv
+{
+    public enum EmptyLineBehavior
+    {
+        NoColumns,
+        EmptyColumn,
+        Ignore,
+        EndOfFile
+    }
+}

@@ -1,0 +1,7 @@
+namespace RegularCustomerSelectionWidget
+{
+    public interface IQueueViewPresenter : MVC.IBaseViewPresenter
+    {
+        ICommandViewPresenter GetCommandViewPresenterAt(int index);
+    }
+}

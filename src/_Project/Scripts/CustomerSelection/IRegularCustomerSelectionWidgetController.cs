@@ -1,0 +1,9 @@
+using UniRx;
+
+namespace RegularCustomerSelectionWidget
+{
+    public interface IRegularCustomerSelectionWidgetController : IService
+    {
+        ReactiveProperty<IRegularCustomerModel> SelectedRegular { get; }
+    }
+}

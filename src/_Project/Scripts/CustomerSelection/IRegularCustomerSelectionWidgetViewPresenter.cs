@@ -1,0 +1,8 @@
+namespace RegularCustomerSelectionWidget
+{
+    public interface IRegularCustomerSelectionWidgetViewPresenter : MVC.IBaseViewPresenter
+    {
+        void Open();
+        void Close();
+    }
+}

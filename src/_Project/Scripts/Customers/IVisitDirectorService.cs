@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using UniRx;
+
+public interface IVisitDirectorService : IService
+{
+    ReactiveCollection<RegularCustomer> RegularCustomers { get; }
+    List<RegularCustomer> RetiredRegularCustomers { get; }
+    ReactiveCollection<Customer> Customers { get; }
+    ReactiveProperty<int> MaxCustomers { get; }
+    ReactiveProperty<int> TotalSpeedUps { get; }
+
+    RegularCustomer SpawnSpecificRegular(string Name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData, StaminaType staminaType, CharacterVisualData charVisualData = null);
+    void RetireRegular(string name);
+
+    ReactiveProperty<bool> IsTheFirstSpeedupEnabled { get; }
+}

@@ -1,0 +1,22 @@
+public enum InputModulePriority
+{
+    None,
+    BeautyDrag,
+    StrengthClick,
+    SpeedFloatyClick,
+    SpeedGameStartClick,
+    RegularGoto,
+    SelectEntity,
+    SelectPersonalTrainer,
+    UseEntity,
+    SelectRegular,
+    CollectCoins,
+    SpeedUpUsage,
+    CameraDrag,
+    PickUpEntity,
+    ObjectDrag,
+    CameraZoom,
+    CameraRotate,
+    InputCleanup,
+    RoomEditorWorkspace
+}

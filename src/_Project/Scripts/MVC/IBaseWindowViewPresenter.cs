@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+using UniRx;
+
+namespace MVC
+{
+    public interface IBaseWindowViewPresenter : IBaseViewPresenter
+    {
+        IObservable<Unit> OnCloseButtonClicked();
+    }
+}

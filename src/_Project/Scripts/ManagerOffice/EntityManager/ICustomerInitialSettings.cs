@@ -1,0 +1,8 @@
+namespace AI
+{
+    public interface ICustomerInitialSettings : IEntity
+    {
+        Stamina MaxStamina { get; }
+        FurnitureFlavors PreferedFurniture { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace AI
+{
+    public interface ICustomerStateEntity : IEntity
+    {
+        Stamina Stamina { get; }
+    }
+}

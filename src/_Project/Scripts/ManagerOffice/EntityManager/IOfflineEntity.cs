@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace AI
+{
+    public interface IOfflineEntity : IEntity
+    {
+        void PassTime(float seconds);
+    }
+}

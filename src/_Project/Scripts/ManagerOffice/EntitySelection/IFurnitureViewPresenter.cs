@@ -1,0 +1,10 @@
+using UniRx;
+
+namespace EntitySelection
+{
+    public interface IFurnitureViewPresenter : IEquipmentViewPresenter
+    {
+        void SetFurnitureFlavour(string text);
+        void SetRetention(string text);
+    }
+}

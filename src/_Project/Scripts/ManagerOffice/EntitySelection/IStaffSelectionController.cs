@@ -1,0 +1,9 @@
+using UniRx;
+
+namespace EntitySelection
+{
+    public interface IStaffSelectionController : IService
+    {
+        void Select(StaffModel staffModel);
+    }
+}

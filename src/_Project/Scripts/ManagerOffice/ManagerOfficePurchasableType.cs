@@ -1,0 +1,5 @@
+public enum ManagerOfficePurchasableType
+{
+    Evolvable,
+    Consumable
+}

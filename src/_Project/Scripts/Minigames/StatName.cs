@@ -1,0 +1,6 @@
+public enum StatName
+{
+    Strength,
+    Speed,
+    Beauty
+}

@@ -1,0 +1,11 @@
+namespace Quests
+{
+    public enum CompareOperator
+    {
+        Bigger,
+        BiggerOrEqual,
+        Equal,
+        Lesser,
+        LesserOrEqual
+    }
+}

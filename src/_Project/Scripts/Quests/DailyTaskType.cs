@@ -1,0 +1,10 @@
+namespace Quests
+{
+    public enum DailyTaskType
+    {
+        Q1,
+        Q2,
+        Q3,
+        QOverall
+    }
+}

@@ -1,0 +1,7 @@
+namespace Quests
+{
+    public interface IQuestService : IService, IInitializable, ILateInitializable, IDestroyable
+    {
+        void ClearQuestState(string id);
+    }
+}

@@ -1,0 +1,6 @@
+public interface IPurchasable
+{
+    string GetName();
+    string GetDisplayName();
+    PurchasableEntityData GetPurchasable();
+}

@@ -1,0 +1,13 @@
+using System;
+using ModestTree;
+using TinyIoC;
+using UniRx;
+using UnityEngine;
+
+public interface IPurchaseService : IService, IInitializable
+{
+    Action ActionUponPurchase { get; set; }
+
+    void PurchasePreStep(int coinsCost, int gemsCost, Action prePurchaseAction, String fromWindow);
+    void Purchase(int coinsCost, int gemsCost, Action actionUponPurchase, string itemType, string itemGUID, String fromWindow = "-");
+}

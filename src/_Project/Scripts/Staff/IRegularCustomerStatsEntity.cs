@@ -1,0 +1,7 @@
+using AI;
+using UnityEngine;
+
+public interface IRegularCustomerStatsEntity : IEntity
+{
+    RegularStats Stats { get; }
+}

@@ -1,0 +1,7 @@
+using AI;
+using UnityEngine;
+public interface IStaffMemberView
+{
+    StaffContract Contract { get; set; }
+    GameObject gameObject { get; }
+}

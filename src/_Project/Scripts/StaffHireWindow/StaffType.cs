@@ -1,0 +1,8 @@
+public enum StaffType
+{
+    Barista,
+    Masseuse,
+    PersonalTrainer,
+    Receptionist,
+    Janitor
+}

@@ -1,0 +1,6 @@
+public enum TrainingStyle
+{
+    Normal,
+    Intense,
+    Harsh
+}

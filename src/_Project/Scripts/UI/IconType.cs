@@ -1,0 +1,21 @@
+public enum IconType
+{
+    Coins,
+    Crowns,
+    Staff,
+    Decoration,
+    Equipment,
+    Furniture,
+    HardCurrency,
+    GoToCommand,
+    Timer,
+    Retention,
+    DecorationRadius,
+    Stamina,
+    Male,
+    Female,
+    Strength,
+    Speed,
+    Beauty,
+    XPIcon
+}

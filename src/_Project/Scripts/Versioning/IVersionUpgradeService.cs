@@ -1,0 +1,6 @@
+using UniRx;
+
+public interface IVersionUpgradeService : IService
+{
+    IObservable<Unit> Upgrade();
+}

@@ -1,0 +1,12 @@
+using Quests;
+using UniRx;
+
+namespace DialogBox
+{
+    public interface IDialogBoxController : IService
+    {
+        void ShowRewardDialogBox(string description, RewardInfo[] rewards);
+        void ShowMessageBox(string title, string description);
+        ReactiveProperty<bool> IsMessageShown { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DialogBox
+{
+    public interface IMessageBoxViewPresenter : MVC.IBaseViewPresenter
+    {
+        void SetDescription(string text);
+    }
+}

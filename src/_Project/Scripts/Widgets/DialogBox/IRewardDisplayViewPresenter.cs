@@ -1,0 +1,9 @@
+using Quests;
+
+namespace DialogBox
+{
+    public interface IRewardDisplayViewPresenter : MVC.IBaseViewPresenter
+    {
+        void SetInfo(RewardInfo info);
+    }
+}

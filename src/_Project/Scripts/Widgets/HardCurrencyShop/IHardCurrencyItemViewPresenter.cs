@@ -1,0 +1,15 @@
+using System;
+using UniRx;
+using UnityEngine;
+
+namespace HardCurrencyShop
+{
+    public interface IHardCurrencyItemViewPresenter : MVC.IBaseViewPresenter
+    {
+        void InitItem(String Title, Sprite icon, String price, String currencyGained, String description);
+        void ShowBonus(String bonus);
+        IObservable<Unit> OnPurchaseButtonClicked { get; }
+
+        void SetActive(bool shouldEnable);
+    }
+}

@@ -1,0 +1,9 @@
+using UniRx;
+
+namespace HardCurrencyShop
+{
+    public interface IHardCurrencyShopController : IService
+    {
+        ReactiveProperty<bool> IsOpened { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace HardCurrencyShop
+{
+    public interface IHardCurrencyShopViewPresenter : MVC.IBaseWindowViewPresenter
+    {
+        void Open(bool shouldOpen);
+        IHardCurrencyItemViewPresenter GetItemAt(int index);
+    }
+}

@@ -1,0 +1,9 @@
+using UniRx;
+
+namespace CurrencyWidget
+{
+    public interface IHardCurrencyViewPresenter : ICurrencyViewPresenter
+    {
+        IObservable<Unit> ToggleButtonClicked { get; }
+    }
+}

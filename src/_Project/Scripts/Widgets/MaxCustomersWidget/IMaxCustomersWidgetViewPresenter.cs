@@ -1,0 +1,7 @@
+namespace MaxCustomersWidget
+{
+    public interface IMaxCustomersWidgetViewPresenter : MVC.IBaseViewPresenter
+    {
+        void SetMaxCustomers(int maxCustomers);
+    }
+}
