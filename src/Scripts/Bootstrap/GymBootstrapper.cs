@@ -1,0 +1,7 @@
+public class GymBootstrapper : Bootstrapper
+{
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+}

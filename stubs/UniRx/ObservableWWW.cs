@@ -1,0 +1,39 @@
+// Stand-in for UniRx's ObservableWWW (UniRx is not available here): reads file:// URLs (and plain paths), answering in the next frame.
+using System;
+using System.IO;
+using System.Reactive.Concurrency;
+using Rx = System.Reactive.Linq.Observable;
+
+namespace UniRx
+{
+    public static class ObservableWWW
+    {
+        // The text at the URL, read when an observer subscribes; a missing file or another scheme is an error.
+        public static IObservable<string> Get(string url) => Rx.Create<string>(observer =>
+            FrameScheduler.Instance.Schedule(() =>
+            {
+                string text;
+                try
+                {
+                    text = File.ReadAllText(LocalPath(url));
+                }
+                catch (Exception e)
+                {
+                    observer.OnError(e);
+                    return;
+                }
+                observer.OnNext(text);
+                observer.OnCompleted();
+            }));
+
+        internal static string LocalPath(string url)
+        {
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
+            {
+                if (!uri.IsFile) throw new NotSupportedException("Only file URLs can be reached here: " + url);
+                return uri.LocalPath;
+            }
+            return url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring("file://".Length) : url;
+        }
+    }
+}
