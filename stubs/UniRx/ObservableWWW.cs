@@ -1,4 +1,4 @@
-// Stand-in for UniRx's ObservableWWW (UniRx is not available here): reads file:// URLs (and plain paths), answering in the next frame.
+// Stand-in for UniRx's ObservableWWW (UniRx is not available here): reads and writes file:// URLs (and plain paths), answering in the next frame.
 using System;
 using System.IO;
 using System.Reactive.Concurrency;
@@ -23,6 +23,23 @@ namespace UniRx
                     return;
                 }
                 observer.OnNext(text);
+                observer.OnCompleted();
+            }));
+
+        // Posts the form's file to a file URL in the next frame (the uploads the cloud stand-in hands out); the answer is empty.
+        public static IObservable<string> Post(string url, UnityEngine.WWWForm content) => Rx.Create<string>(observer =>
+            FrameScheduler.Instance.Schedule(() =>
+            {
+                try
+                {
+                    File.WriteAllBytes(LocalPath(url), content.Files.Count > 0 ? content.Files[0] : new byte[0]);
+                }
+                catch (Exception e)
+                {
+                    observer.OnError(e);
+                    return;
+                }
+                observer.OnNext("");
                 observer.OnCompleted();
             }));
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UniRx;
 
-using DarkTonic.MasterAudio;
 
 public class DecorationView : MonoBehaviour, ICollectableView
 {

@@ -73,6 +73,9 @@ namespace UnityEngine
             ActiveScene = "";
             Time.Reset();
             Input.Clear();
+            UniRx.FrameScheduler.Reset();
+            MEC.Timing.Reset();
+            DG.Tweening.DOTween.Reset();
         }
 
         /// <summary>Runs one frame of the given length.</summary>

@@ -1,7 +1,6 @@
 using System;
 using Cloud;
 using MVC;
-using SWS;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

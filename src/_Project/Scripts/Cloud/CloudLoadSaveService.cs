@@ -1,11 +1,8 @@
 using System;
-using ModestTree;
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Core;
-using GameSparks.RT;
 using Newtonsoft.Json;
-using TinyIoC;
 using UnityEngine;
 using UniRx;
 

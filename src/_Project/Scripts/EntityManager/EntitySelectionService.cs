@@ -1,7 +1,6 @@
 using System;
 using AI;
 using GameSparks.Platforms;
-using TinyIoC;
 using UniRx;
 using UnityEngine;
 using Random = UnityEngine.Random;

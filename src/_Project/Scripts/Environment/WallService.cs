@@ -1,8 +1,7 @@
+using System;
 using System.Collections.Generic;
-using TinyIoC;
 using UniRx;
 using UnityEngine;
-using ModestTree;
 
 public enum RoomRestriction
 {

@@ -1,6 +1,4 @@
 using System;
-using ModestTree;
-using TinyIoC;
 using UniRx;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using GameSparks.Core;
-using TinyIoC;
 using UnityEngine;
 
 using DG.Tweening;

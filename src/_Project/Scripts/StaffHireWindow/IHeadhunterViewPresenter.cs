@@ -1,4 +1,4 @@
-using TinyIoC;
+using System;
 using UniRx;
 using UnityEngine;
 

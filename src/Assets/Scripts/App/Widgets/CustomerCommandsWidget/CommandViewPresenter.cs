@@ -1,3 +1,4 @@
+using System;
 using MVC;
 using UniRx;
 using UnityEngine;

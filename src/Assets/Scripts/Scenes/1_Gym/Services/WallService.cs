@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
@@ -39,7 +40,7 @@ public class WallService : IWallService, IInitializable, IDestroyable, IService
         }
 
         var floorings = tempFlooring.Concat(
-            _gym.AllFloors.Select(f => Tuple.Create(f.transform.position, f.Entity as Floor)));
+            _gym.AllFloors.Select(f => System.Tuple.Create(f.transform.position, f.Entity as Floor)));
 
         foreach (Transform entranceWall in _gym.EntranceDoor.transform.xFindChild("Walls"))
         {

@@ -1,7 +1,8 @@
+using System;
 using UnityEngine;
 
 namespace Quests {
     public abstract class QuestCheck : ScriptableObject {
-        public abstract UniRx.IObservable<bool> OnCheckChanged(string id);
+        public abstract IObservable<bool> OnCheckChanged(string id);
     }
 }
