@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Cloud;
 
-public class TimeController : MonoBehaviour, ITimeController
+public class TimeController : MonoBehaviour, ITimeController, ITickable
 {
     [SerializeField] private GameObject Base;
     [SerializeField] private Button PlayButton;

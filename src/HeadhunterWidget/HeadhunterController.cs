@@ -376,9 +376,10 @@ namespace HeadhunterWidget
 		{
 			Action Hire = () =>
 			{
-				controller.Hire(contractLength);
 				IncreaseContractsBought(contractLength);
+				controller.Hire(contractLength);
 				UpdateContractCosts();
+				_newStaffData.Remove(controller.StaffType);
 			};
 			
 			if (_hiredStaffData.ContainsKey(controller.StaffType))
@@ -396,7 +397,6 @@ namespace HeadhunterWidget
 			else
 			{
 				Hire.Invoke();
-				_newStaffData.Remove(controller.StaffType);
 			}
 		}
 
@@ -460,7 +460,7 @@ namespace HeadhunterWidget
 				
 				characterVisualData.BodyShape = BodyShapes.Normal;
 				
-				if (staffData.Type == StaffType.ExtraChef || staffData.Type == StaffType.Janitor)
+				if (staffData.Type == StaffType.Barista || staffData.Type == StaffType.Janitor)
 				{
 					characterVisualData.UsesApronOutfit = true;
 				}

@@ -41,7 +41,7 @@ namespace Quests {
                 var checksProgress =
                     checkAnd.Checks.Select(
                         c => c.OnCheckChanged(ID)
-                        .Select(completed => completed ? 1 : 0)
+                        .Select(completed => completed || tasksService.IsTaskCompleted(ID) ? 1 : 0)
                         .StartWith(tasksService.IsTaskCompleted(ID) ? 1 : 0)
                     );
 

@@ -11,7 +11,7 @@ using WanzyeeStudio.Json;
 
 namespace Cloud
 {
-    public class CloudLoadSaveService : ICloudLoadSaveService, IInitializable, IService
+    public class CloudLoadSaveService : ICloudLoadSaveService, IInitializable, IDestroyable, IService
     {
         private PlayerCloudData _playerCloudData;
         private readonly List<IRequest> _events;
@@ -39,6 +39,11 @@ namespace Cloud
             RunAutosave();
         }
 
+        public void Destroy()
+        {
+            Timing.KillCoroutines(_autosaveCoroutine);
+        }
+
         public void InstantiateEvents()
         {
             _playerCloudData = new PlayerCloudData(this, _jsonSerializerSettings);
@@ -51,6 +56,7 @@ namespace Cloud
             AddRequest(new UserPasswordAuthRequest());
             AddRequest(new UserRegRequest());
             AddRequest(new VersionCheckRequest());
+            AddRequest(new HasSaveGameRequest());
         }
 
         public PlayerCloudData GetPlayerData()
@@ -85,12 +91,12 @@ namespace Cloud
 
         public IObservable<Unit> PersistToServer(bool important = false)
         {
-            Timing.KillCoroutines(_autosaveCoroutine);
             if (_playerCloudData.SaveGame.Level.Value <= 1)
             {
                 Debug.LogWarning("Invalid save game data! Level below 2.");
                 return Observable.ReturnUnit();
             }
+            Timing.KillCoroutines(_autosaveCoroutine);
             return _playerCloudData.SaveToFileOnThread().ObserveOnMainThread().SelectMany(_ =>
             {
                 IObservable<Unit> save = _playerCloudData.Save(important);

@@ -11,4 +11,11 @@ public class BuildSettings : GymWorld.Settings
     public int ImportantAutosaveAfterLevel = 10;
     public float ReconnectIfMoreThanSecondsBetweenAppSuspends = 300f;
     public float ReconnectCounterOnStartup = 15f;
+    public MoneyHackSettings MoneyHack;
+
+    [System.Serializable]
+    public class MoneyHackSettings
+    {
+        public bool Enabled;
+    }
 }

@@ -57,6 +57,11 @@ namespace UniRx
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public static class Disposable
+    {
+        public static IDisposable Create(Action dispose) => System.Reactive.Disposables.Disposable.Create(dispose);
+    }
+
     public static class DisposableExtensions
     {
         public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable

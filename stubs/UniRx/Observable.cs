@@ -17,6 +17,8 @@ namespace UniRx
 
         public static IObservable<Unit> ReturnUnit() => Rx.Return(Unit.Default);
 
+        public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe) => Rx.Create(subscribe);
+
         // Runs the function at once on the main thread; every observer gets its result (or its exception).
         public static IObservable<T> Start<T>(Func<T> function)
         {

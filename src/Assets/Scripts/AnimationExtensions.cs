@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class AnimationExtensions
 {
-  public static void AnimateOpen(Transform panel, TweenCallback callback = null)
+  public static void AnimateOpen(this Transform panel, TweenCallback callback = null)
   {
     panel.localScale = Vector3.zero;
 
@@ -15,7 +15,7 @@ public static class AnimationExtensions
     }
   }
 
-  public static void AnimateClose(Transform panel, TweenCallback callback = null)
+  public static void AnimateClose(this Transform panel, TweenCallback callback = null)
   {
     panel.localScale = Vector3.one;
 

@@ -35,12 +35,12 @@ public class ConsumableTracker : IConsumableTracker, IInitializable, ITickable, 
             .ToArray();
         _timeService = Singleton<ServiceLocator>.Instance.GetService<ITimeService>();
         _duration = TimeSpan.FromHours(Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<ConsumablesSettings>().Duration);
-        _timeService.RegisterForTick(timeGroup: TimeGroup.Scaled, receiver: this);
+        _timeService.RegisterForTick(this, TimeGroup.Scaled);
     }
 
     public void Destroy()
     {
-        _timeService.UnregisterFromTick(timeGroup: TimeGroup.Scaled, receiver: this);
+        _timeService.UnregisterFromTick(this, TimeGroup.Scaled);
     }
 
     #endregion
@@ -87,7 +87,7 @@ public class ConsumableTracker : IConsumableTracker, IInitializable, ITickable, 
             Singleton<ServiceLocator>.Instance.GetService<IDotHighlightService>().UpdateShopHighlightStateOfSpecificItem(consumable.GetName(), DotHighlightState.PurchasedAndSeen);
         };
 
-        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(coinCost: entityData.CoinsCost, gemCost: entityData.GemsCost, callback: purchaseSuccesfulCallback, businessType: "managerBenefit", placementID: consumable.GetDisplayName(), subsectionID: "-");
+        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(entityData.CoinsCost, entityData.GemsCost, purchaseSuccesfulCallback, "managerBenefit", consumable.GetDisplayName(), "-");
     }
 
     public Consumable GetChosenConsumable()

@@ -15,6 +15,19 @@ public class DecorationView : MonoBehaviour, ICollectableView
     private IFlyingTextService _flyingTextService;
     private IAnalyticsService _analyticsService;
 
+    private void Awake()
+    {
+        CrownsToCollect = new ReactiveProperty<int>();
+        CrownsToCollect.Subscribe(OnCrownsChanged).AddTo(this);
+    }
+
+    private void Start()
+    {
+        _crownsService = Singleton<ServiceLocator>.Instance.GetService<ICrownsService>();
+        _flyingTextService = Singleton<ServiceLocator>.Instance.GetService<IFlyingTextService>();
+        _analyticsService = Singleton<ServiceLocator>.Instance.GetService<IAnalyticsService>();
+    }
+
     public void Collect()
     {
         int CrownsToGive = CrownsToCollect.Value;

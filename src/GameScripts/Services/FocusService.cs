@@ -61,6 +61,31 @@ namespace Tutorial
             _grayoutCam = GetComponent<Camera>();
 
             _badShaderLevel = SystemInfo.graphicsShaderLevel <= 30;
+            UIPositioner.Init();
+        }
+
+        void Start()
+        {
+            var serviceLocator = Singleton<ServiceLocator>.Instance;
+            _tracking = serviceLocator.GetService<ICameraTrackingService>();
+            _timeController = serviceLocator.GetService<ITimeController>();
+            _windowService = serviceLocator.GetService<IWindowService>();
+            _settings = serviceLocator.GetService<ISettingsService>().Load<FocuserSettings>();
+            _uriInterpreter = serviceLocator.GetService<IUriInterpreter>();
+            _uriInterpreter.SetDefaultObject(DefaultFocusObject);
+
+            _material = Quad.GetComponent<Renderer>().material;
+            _material.SetFloat("_Transparency", _settings.Transparency);
+            _grayoutCam.enabled = false;
+
+            SCREEN_WIDTH = Screen.width;
+            SCREEN_HEIGHT = Screen.height;
+            _cameraFocusPosition = new Vector2(SCREEN_WIDTH * _settings.ScreenPosPercentOfWidth, SCREEN_HEIGHT * _settings.ScreenPosPercentOfHeight);
+            _focusDetails = new FocusDetails(ARROW_FOCUS_OFFSET);
+            _focus3dObjectTextPosition = _focusDetails.ScreenPointToUIPoint(new Vector3(SCREEN_WIDTH - _cameraFocusPosition.x, _cameraFocusPosition.y));
+
+            FocusWidget.ShowWidget(false);
+            FocusWidget.OnNextButtonClicked().Subscribe(HandleNextClicked).AddTo(this);
         }
 
         void OnNextClicked()

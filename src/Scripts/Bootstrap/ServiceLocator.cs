@@ -36,6 +36,11 @@ public class ServiceLocator : Singleton<ServiceLocator>
         _services.Add(service);
     }
 
+    public void UnregisterService(object service)
+    {
+        _services.Remove(service);
+    }
+
     public T GetService<T>()
     {
         return _services.OfType<T>().FirstOrDefault();

@@ -61,6 +61,10 @@ namespace DialogBox
             DisplayNextMessage();
         }
 
+        private interface IDialogBoxInfo
+        {
+        }
+
         private struct RewardDialogBoxInfo : IDialogBoxInfo
         {
             public RewardInfo[] Rewards;

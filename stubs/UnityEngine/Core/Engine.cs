@@ -13,6 +13,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
         private static string _pendingScene;
+        private static List<GameObject> _loading;
         private static int _assetDepth;
 
         /// <summary>Fires once a frame after every MonoBehaviour.Update (UniRx, MEC, DOTween and agents run here).</summary>
@@ -59,7 +60,15 @@ namespace UnityEngine
             Objects.Clear();
             ActiveScene = name;
             if (!SceneBuilders.TryGetValue(name, out Action build)) throw new InvalidOperationException("No scene named " + name);
-            build();
+            // As when Unity loads a scene file: every object and reference is in place before the first Awake.
+            _loading = new List<GameObject>();
+            try { build(); }
+            finally
+            {
+                List<GameObject> loaded = _loading;
+                _loading = null;
+                foreach (GameObject go in loaded) if (!go.destroyed && go.transform.parent == null) Adopt(go);
+            }
         }
 
         /// <summary>Clears the scene, the frame clock and the input (for tests).</summary>
@@ -98,6 +107,8 @@ namespace UnityEngine
                 mb.coroutines.RemoveAll(c => c.done);
             }
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "LateUpdate");
+            // A camera renders after LateUpdate; scripts on its object get OnPostRender.
+            foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled && !mb.destroyed && mb.GetComponent<Camera>() is Camera cam && cam.isActiveAndEnabled) Call(mb, "OnPostRender");
             Guard(LateUpdated);
             foreach (var item in DestroyQueue.Where(d => d.at <= Time.time).ToList())
             {
@@ -174,6 +185,11 @@ namespace UnityEngine
         internal static void Adopt(GameObject root)
         {
             if (root.isAsset) return;
+            if (_loading != null)
+            {
+                _loading.Add(root);
+                return;
+            }
             List<GameObject> tree = root.SelfAndDescendants().ToList();
             foreach (GameObject go in tree)
             {

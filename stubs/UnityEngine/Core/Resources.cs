@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources (Unity is not available here): loads assets from the Resources folder beside the game.
 // Text assets are p.csv, p.txt or p.json; a ScriptableObject is p.json with its serialized fields by name (an asset
-// reference holds that asset's Resources path); a prefab is p.json {name, active, layer, tag, components:[{type, fields}],
+// reference holds that asset's Resources path; "class" names a subclass); a prefab is p.json {name, active, layer, tag, components:[{type, fields}],
 // children:[...]}, where a reference to an object of the prefab is its child path ("" for the root); art is a blank placeholder.
 using System;
 using System.Collections.Generic;
@@ -53,9 +53,12 @@ namespace UnityEngine
             {
                 string file = FindFile(path, ".json");
                 if (file == null) return null;
-                ScriptableObject so = ScriptableObject.CreateInstance(type);
+                string text = File.ReadAllText(file);
+                // An asset of a subclass (referred to by a base-class field) names its class: {"class": "TypeName", ...}.
+                string className = (string)JObject.Parse(text)["class"];
+                ScriptableObject so = ScriptableObject.CreateInstance(className == null ? type : FindType(className));
                 so.name = Path.GetFileName(path);
-                JsonConvert.PopulateObject(File.ReadAllText(file), so, AssetSettings);
+                JsonConvert.PopulateObject(text, so, AssetSettings);
                 return so;
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

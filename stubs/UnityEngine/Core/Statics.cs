@@ -163,8 +163,18 @@ namespace UnityEngine
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
+                p.PropertyName = member.Name; // Unity knows nothing of Newtonsoft's [JsonProperty] names
                 p.Readable = p.Writable = true;
                 return p;
+            }
+
+            // Unity fills the fields of an object it makes without calling a constructor that takes arguments.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract c = base.CreateObjectContract(objectType);
+                if (c.DefaultCreator == null && !objectType.IsAbstract && !objectType.IsInterface)
+                    c.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                return c;
             }
         }
 
@@ -184,5 +194,13 @@ namespace UnityEngine
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Settings);
 
         public static void FromJsonOverwrite(string json, object target) => JsonConvert.PopulateObject(json, target, Settings);
+    }
+}
+
+namespace UnityEngine
+{
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message) { }
     }
 }

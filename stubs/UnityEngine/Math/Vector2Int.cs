@@ -15,6 +15,7 @@ namespace UnityEngine
 
         public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
 
         public bool Equals(Vector2Int other) => x == other.x && y == other.y;
         public override bool Equals(object obj) => obj is Vector2Int v && Equals(v);

@@ -11,6 +11,19 @@ namespace EntitySelection
 
         private readonly CompositeDisposable _disposables;
 
+        public EntityModel(IEntityView entityView)
+        {
+            _entityView = entityView;
+            _decorationService = Singleton<ServiceLocator>.Instance.GetService<IDecorationService>();
+            _timeLeftSubject = new Subject<string>();
+            _disposables = new CompositeDisposable();
+
+            if (entityView.UsableEntityView != null)
+            {
+                entityView.UsableEntityView.TimeLeft.Subscribe(OnTimeLeftChanged).AddTo(_disposables);
+            }
+        }
+
         public PhysicalEntity Entity { get { return _entityView.Entity; } }
 
         public IObservable<string> TimeLeft

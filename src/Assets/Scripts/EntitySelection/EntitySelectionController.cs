@@ -73,6 +73,17 @@ namespace EntitySelection
             viewPresenter.SetName(purchasable.GetName().ToUpper());
         }
 
+        private void PopulateDataForEquipment(IEquipmentViewPresenter viewPresenter, EntityModel model)
+        {
+            var equipment = (Equipment)model.Entity;
+            var stamina = equipment.Usable.StaminaChange;
+            var gymEquipment = equipment as GymEquipment;
+
+            model.TimeLeft.Subscribe(viewPresenter.SetTimeUse).AddTo(_disposables);
+            viewPresenter.SetStamina(stamina.Value > 0 ? "+" + stamina.Value : stamina.Value.ToString(), stamina.Type.GetTierColor());
+            viewPresenter.SetStat(gymEquipment != null ? gymEquipment.CompetitionStat.ToString().ToUpper() : string.Empty);
+        }
+
         private void PopulateDataForGymEquipment(GymEquipment gymEquipment)
         {
             _equipmentViewPresenter.SetCoinReward(gymEquipment.CoinRewardOnUse.ToString());

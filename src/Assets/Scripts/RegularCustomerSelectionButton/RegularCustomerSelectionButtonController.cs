@@ -25,6 +25,7 @@ namespace RegularCustomerSelectionButton
             var compositeDisposable = new CompositeDisposable();
             model.OnRegularsChanged.Subscribe(_ =>
             {
+                compositeDisposable.Clear();
                 viewPresenter.DisableAllRegularSlotViewPresenters();
                 for (int i = 0; i < model.Regulars.Count; i++)
                 {

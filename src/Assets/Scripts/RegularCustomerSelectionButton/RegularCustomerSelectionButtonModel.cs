@@ -14,6 +14,17 @@ namespace RegularCustomerSelectionButton
         private readonly IVisitDirectorService _visitDirectorService;
         private readonly IEntitySelectionService _selectionService;
 
+        public RegularCustomerSelectionButtonModel()
+        {
+            _disposables = new CompositeDisposable();
+            _onRegularsChangedSubject = new Subject<Unit>();
+            _visitDirectorService = Singleton<ServiceLocator>.Instance.GetService<IVisitDirectorService>();
+            _selectionService = Singleton<ServiceLocator>.Instance.GetService<IEntitySelectionService>();
+
+            UpdateRegularModels();
+            _visitDirectorService.RegularCustomers.ObserveCountChanged().Subscribe(_ => UpdateRegularModels()).AddTo(_disposables);
+        }
+
         public List<ICustomerModel> Regulars { get; private set; }
 
         public IObservable<Unit> OnRegularsChanged

@@ -132,6 +132,100 @@ namespace RegularShopWidget
 			}
 		}
 
+		private void LoadRegulars()
+		{
+			_disposables.Clear();
+			_viewPresenter.DisableAllItemViewPresenters();
+
+			var locator = Singleton<ServiceLocator>.Instance;
+			var iconSettings = locator.GetService<ISettingsService>().Load<IconSettings>();
+			var allowRetireFirstRegularLevel = locator.GetService<ISettingsService>().Load<VisitDirectorSettings>().AllowRetireFirstRegularLevel;
+			var photoStudio = locator.GetService<IPhotoStudioService>();
+
+			for (int i = 0; i < _models.Count; i++)
+			{
+				RegularShopModel model = _models[i];
+				IRegularItemViewPresenter item = _viewPresenter.GetRegularItemViewPresenterAt(i);
+
+				if (!model.IsHired && !_unreserveNameOnClose.Contains(model.DisplayName))
+				{
+					_unreserveNameOnClose.Add(model.DisplayName);
+				}
+
+				item.SetActive(true);
+				item.SetDisplayName(model.DisplayName);
+				item.SetStars(model.Stars);
+				item.SetVip(model.IsVIP);
+				item.SetCost(CurrencyFormatter.CurrencyToString(model.Cost));
+				item.SetCostIcon(iconSettings.GetIcon(model.IsVIP ? IconType.HardCurrency : IconType.Coins), model.IsVIP);
+				item.SetHired(model.IsHired, model.IsVIP);
+
+				if (model.Portrait != null)
+				{
+					item.SetIcon(model.Portrait);
+				}
+				else
+				{
+					photoStudio.GetSpriteFor(model.CharVisualData, model.CustomerSex, model.DisplayName).Subscribe(portrait =>
+					{
+						model.Portrait = portrait;
+						item.SetIcon(portrait);
+					}).AddTo(_disposables);
+				}
+
+				_levelXPService.Level.Subscribe(level =>
+				{
+					if (model.IsHired)
+					{
+						item.SetUnlocked();
+						item.EnableButton(model.ID != "1" || level >= allowRetireFirstRegularLevel);
+					}
+					else if (level < model.LevelUnlock)
+					{
+						item.SetLocked(string.Format("LEVEL {0}", model.LevelUnlock));
+						item.EnableButton(false);
+					}
+					else
+					{
+						item.SetUnlocked();
+						item.EnableButton(true);
+					}
+				}).AddTo(_disposables);
+
+				if (model.IsVIP)
+				{
+					_gemsService.Gems.Subscribe(gems => item.SetHasCurrency(gems >= model.Cost, true)).AddTo(_disposables);
+				}
+				else
+				{
+					_coinService.Coins.Subscribe(coins => item.SetHasCurrency(coins >= model.Cost, false)).AddTo(_disposables);
+				}
+
+				item.OnAttractRetireButtonClicked().Subscribe(_ =>
+				{
+					if (model.IsHired)
+					{
+						RetireModel(model);
+					}
+					else
+					{
+						locator.GetService<IPurchaseService>().Purchase(model.IsVIP ? PurchaseType.Gems : PurchaseType.Coins, model.Cost,
+							() => PurchaseModel(model), "regular", model.ID, "regularShop");
+					}
+				}).AddTo(_disposables);
+			}
+		}
+
+		private void RetireModel(RegularShopModel model)
+		{
+			_visitDirector.RetireRegular(model.DisplayName);
+			State.RetiredRegularNames.Add(model.DisplayName);
+			_models.Remove(model);
+			_analytics.TrackRegularRetire(model.Stars);
+
+			LoadRegulars();
+		}
+
 		public string GetFirstRegularName()
 		{
 			return _models[0].DisplayName;

@@ -29,6 +29,8 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
     
     private CollisionMatrix _collisionMatrix;
 
+    private const float OUTLINE_WIDTH = 0.05f;
+
 
     private readonly Subject<Unit> _onDecorationHighlightAuraSubject = new Subject<Unit>();
 
@@ -58,6 +60,92 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
 
         Singleton<ServiceLocator>.Instance.RegisterService(this);
     }
+
+    private void Start()
+    {
+        var locator = Singleton<ServiceLocator>.Instance;
+        _gym = locator.GetService<IGymService>();
+        _highlightService = locator.GetService<IHighlightService>();
+        _windowService = locator.GetService<IWindowService>();
+        _gymNavMeshBuilderService = locator.GetService<IGymNavMeshBuilder>();
+        _soundService = locator.GetService<ISoundService>();
+        _collisionService = locator.GetService<CollisionService>();
+        _analytics = locator.GetService<IAnalyticsService>();
+        _decorationService = locator.GetService<IDecorationService>();
+        _placementSettings = locator.GetService<ISettingsService>().Load<PlacementSettings>();
+        _vfx = locator.GetService<IVFXService>();
+        _timeController = locator.GetService<ITimeController>();
+
+        _windowService.Register(WindowType.EntityPlacer, IsOpened);
+    }
+
+    public void PlaceEntity(PhysicalEntity entity, EntityView existingView, bool cannotBeDeleted)
+    {
+        _entity = entity;
+        _isBeingMoved = existingView != null;
+
+        if (_isBeingMoved)
+        {
+            _draggableEntityView = existingView.gameObject;
+            _draggableVisualEntity = existingView.VisualGameObject;
+            _rotation = existingView.Rotation;
+            _collisionMatrix = entity.CollisionMatrix.RotateCollisionMatrix(_rotation);
+            _collisionService.RemoveEntity(existingView, _collisionMatrix);
+            if (IsDecoration)
+            {
+                _decorationService.RemoveDecorationAura(existingView.GetComponent<DecorationView>());
+            }
+
+            transform.position = existingView.Position;
+            _draggableVisualEntity.transform.SetParent(transform);
+            foreach (var rend in _draggableVisualEntity.GetComponentsInChildren<Renderer>())
+            {
+                rend.material.SetFloat("_OutlineWidth", OUTLINE_WIDTH);
+            }
+        }
+        else
+        {
+            _rotation = Quaternion.identity;
+            _collisionMatrix = entity.CollisionMatrix.Clone();
+            var position = Camera.main.GetPositionAtMiddleOfCamera() * CollisionMatrix.WORLD_TO_COLLISION;
+            position = new Vector3(Mathf.Round(position.x), 0f, Mathf.Round(position.z)) * CollisionMatrix.COLLISION_TO_WORLD;
+            if (_collisionMatrix.Centered)
+            {
+                position -= new Vector3(CollisionMatrix.HALF_STEP, 0f, CollisionMatrix.HALF_STEP);
+            }
+            transform.position = position;
+            _draggableVisualEntity = Instantiate(entity.VisualPrefab, transform);
+        }
+
+        _draggableVisualEntity.transform.localPosition = Vector3.zero;
+        _draggableVisualEntity.transform.localRotation = _rotation;
+
+        var draggable = _draggableVisualEntity.AddComponent<Draggable>();
+        draggable.DragTransform = transform;
+        draggable.DragStep = CollisionMatrix.COLLISION_TO_WORLD;
+        draggable.OnDrag().Subscribe(_ => OnDragged()).AddTo(draggable);
+
+        _confirmWidget.IsDeleteButtonVisible = _isBeingMoved && !cannotBeDeleted && !DisableDeleteOnMovedObject;
+        _confirmWidget.IsCancelButtonVisible = _isBeingMoved || !DisableCancelOnPurchasedObject;
+        _confirmWidget.gameObject.SetActive(true);
+
+        var customers = Singleton<ServiceLocator>.Instance.GetService<IVisitDirectorService>().Customers;
+        foreach (var customer in customers)
+        {
+            customer.ShowSpeechBubble(false);
+        }
+
+        _timeController.Pause(true);
+        IsOpened.Value = true;
+        OnDragged();
+    }
+
+    private void OnDragged()
+    {
+        CurrentPosition.Value = transform.position;
+        CheckPlace();
+        HighlightDecorationAura();
+    }
     
 
     private void OnDestroy()
@@ -73,7 +161,7 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
         if (_entity == null)
             return;
 
-        CancelPlace();
+        CancelPlaceAndClose();
     }
     
     public GameObject GetConfirmWidgetButton()
@@ -102,9 +190,11 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
             {
                 PurchasableEntityData purchasable = asPurchasable.GetPurchasable();
 
+                PhysicalEntity entity = _entity;
+                Quaternion rotation = _rotation;
                 Action onAddedAction = () =>
                 {
-                    CreateNewEntity(entityPosition, _rotation);
+                    CreateNewEntity(entity, entityPosition, rotation);
                 };
 
                 var purchaseService = Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>();
@@ -150,14 +240,14 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
         IsOpened.Value = false;
     }
 
-    private void CreateNewEntity(Vector3 entityPosition, Quaternion entityRotation)
+    private void CreateNewEntity(PhysicalEntity entity, Vector3 entityPosition, Quaternion entityRotation)
     {
-        var entityView = _gym.CreateEntityInsideGymAt(_entity, entityPosition,
+        var entityView = _gym.CreateEntityInsideGymAt(entity, entityPosition,
             entityRotation);
 
-        if (IsDecoration)
+        if (entity is Decoration)
         {
-            ((Decoration) _entity).OnEntityPlaced();
+            ((Decoration) entity).OnEntityPlaced();
             _decorationService.AddDecorationAura(entityView.GetComponent<
                 DecorationView>());
         }
@@ -260,6 +350,7 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
                 coinService.Add(CoinsVerb.Reward, coinsToGain, true);
                 flyingTextService.ShowFlyingText(flyingTextFromSelling);
 
+                (_entity as Decoration)?.OnEntityRemoved();
                 _gym.RemoveEntity(_draggableEntityView);
                 Destroy(_draggableEntityView);
                 
@@ -295,6 +386,10 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
         _draggableVisualEntity = null;
         _collisionMatrix = _collisionMatrix.RotateCollisionMatrix(deltaRot);
         _collisionService.AddEntity(_draggableEntityView.GetComponent<EntityView>(), _collisionMatrix, false);
+        if (IsDecoration)
+        {
+            _decorationService.AddDecorationAura(_draggableEntityView.GetComponent<DecorationView>());
+        }
 
         HideHighlight();
         Cleanup();

@@ -61,6 +61,35 @@ namespace ShopWidget
 
         protected abstract void SetPropertiesForItem(int index);
 
+        public virtual void Focus(int focusItem = -1)
+        {
+            _disposables.Clear();
+            _dataPurchasables = _data.Select(item => item.GetPurchasable()).ToList();
+            _viewPresenter.DeactivateAllItems();
+
+            for (int i = 0; i < _data.Count; i++)
+            {
+                int index = i;
+                var itemViewPresenter = _viewPresenter.GetItemAt(i);
+                itemViewPresenter.SetItemNameText(_data[i].GetDisplayName());
+                itemViewPresenter.SetItemIcon(_dataPurchasables[i].Image);
+                itemViewPresenter.ClearItemProperties();
+                SetPropertiesForItem(i);
+                itemViewPresenter.PurchaseButtonClicked.Subscribe(_ => PurchaseItem(index)).AddTo(_disposables);
+            }
+
+            _coinsService.Coins.Subscribe(_ => OnCoinsChange()).AddTo(_disposables);
+            _gemsService.Gems.Subscribe(_ => OnGemsChange()).AddTo(_disposables);
+            _levelXP.Level.Subscribe(_ => OnLevelChange()).AddTo(_disposables);
+            UpdateDotHighlightStates(_dotHighlightService.ShopDotHighlightData);
+            _viewPresenter.ForceScrollVirtualizationUpdate();
+
+            if (focusItem >= 0)
+                _viewPresenter.OpenShopAt(focusItem);
+            else
+                _viewPresenter.SetScrollPos(_scrollRectPos);
+        }
+
         public virtual void Unfocus()
         {
             _disposables.Clear();

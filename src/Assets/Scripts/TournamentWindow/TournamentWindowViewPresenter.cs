@@ -17,6 +17,8 @@ namespace TournamentWindow
         [SerializeField]
         private Text AvailableTournaments;
         [SerializeField]
+        private RegularCustomerViewPresenter SelectedRegular;
+        [SerializeField]
         private Image SelectedCustomerPortrait;
         [SerializeField]
         private Text SelectedCustomerPlayAttempts;
@@ -110,6 +112,8 @@ namespace TournamentWindow
         {
             ScrollHelper.VerticalScrollToIndex(CompetitionsContent, index, 400f, null);
         }
+
+        public IRegularCustomerViewPresenter SelectedRegularViewPresenter => SelectedRegular;
 
         public void SetSelectedRegularPortrait(Sprite portrait)
         {

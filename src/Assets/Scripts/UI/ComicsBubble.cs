@@ -133,6 +133,20 @@ public class ComicsBubble : MonoBehaviour
         _bubbleShowTween = sequence;
     }
 
+    private void Awake()
+    {
+        _queue = new List<ComicsBubbleData>();
+        IsActive = new ReactiveProperty<ComicsBubbleType?>();
+        transform.localScale = Vector3.zero;
+        _tutorialProgressService = Singleton<ServiceLocator>.Instance.GetService<ITutorialProgressService>();
+        _tutorialProgressService.Progress.CombineLatest(_tutorialProgressService.WantFurnitureBubbleAppeared, IsBubbleAllowed)
+            .Subscribe(allowed =>
+            {
+                AllowedThroughTutorial = allowed;
+                SetVisible(allowed);
+            }).AddTo(this);
+    }
+
     private static bool IsBubbleAllowed(int progress, bool bubbleWant)
     {
         return progress >= 1 || bubbleWant;
@@ -170,4 +184,12 @@ public class ComicsBubble : MonoBehaviour
             }
         }
     }
+}
+
+public enum ComicsBubbleType
+{
+    EquipmentPreferrence,
+    DissatisfactionNoEquipment,
+    DissatisfactionNoFurniture,
+    Satisfied
 }

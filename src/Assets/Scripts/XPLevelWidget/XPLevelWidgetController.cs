@@ -42,7 +42,7 @@ namespace XPLevelWidget
 
         private void UpdateMaxLevel(int temp)
         {
-            var nextAscensionData = _ascensionService.GetNextAscensionData(_xpLevel.Level.Value);
+            var nextAscensionData = _ascensionService.GetNextAscensionData();
             
             var maxLevel = nextAscensionData != null?  nextAscensionData.Level.ToString() : "MAX";
             _viewPresenter.SetLevel($"{_xpLevel.Level.Value}/{maxLevel}");

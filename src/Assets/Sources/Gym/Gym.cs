@@ -341,5 +341,25 @@ public partial class Gym : IGymService
             IsFirstCoinsCollectEnabled.Value = true;
         }
     }
+
+    public GameObject CreateEntityInsideGymAt(PhysicalEntity entity, Vector3 position, Quaternion rotation)
+    {
+        Transform parent = entity is Floor ? _floors[0] : entity is Decoration ? _decorationsFloors[0] : _equipmentFloors[0];
+        GameObject go = CreateEntityAt(entity, position, rotation, parent);
+
+        if (entity is Floor)
+            _allFloor.Add(go);
+        else
+            _allEntities.Add(go);
+
+        _collisionService.AddEntity(go.GetComponent<EntityView>(), entity.CollisionMatrix.RotateCollisionMatrix(rotation));
+        UpdateBounds(new Vector2(position.x, position.z));
+
+        GymEquipmentView equipment = go.GetComponent<GymEquipmentView>();
+        if (equipment != null)
+            equipment.CoinsToCollect.Select(HasCoins).Subscribe(OnHasCoinsChanged);
+
+        return go;
+    }
 }
 #pragma warning restore CS0618

@@ -4,7 +4,6 @@ using UniRx;
 using XPLevelWidget;
 using Utils;
 using TournamentWindow;
-using TutorialSystem.Utility;
 using Assets.Scripts.Utils;
 
 namespace ShopWidget

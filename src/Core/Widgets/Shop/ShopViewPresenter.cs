@@ -4,7 +4,6 @@ using ScrollViewVirtualization;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using XPDropSystem;
 using Core;
 
 namespace ShopWidget

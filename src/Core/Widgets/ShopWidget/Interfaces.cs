@@ -12,7 +12,9 @@ namespace ShopWidget
 		Furniture,
 		Decoration,
 		Manager,
-		Rooms
+		Rooms,
+		AnyOrNone = Any,
+		None = Any
 	}
 
 	public interface IShopController : IService

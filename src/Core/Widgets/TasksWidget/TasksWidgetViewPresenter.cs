@@ -2,7 +2,6 @@ using DG.Tweening;
 using GameSparks.Core;
 using GameSparks.Api.Responses;
 using XPLevelWidget;
-using Core;
 using UnityEngine.UI;
 using MVC;
 using UniRx;

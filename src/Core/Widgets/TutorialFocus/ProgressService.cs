@@ -18,7 +18,7 @@ namespace Tutorial
 		Step7
 	}
 
-	public interface ITutorialProgressService : IService
+	public interface ITutorialProgressService : IService, IInitializable
 	{
 		ReactiveProperty<int> Progress { get; }
 		ReactiveProperty<bool> WantFurnitureBubbleAppeared { get; }

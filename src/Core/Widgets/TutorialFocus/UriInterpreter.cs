@@ -2,13 +2,10 @@ using MVC;
 using UnityEngine;
 using ShopWidget;
 using XPLevelWidget;
-using XPDropSystem;
-using Core;
 using TournamentWindow;
 using UniRx;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Utils;
 
 namespace Tutorial 
 {

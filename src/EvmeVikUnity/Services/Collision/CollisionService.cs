@@ -1,6 +1,5 @@
 using System.Linq;
 using SpaceArray2D;
-using Core.HexMapping;
 using UnityEngine;
 
 public class CollisionService : IService

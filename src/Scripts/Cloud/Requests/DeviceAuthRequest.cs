@@ -12,6 +12,7 @@ public class DeviceAuthRequest : BaseRequest, IRequest
 
     public IObservable<Unit> Execute()
     {
+        Success = false;
 		DeviceAuthenticationRequest request = new DeviceAuthenticationRequest();
 		string deviceName = "Guest" + TimeUtil.GenRandomDateForDisplayName();
 		request.SetDisplayName(deviceName);

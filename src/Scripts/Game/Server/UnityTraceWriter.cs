@@ -14,6 +14,6 @@ public class UnityTraceWriter : ITraceWriter
 
     public void Trace(TraceLevel level, string message, Exception ex)
     {
-        Debug.LogFormat("[{0}] {1} ({2})", level, message, ex);
+        UnityEngine.Debug.LogFormat("[{0}] {1} ({2})", level, message, ex);
     }
 }

@@ -103,6 +103,50 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
         Singleton<ServiceLocator>.Instance.RegisterService(this);
     }
 
+    void Start()
+    {
+        var locator = Singleton<ServiceLocator>.Instance;
+        _settingsService = locator.GetService<ISettingsService>();
+        _entitySelectionService = locator.GetService<EntitySelection.IEntitySelectionService>();
+        _windowService = locator.GetService<IWindowService>();
+        _gym = locator.GetService<IGymService>();
+        _gymNavMeshBuilderService = locator.GetService<IGymNavMeshBuilder>();
+        _wallService = locator.GetService<IWallService>();
+        _timeController = locator.GetService<ITimeController>();
+        _soundService = locator.GetService<ISoundService>();
+        _collisionService = locator.GetService<CollisionService>();
+        _analytics = locator.GetService<IAnalyticsService>();
+        _gymSizeContraints = _settingsService.Load<GymSettings>().GymMaxSize;
+
+        _windowService.Register(WindowType.RoomPlacer, IsOpened);
+        IsOpened.Where(isOpened => !isOpened).Subscribe(_ => CleanUp()).AddTo(this);
+    }
+
+    // Colliders over the room's floor cells, to grab and drag the room preview
+    void CreateColliders()
+    {
+        var floorTiles = _settingsService.GetFloorTiles();
+
+        foreach (var tuple in _room.RoomData.Floors[0].Entities.Where(tuple => tuple.Name != "DoorConnector"))
+        {
+            Floor floor = floorTiles.FirstOrDefault(tile => tile.Name == tuple.Name);
+            if (floor == null)
+                continue;
+
+            foreach (Vector3 point in floor.CollisionMatrix.GetWorldCollisionPoints(RotateLocalPoint(tuple.Position)))
+            {
+                var colliderGO = new GameObject("RoomCollider");
+                colliderGO.transform.SetParent(CollidersContainer, false);
+                colliderGO.transform.localPosition = point;
+                colliderGO.AddComponent<BoxCollider>().size = new Vector3(CollisionMatrix.COLLISION_TO_WORLD, 0.1f, CollisionMatrix.COLLISION_TO_WORLD);
+
+                var draggable = colliderGO.AddComponent<Draggable>();
+                draggable.DragTransform = transform;
+                draggable.OnDrag().Subscribe(_ => CheckPlace()).AddTo(draggable);
+            }
+        }
+    }
+
     void OnDestroy()
     {
         _confirmWidget.Confirmed -= ConfirmPlace;

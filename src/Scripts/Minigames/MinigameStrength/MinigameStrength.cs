@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using DialogBox;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,6 +87,22 @@ namespace Minigames
             return _pointerTween != null;
         }
 
+        void Start()
+        {
+            _minigameSettings = ServiceLocator.Instance.GetService<ISettingsService>().Load<MinigameStrengthSettings>();
+            SetHint(_minigameSettings);
+            _timeService = ServiceLocator.Instance.GetService<ITimeService>();
+            _timeService.RegisterForTick(this, TimeGroup.Unscaled);
+            _keyPoints = new float[CheckPoints.Count];
+            for (int i = 0; i < _keyPoints.Length; i++)
+            {
+                _keyPoints[i] = CheckPoints[i].position.y;
+            }
+            _attemptsLeft.Subscribe(Hint).AddTo(this);
+            gameObject.SetActive(false);
+            HidePointsPopup();
+        }
+
         public void Destroy()
         {
             _timeService.UnregisterFromTick(this, TimeGroup.Unscaled);
@@ -107,6 +124,7 @@ namespace Minigames
             if(_waitAndEnd && _timer <= 0f)
             {
                 _waitAndEnd = false;
+                _gameStarted = false;
                 SendResults(_minigameSettings.ResultsTitle, _minigameSettings.ResultsContents);
                 OnMinigameEnd();
             }
@@ -144,7 +162,6 @@ namespace Minigames
             _timer = _minigameSettings.FinishUpAnimationDuration;
 
             _waitAndEnd = true;
-            _gameStarted = false;
         }
 
         void Evaluate(float yPos)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UniRx;
@@ -17,6 +18,23 @@ public partial class SoundService : ISoundService, IInitializable, IService
 	GameObject _sfxPrefab;
 
 	SoundSettings _soundSettings;
+
+	public void Init()
+	{
+		_soundSettings = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<SoundSettings>();
+		_allBgmSounds = _soundSettings.AllBgm.ToDictionary(s => s.Name, s => s.SoundFile);
+		_allSfxSounds = _soundSettings.AllSfx.ToDictionary(s => s.Name, s => s.SoundFile);
+		_bgmPlayers = new[]
+		{
+			Object.Instantiate(_soundSettings.BgmPlayer).GetComponent<AudioSource>(),
+			Object.Instantiate(_soundSettings.BgmPlayer).GetComponent<AudioSource>()
+		};
+		_sfxPrefab = _soundSettings.SfxPlayer;
+
+		_bgmVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat("BgmVolume", 1f));
+		_sfxVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat("SfxVolume", 1f));
+		_bgmVolume.Subscribe(OnBgmVolumeChanged);
+	}
 
 	public void PlayBgm(string name)
 	{

@@ -10,7 +10,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            FocusWidth = value;
+            _parentFocuser.FocusWidth = value;
         }
     }
     public int FocusHeight
@@ -20,7 +20,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            FocusHeight = value;
+            _parentFocuser.FocusHeight = value;
         }
     }
 
@@ -30,7 +30,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            OffsetX = value;
+            _parentFocuser.OffsetX = value;
         }
     }
     public int OffsetY  {
@@ -39,7 +39,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            OffsetY = value;
+            _parentFocuser.OffsetY = value;
         }
     }
     void Start()

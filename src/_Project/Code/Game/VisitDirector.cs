@@ -390,3 +390,55 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         RecalculateMaxCustomers();
     }
 }
+
+public partial class VisitDirector : IInitializable
+{
+    public void Init()
+    {
+        var locator = Singleton<ServiceLocator>.Instance;
+        _gym = locator.GetService<IGymService>();
+        _ascensionService = locator.GetService<IAscensionService>();
+        _levelXP = locator.GetService<ILevelXPService>();
+        _staff = locator.GetService<IStaffService>();
+        _timeService = locator.GetService<ITimeService>();
+        _consumableTracker = locator.GetService<IConsumableTracker>();
+        _playerCloudData = locator.GetService<Cloud.ICloudLoadSaveService>().GetPlayerData();
+        _spawnPoint = _gym.SpawnPoint.position;
+
+        _timeService.RegisterForTick(this);
+        _levelXP.Level.Subscribe(OnLevelChanged).AddTo(this);
+        _consumableTracker.ChosenConsumableType.Subscribe(OnConsumeableChanged).AddTo(this);
+    }
+
+    public Customer SpawnCustomer(CustomerSex sex, CharacterVisualData visualData = null)
+    {
+        GameObject customerGO = Instantiate(_settings.CustomerPrefab, _spawnPoint, Quaternion.identity, transform);
+        var customer = customerGO.GetComponent<Customer>();
+        Stamina stamina = _ascensionService.GetCustomerStamina(0);
+        var usableEquipment = _gym.AllEquipmentViews.Where(e => e.GymEquipment.Usable.StaminaChange.Type <= stamina.Type)
+                                  .Select(e => e.Equipment.Name).ToList();
+
+        customer.Init(sex, visualData ?? CharacterVisualData.GenerateNewCharacterVisualData(false, sex), stamina,
+                      usableEquipment.Count > 0 ? usableEquipment.xGetRandomItem() : null);
+        customer.IsSpeedUpButtonEnabled.Where(enabled => enabled).Subscribe(_ => IsTheFirstSpeedupEnabled.Value = true).AddTo(customer);
+        _customers.Add(customer);
+
+        UpdateSpawnRate();
+        UpdateSpawnCountdown();
+        return customer;
+    }
+
+    private void SetXpWidgetPortraitToFirstRegularPortrait()
+    {
+        if (RegularCustomers.Count == 0)
+        {
+            return;
+        }
+
+        RegularCustomer first = RegularCustomers[0];
+        var xpLevelWidget = Singleton<ServiceLocator>.Instance.GetService<XPLevelWidget.IXPLevelWidgetController>();
+        Singleton<ServiceLocator>.Instance.GetService<IPhotoStudioService>()
+            .GetSpriteFor(first.State.CharacterVisualData, first.CustomerSex, first.Name)
+            .Subscribe(xpLevelWidget.SetPortrait).AddTo(this);
+    }
+}

@@ -4,5 +4,6 @@ namespace RegularCustomerSelectionWidget
     {
         void Open();
         void Close();
+        System.IObservable<UniRx.Unit> OnClose();
     }
 }

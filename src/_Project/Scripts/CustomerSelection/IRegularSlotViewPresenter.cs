@@ -6,9 +6,9 @@ namespace RegularCustomerSelectionButton
 {
     public interface IRegularSlotViewPresenter : MVC.IBaseViewPresenter
     {
-        void Enable(bool enable);
+        void SetActive(bool active);
 
-        IObservable<Unit> OnSelected { get; }
+        IObservable<Unit> OnRegularSlotClicked { get; }
 
         void SetPortrait(Sprite sprite);
         void SetName(string text);

@@ -1,6 +1,7 @@
 public enum InputModulePriority
 {
     None,
+    Null = None,
     BeautyDrag,
     StrengthClick,
     SpeedFloatyClick,

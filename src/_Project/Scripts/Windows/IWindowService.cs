@@ -19,7 +19,8 @@ public enum WindowType
     GemShop,
     AccountLogin,
     Ascension,
-    PlayerTasks
+    PlayerTasks,
+    Undefined = None
 }
 
 public interface IWindowService : IService

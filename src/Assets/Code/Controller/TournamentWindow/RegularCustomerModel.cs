@@ -6,6 +6,26 @@ namespace TournamentWindow
 {
 	public partial class RegularCustomerModel : IRegularCustomerModel, IDisposable
 	{
+		public RegularCustomerModel(RegularCustomer regular)
+		{
+			_regular = regular;
+			_competitionService = Singleton<ServiceLocator>.Instance.GetService<ICompetitionsService>();
+			_disposables = new CompositeDisposable();
+			Name = regular.Name;
+
+			IsInCompetition = new ReactiveProperty<bool>();
+			PlayAttempts = new ReactiveProperty<int>();
+			PurchasedAttempts = new ReactiveProperty<int>();
+			_competitionService.OnIsInCompetitionChanged(Name).Subscribe(isIn => IsInCompetition.Value = isIn).AddTo(_disposables);
+			_competitionService.OnPlayAttemptsChanged(Name).Subscribe(attempts => PlayAttempts.Value = attempts).AddTo(_disposables);
+			_competitionService.OnPurchasedAttemptsChanged(Name).Subscribe(attempts => PurchasedAttempts.Value = attempts).AddTo(_disposables);
+
+			var statsChanged = regular.Stats.OnChanged.StartWith(Unit.Default);
+			Strength = statsChanged.Select(_ => regular.Stats.GetStat(StatName.Strength));
+			Speed = statsChanged.Select(_ => regular.Stats.GetStat(StatName.Speed));
+			Beauty = statsChanged.Select(_ => regular.Stats.GetStat(StatName.Beauty));
+		}
+
 		public string Name { get; private set; }
 		public ReactiveProperty<bool> IsInCompetition { get; private set; }
 		public ReactiveProperty<int> PlayAttempts { get; private set; }

@@ -242,6 +242,59 @@ namespace TournamentWindow
 			UpdateCompetitions();
 		}
 
+		private void UpdateCompetitions()
+		{
+			_competitionModels = _modelRepo.GetCompetitionModels();
+			_competitionsDisposables.Clear();
+			_viewPresenter.DisableAllCompetitionsViews();
+			for (var i = 0; i < _competitionModels.Length; i++)
+			{
+				var competitionModel = _competitionModels[i];
+				var competitionView = _viewPresenter.GetCompetitionViewAt(i);
+				competitionView.SetStat(competitionModel.Stat);
+				competitionView.SetType(competitionModel.Type.ToString().ToUpper());
+				competitionView.SetLastColumn(competitionModel.HasRegularCompeting ? $"{competitionModel.RegularName}: {competitionModel.Result}" : competitionModel.EquipmentName);
+				competitionView.SetIsRegularCustomerCompeting(competitionModel.HasRegularCompeting);
+				competitionView.SetLockedText($"Requires {competitionModel.EquipmentName}");
+				competitionView.SetIsLocked(!competitionModel.HasEquipment);
+				competitionView.SetSelected(false);
+				competitionModel.RemainingTime
+					.Subscribe(timeLeft => competitionView.SetRemainingTime(TimeUtil.UsageTimeToString((float) timeLeft)))
+					.AddTo(_competitionsDisposables);
+				competitionView.OnSelected()
+					.Subscribe(_ => _selectedCompetition.Value = competitionModel)
+					.AddTo(_competitionsDisposables);
+			}
+			_viewPresenter.SetAvailableTournaments(_competitionModels.Count(c => c.HasEquipment && !c.HasRegularCompeting).ToString());
+
+			_regularCustomersDisposables.Clear();
+			_viewPresenter.DisableAllRegularCustomerViews();
+			for (var i = 0; i < _regularCustomerModels.Length; i++)
+			{
+				var regularModel = _regularCustomerModels[i];
+				var regularView = _viewPresenter.GetRegularCustomerViewAt(i);
+				regularView.SetName(regularModel.Name);
+				regularModel.Portrait.Subscribe(regularView.SetPortrait).AddTo(_regularCustomersDisposables);
+				regularModel.Strength.Subscribe(value => regularView.SetStrength(value.ToString())).AddTo(_regularCustomersDisposables);
+				regularModel.Speed.Subscribe(value => regularView.SetSpeed(value.ToString())).AddTo(_regularCustomersDisposables);
+				regularModel.Beauty.Subscribe(value => regularView.SetBeauty(value.ToString())).AddTo(_regularCustomersDisposables);
+				regularModel.Injured.Subscribe(injured =>
+				{
+					regularView.SetInjured(injured);
+					regularView.SetGrayedout(injured);
+				}).AddTo(_regularCustomersDisposables);
+				_selectedRegular
+					.Subscribe(selected => regularView.SetSelected(selected != null && selected.Name == regularModel.Name))
+					.AddTo(_regularCustomersDisposables);
+				regularView.OnClicked()
+					.Subscribe(_ => _selectedRegular.Value = regularModel)
+					.AddTo(_regularCustomersDisposables);
+			}
+
+			var previousIndex = _selectedCompetitionIndex;
+			_selectedCompetition.Value = previousIndex >= 0 && previousIndex < _competitionModels.Length ? _competitionModels[previousIndex] : null;
+		}
+
 		private void SelectCompetition(CompetitionModel competitionModel)
 		{
 			ICompetitionViewPresenter competitionViewPresenter = null;
@@ -267,6 +320,7 @@ namespace TournamentWindow
 		private void SelectRegular(IRegularCustomerModel regularModel)
 		{
 			var selectedRegularViewPresenter = _viewPresenter.SelectedRegularViewPresenter;
+			_selectedRegularDisposables.Clear();
 			if (regularModel != null)
 			{
 				selectedRegularViewPresenter.SetName(regularModel.Name);
@@ -296,7 +350,6 @@ namespace TournamentWindow
 				_viewPresenter.SetSelectedRegularButtonText("JOIN");
 				_viewPresenter.SetJoinPlayButtonInteractable(false);
 				_viewPresenter.SetBuyAttemptsButtonActive(false);
-				_selectedRegularDisposables.Clear();
 			}
 		}
 

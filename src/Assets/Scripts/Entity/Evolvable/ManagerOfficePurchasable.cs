@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum ManagerOfficePurchasableType
-{
-    Consumable,
-    RoomUpgrade,
-}
-
 public abstract class ManagerOfficePurchasable : Entity, IPurchasable
 {
     public ManagerOfficePurchasableType Type;

@@ -87,6 +87,37 @@ namespace HeadhunterWidget
             _viewPresenter.SetToHired();
         }
 
+        public void InitItem(StaffHireOptions staffHireOptions, string description, bool isHired = false)
+        {
+            _staffHireOptions.Portrait = staffHireOptions.Portrait;
+            _staffHireOptions.Type = staffHireOptions.Type;
+            _staffHireOptions.Sex = staffHireOptions.Sex;
+            _staffHireOptions.Name = staffHireOptions.Name;
+            _staffHireOptions.StarLevel = staffHireOptions.StarLevel;
+            _staffHireOptions.Value = staffHireOptions.Value;
+            _staffHireOptions.CharacterVisualData = staffHireOptions.CharacterVisualData;
+            _staffHireOptions.ContractCosts = staffHireOptions.ContractCosts;
+            _isHired = isHired;
+
+            _disposables.Clear();
+            _viewPresenter.InitItem(_staffHireOptions.Name, StaffType.ToString(), _staffHireOptions.StarLevel, description, isHired ? "DISMISS" : "HIRE", isHired);
+            _viewPresenter.SetActive(true);
+            _staffHireOptions.Portrait.Subscribe(_viewPresenter.SetPortrait).AddTo(_disposables);
+            UpdateCostAndFreeContracts(_coins.Coins.Value);
+
+            if (isHired)
+            {
+                SubscribeToTimeLeft();
+            }
+        }
+
+        private void SubscribeToTimeLeft()
+        {
+            _staff.GetContractFor(StaffType).TimeLeft
+                .Subscribe(timeLeft => _viewPresenter.SetRemainingTime((float) timeLeft))
+                .AddTo(_disposables);
+        }
+
         public void UpdateCostAndFreeContracts(long currentCoins)
         {
             UpdateContractButtonsCost(currentCoins);
@@ -109,9 +140,9 @@ namespace HeadhunterWidget
             if (_staffHireOptions.ContractCosts == null) return;
             var hasEnoughCoins = new[]
             {
-                _staffHireOptions.ContractCosts[0] < currentCoins,
-                _staffHireOptions.ContractCosts[1] < currentCoins,
-                _staffHireOptions.ContractCosts[2] < currentCoins
+                _staffHireOptions.ContractCosts[0] <= currentCoins,
+                _staffHireOptions.ContractCosts[1] <= currentCoins,
+                _staffHireOptions.ContractCosts[2] <= currentCoins
             };
             _viewPresenter.SetContractCosts(_staffHireOptions.ContractCosts, hasEnoughCoins);
         }

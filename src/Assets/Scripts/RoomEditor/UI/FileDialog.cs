@@ -173,7 +173,7 @@ namespace RoomEditor
         {
             CleanFileContainer();
 
-            DirectoryInfo parentDirInfo = Directory.GetParent(FolderPath);
+            DirectoryInfo parentDirInfo = Directory.GetParent(FolderPath.TrimEnd('/'));
             AFileWidget fileWidget = AddAFileForFileInfo();
             fileWidget.SetData(parentDirInfo, true);
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UniRx;
 
 namespace Tutorial
 {
@@ -21,7 +22,7 @@ namespace Tutorial
 #endif
             UniRx.CompositeDisposable disposables = new UniRx.CompositeDisposable();
                 yield return MEC.Timing.WaitUntilDone(
-                    Singleton<ServiceLocator>.Instance.GetService<ITutorialProgressService>().ProgressLevel.Subscribe(
+                    Singleton<ServiceLocator>.Instance.GetService<ITutorialProgressService>().Progress.Subscribe(
                         (int p) => 
                         {
                             if(p >= (int)ProgressLevelRequiredToUnhide) {

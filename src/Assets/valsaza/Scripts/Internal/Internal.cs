@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UniRx;
 using MEC;
 using System.Collections.Generic;
-using Hide;
 
 
 namespace Internal
@@ -25,6 +24,7 @@ namespace Internal
 			servLocator.RegisterService(cloudLoadSaveService);
 			servLocator.RegisterService(new SettingsService());
             cloudLoadSaveService.InstantiateEvents();
+			Timing.RunCoroutine(WaitForGSAvailableAndLogin());
 		}
 
 		IEnumerator<float> WaitForGSAvailableAndLogin()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using DialogBox;
-using HUD;
 using UniRx;
 using UnityEngine;
 
@@ -42,6 +41,51 @@ namespace CompetitionResultsWindow
             {
                 DoShowResults();
             }
+        }
+
+        private void DoShowResults()
+        {
+            if (_shieldClosingWhileAnimating)
+            {
+                return;
+            }
+
+            _disposable.Clear();
+            if (_resultsToShow.Count == 0)
+            {
+                _isOpened = false;
+                _viewPresenter.Close();
+                return;
+            }
+
+            _isOpened = true;
+            _shieldClosingWhileAnimating = true;
+
+            var placements = _resultsToShow.Dequeue();
+            var ownIndex = 0;
+            for (int i = 0; i < placements.Count; i++)
+            {
+                var placement = placements[i];
+                var placementView = _viewPresenter.GetRegularCustomerViewAt(i);
+                placementView.SetPlace(i);
+                placementView.SetDisplayName(placement.DisplayName);
+                placementView.SetRegularName(placement.RegularName);
+                placementView.SetResult(placement.Result.ToString());
+                placementView.SetOwn(placement.OwnResult);
+                if (placement.OwnResult)
+                {
+                    ownIndex = i;
+                }
+            }
+
+            _viewPresenter.ResetScroll();
+            _viewPresenter.Open()
+                .Subscribe(__ =>
+                {
+                    _viewPresenter.UncurlBanners();
+                    _viewPresenter.ScrollToIndex(ownIndex, () => _shieldClosingWhileAnimating = false);
+                })
+                .AddTo(_disposable);
         }
     }
 }

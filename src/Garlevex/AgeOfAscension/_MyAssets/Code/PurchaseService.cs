@@ -57,6 +57,11 @@ public class PurchaseService : IPurchaseService, IService, IInitializable
         }
     }
 
+    public void Purchase(PurchaseType type, int cost, System.Action actionUponPurchase, string itemType, string itemGUID, string fromWindow = "-")
+    {
+        Purchase(type == PurchaseType.Coins ? cost : 0, type == PurchaseType.Gems ? cost : 0, actionUponPurchase, itemType, itemGUID, fromWindow);
+    }
+
     public void Purchase(int coinsCost, int gemsCost, System.Action actionUponPurchase, string itemType, string itemGUID, string fromWindow = "-")
     {
         int coinsSpent = 0, gemsSpent = 0;

@@ -140,10 +140,7 @@ namespace RoomEditor
 			
 			foreach (Transform container in RoomContainer)
 			{
-				foreach (Transform child in container)
-				{
-					GameObject.Destroy(child.gameObject);
-				}
+				GameObject.Destroy(container.gameObject);
 			}
 		}
 

@@ -38,7 +38,7 @@ public class SaveDialogOnBackButton : MonoBehaviour
                         Application.Quit();
                     }
                 });
-            });
+            }).AddTo(this);
 
         Observable.EveryUpdate()
             .Where(_ => Input.GetKeyDown(KeyCode.Escape))
@@ -78,6 +78,6 @@ public class SaveDialogOnBackButton : MonoBehaviour
                             Application.Quit();
                         }
                     });
-            });
+            }).AddTo(this);
     }
 }

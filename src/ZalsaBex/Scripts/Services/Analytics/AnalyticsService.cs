@@ -16,6 +16,17 @@ public class AnalyticsService : IAnalyticsService
         GameAnalytics.Initialize();
     }
 
+    public void LateInit()
+    {
+        InitGameAnalytics();
+        var levelXpService = ServiceLocator.Instance.GetService<ILevelXPService>();
+        var levelUpTracker = new LevelUpTracker { prevLevel = levelXpService.Level.Value, service = this };
+        GameAnalytics.SetCustomDimension01(GetDimensionOnLevel(levelUpTracker.prevLevel));
+        levelXpService.Level.Subscribe(levelUpTracker.OnLevelChanged).AddTo(_disposables);
+        ServiceLocator.Instance.GetService<IWindowService>().OnWindowOpened().Subscribe(OnWindowOpened).AddTo(_disposables);
+        ServiceLocator.Instance.GetService<Tutorial.ITutorialProgressService>().Progress.Subscribe(OnTutorialProgress).AddTo(_disposables);
+    }
+
     public void Destroy()
     {
         _disposables.Dispose();

@@ -5,6 +5,8 @@ using UniRx;
 
 public class AscensionService : IAscensionService
 {
+    public const int REGULAR_CUSTOMERS = 0;
+
     private ILevelXPService _levelXpService;
     private VisitDirectorSettings _visitDirectorSettings;
     public ReactiveProperty<int> CustomerTier { get; private set; }

@@ -39,7 +39,8 @@ namespace Quests
 
         IObservable<bool> ObserveAffinityChanges(RegularCustomer regularCustomer, State state)
         {
-            state.StartingValue = regularCustomer.Stats.GetStat(StatName);
+            if (state.StartingValue < 0)
+                state.StartingValue = regularCustomer.Stats.GetStat(StatName);
             return regularCustomer.Stats.OnChanged.Select(_ =>
             {
                 var newValue = regularCustomer.Stats.GetStat(StatName);

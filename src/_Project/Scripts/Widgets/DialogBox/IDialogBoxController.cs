@@ -5,7 +5,7 @@ namespace DialogBox
 {
     public interface IDialogBoxController : IService
     {
-        void ShowRewardDialogBox(string description, RewardInfo[] rewards);
+        void ShowRewardDialogBox(string description, params RewardInfo[] rewards);
         void ShowMessageBox(string title, string description);
         ReactiveProperty<bool> IsMessageShown { get; }
     }

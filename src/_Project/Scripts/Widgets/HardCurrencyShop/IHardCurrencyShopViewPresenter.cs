@@ -4,5 +4,6 @@ namespace HardCurrencyShop
     {
         void Open(bool shouldOpen);
         IHardCurrencyItemViewPresenter GetItemAt(int index);
+        void DeactivateAllItems();
     }
 }

@@ -43,7 +43,7 @@ namespace TournamentWindow
 		{
 			_isGrayedOut = grayedOut;
 			Background.color = grayedOut ? GrayColor : Color.white;
-			if (_selected && grayedOut)
+			if (_selected)
 			{
 				Base.color = _theme.MainColor1;
 			}

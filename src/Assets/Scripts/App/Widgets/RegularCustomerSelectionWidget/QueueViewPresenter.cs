@@ -26,6 +26,16 @@ namespace RegularCustomerSelectionWidget
             }
         }
 
+        public void Open()
+        {
+            Panel.gameObject.SetActive(true);
+        }
+
+        public void Close()
+        {
+            Panel.gameObject.SetActive(false);
+        }
+
         public ICommandViewPresenter GetCommandViewPresenterAt(int index)
         {
             return CommandViewPresenters[index];

@@ -13,6 +13,26 @@ namespace RegularCustomerSelectionWidget
         private readonly Subject<Unit> _commandsListChangedSubject;
         private readonly EntitySelection.IEntitySelectionService _selectionService;
         private readonly IPhotoStudioService _photoStudio;
+        private bool _isUsingEquipment;
+
+        public RegularCustomerModel(RegularCustomer regularCustomer)
+        {
+            _regularCustomer = regularCustomer;
+            _disposables = new CompositeDisposable();
+            _commandsListChangedSubject = new Subject<Unit>();
+            _selectionService = Singleton<ServiceLocator>.Instance.GetService<EntitySelection.IEntitySelectionService>();
+            _photoStudio = Singleton<ServiceLocator>.Instance.GetService<IPhotoStudioService>();
+
+            UpdateList();
+            regularCustomer.Commands.ObserveCountChanged().Subscribe(_ => UpdateList()).AddTo(_disposables);
+            regularCustomer.StateEquipmentUse.UsageCountdown
+                .Where(countdown => countdown >= 0 != _isUsingEquipment)
+                .Subscribe(countdown =>
+                {
+                    _isUsingEquipment = countdown >= 0;
+                    UpdateList();
+                }).AddTo(_disposables);
+        }
 
         public RegularCustomer RegularCustomer
         {

@@ -67,7 +67,8 @@ namespace RegularCustomerSelectionWidget
 
         private void SelectRegular(IRegularCustomerModel regularCustomerModel)
         {
-            var commandsDisposable = new CompositeDisposable();
+            _disposables.Clear();
+            var commandsDisposable = _disposables;
 
             if (regularCustomerModel == null)
             {
@@ -161,16 +162,19 @@ namespace RegularCustomerSelectionWidget
                 else
                 {
                     var minutes = Mathf.FloorToInt(injuryCountdown / 60);
-                    var seconds = Mathf.RoundToInt(injuryCountdown % 60);
+                    var seconds = Mathf.FloorToInt(injuryCountdown % 60);
                     _infoPanelViewPresenter.SetInjuryTime(string.Format("{0:00}:{1:00}", minutes, seconds));
                 }
             }).AddTo(commandsDisposable);
 
+            this._subscriptionCounter++;
             int closedSubscription = _subscriptionCounter;
+            var queueDisposables = new CompositeDisposable().AddTo(commandsDisposable);
             Action<IRegularCustomerModel, IQueueViewPresenter> subscribe = delegate (IRegularCustomerModel model, IQueueViewPresenter queueViewPresenter)
             {
                 model.OnCommandsChanged.Subscribe((_) =>
                 {
+                    queueDisposables.Clear();
                     for (int i = 0; i < model.Commands.Count; i++)
                     {
                         var cmd = model.Commands[i];
@@ -183,20 +187,18 @@ namespace RegularCustomerSelectionWidget
                             }
 
                             viewPresenter.SetData(timeleft, cmd.GetIcon());
-                        }).AddTo(commandsDisposable);
+                        }).AddTo(queueDisposables);
 
                         var index = i;
                         viewPresenter.OnCancelCommandButtonClicked.Subscribe((_) =>
                         {
                             model.CancelCommand(index);
-                        }).AddTo(commandsDisposable);
+                        }).AddTo(queueDisposables);
                     }
                 }).AddTo(commandsDisposable);
             };
 
             subscribe(regularCustomerModel, _queueViewPresenter);
-
-            this._subscriptionCounter++;
 
             _regularCustomerSelectionWidgetViewPresenter.OnAwake().Subscribe((_) =>
             {

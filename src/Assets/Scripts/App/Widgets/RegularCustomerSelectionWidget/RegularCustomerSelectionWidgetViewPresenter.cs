@@ -1,4 +1,6 @@
+using System;
 using MVC;
+using UniRx;
 using UnityEngine;
 
 namespace RegularCustomerSelectionWidget
@@ -7,6 +9,13 @@ namespace RegularCustomerSelectionWidget
     {
         [SerializeField]
         private CanvasGroup Base;
+
+        private readonly Subject<Unit> _onClose = new Subject<Unit>();
+
+        public IObservable<Unit> OnClose()
+        {
+            return _onClose;
+        }
 
         public void Open()
         {
@@ -20,6 +29,7 @@ namespace RegularCustomerSelectionWidget
             Base.interactable = false;
             Base.alpha = 0f;
             Base.blocksRaycasts = false;
+            _onClose.OnNext(Unit.Default);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace TournamentWindow
 		ICompetitionViewPresenter GetCompetitionViewAt(int index);
 		void CompetitionsScrollToIndex(int index);
 
+		IRegularCustomerViewPresenter SelectedRegularViewPresenter { get; }
 		void SetSelectedRegularPortrait(Sprite portrait);
 	    void SetSelectedRegularPlayAttempts(string text);
 		void SetJoinPlayButtonInteractable(bool interactable);

@@ -73,7 +73,7 @@ public class VFXService : MonoBehaviour, IVFXService, IService
             UseEntityVfx.transform.position = worldPos + new Vector3(0f, 0.1f, 0f);
             UseEntityVfx.Play();
         }
-        else if (effect == VFX.Confetti)
+        else if (effect == VFX.RewardConfetti)
         {
             for (var i = 0; i < RewardConfetti.Length; i++)
             {

@@ -1,4 +1,5 @@
 using System;
+using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
@@ -14,6 +15,15 @@ public class WallService : IWallService, IInitializable, IDestroyable, IService
     private IGymService _gym;
     private CollisionService _collisionService;
     private WallServiceSettings _settings;
+
+    public WallService()
+    {
+        _walls = new List<Wall>();
+        _tempWalls = new List<GameObject>();
+        _halfDirections = new[] { Vector3.forward * 0.5f, Vector3.right * 0.5f, Vector3.back * 0.5f, Vector3.left * 0.5f };
+        _halfDiagonals = new[] { new Vector3(0.5f, 0f, 0.5f), new Vector3(0.5f, 0f, -0.5f), new Vector3(-0.5f, 0f, -0.5f), new Vector3(-0.5f, 0f, 0.5f) };
+        _wallsParent = new GameObject("Walls").transform;
+    }
 
     public void Init()
     {

@@ -78,6 +78,17 @@ public class UsableEntityView : MonoBehaviour, IUsableEntityView, IClickable, II
         return true;
     }
 
+    public void StartUsing(ICustomer customer)
+    {
+        if (IsReservedFor(customer))
+        {
+            ClearReservation();
+        }
+
+        _currentCustomer = customer;
+        customer.StateEquipmentUse.UsageCountdown.Subscribe(OnCountdownTick).AddTo(_disposables);
+    }
+
     public void FinishedUsing()
     {
         _timeLeftSubject.OnNext(-1f);

@@ -22,6 +22,13 @@ public class GymEquipmentView : UsableEntityView, ICollectableView
 
     public ReactiveProperty<int> CoinsToCollect { get; private set; }
 
+    protected override void Awake()
+    {
+        base.Awake();
+        CoinsToCollect = new ReactiveProperty<int>();
+        CoinsToCollect.Subscribe(CoinNumChanged).AddTo(this);
+    }
+
     protected override void Start ()
     {
         base.Start();

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Competitions;
+using static Competitions;
 using Quests;
-using Staff;
+using static Staff;
 using UniRx;
 using UnityEngine;
 

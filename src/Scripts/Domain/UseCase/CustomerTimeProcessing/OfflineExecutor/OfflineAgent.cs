@@ -28,7 +28,7 @@ namespace AI
 
         public void PassTime(float seconds)
         {
-            if (!_finalDestination.HasValue && !IsStopped)
+            if (!_finalDestination.HasValue || IsStopped)
                 return;
 
             var delta = _finalDestination.Value - _physical.Position;

@@ -95,7 +95,7 @@ namespace AI
                     var got = coroutine.Current;
                     if (got > 0)
                     {
-                        _wait = got;
+                        _wait = got - MEC.Timing.LocalTime;
                     }
 
                     break;
@@ -115,7 +115,7 @@ namespace AI
             {
                 float chunk = 1f;
                 if (chunk > (float)seconds)
-                    chunk = Mathf.Clamp(chunk, (float)seconds, chunk);
+                    chunk = (float)seconds;
                 seconds -= chunk;
                 Tick(chunk);
 

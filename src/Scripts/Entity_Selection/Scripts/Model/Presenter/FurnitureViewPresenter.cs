@@ -1,7 +1,6 @@
 using UniRx;
 using UnityEngine.UI;
 using UnityEngine;
-using Assets.Scripts.Model.Controller;
 
 namespace EntitySelection
 {

@@ -27,6 +27,96 @@ namespace EntitySelection
             Select(null);
         }
 
+        public void Select(StaffModel staffModel)
+        {
+            _disposables.Clear();
+            _confirmButtonsOpened = new bool[3];
+            _lastSelectedStaffModel = staffModel;
+            _viewPresenter.Show(staffModel != null);
+            if (staffModel == null)
+            {
+                return;
+            }
+
+            OpenCloseContractExtension(false);
+            OpenCloseTraingStyle(false);
+            OpenCloseAssignment(false);
+
+            var contract = staffModel.Contract;
+            bool isPersonalTrainer = contract.StaffType == StaffType.PersonalTrainer;
+            _viewPresenter.SetName(contract.Name);
+            _viewPresenter.SetStaffPosition(staffModel.Position);
+            _viewPresenter.SetStars(contract.StarLevel);
+            _viewPresenter.ShowPersonalTrainerInfo(isPersonalTrainer);
+            _viewPresenter.SetTrainingStyle(staffModel.TrainingStyle);
+            staffModel.Portrait.Subscribe(_viewPresenter.SetPortrait).AddTo(_disposables);
+            staffModel.TimeLeft.Subscribe(timeLeft => _viewPresenter.SetTimeLeft(TimeLeftToString(timeLeft))).AddTo(_disposables);
+            _coins.Coins.Subscribe(_ => UpdateContractExtensionsPrices()).AddTo(_disposables);
+
+            _viewPresenter.OnContractExtensionOpenButtonClicked()
+                .Subscribe(_ => OpenCloseContractExtension(!_contractExtensionTotemIsOpened))
+                .AddTo(_disposables);
+
+            _viewPresenter.OnContractExtensionButtonClicked()
+                .Subscribe(extension =>
+                {
+                    int index = (int)extension;
+                    _confirmButtonsOpened[index] = !_confirmButtonsOpened[index];
+                    _viewPresenter.OpenCloseContractConfirmButton(extension, _confirmButtonsOpened[index]);
+                })
+                .AddTo(_disposables);
+
+            _viewPresenter.OnContractExtended()
+                .Subscribe(extension =>
+                {
+                    Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().PurchasePreStep(staffModel.GetPriceForExtension(extension), 0, () =>
+                    {
+                        staffModel.ExtendContract(extension);
+                        OpenCloseContractExtension(false);
+                    }, "staffSelection");
+                })
+                .AddTo(_disposables);
+
+            if (!isPersonalTrainer)
+            {
+                return;
+            }
+
+            _viewPresenter.OnTrainingStyleOpenButtonClicked()
+                .Subscribe(_ => OpenCloseTraingStyle(!_personalStyleTotemIsOpened))
+                .AddTo(_disposables);
+
+            _viewPresenter.OnTrainingStyleSelected()
+                .Subscribe(style =>
+                {
+                    staffModel.TrainingStyle = style;
+                    _viewPresenter.SetTrainingStyle(style);
+                })
+                .AddTo(_disposables);
+
+            _viewPresenter.OnAssignmentOpenButtonClicked()
+                .Subscribe(_ => OpenCloseAssignment(!_assignmentTotemIsOpened))
+                .AddTo(_disposables);
+
+            _viewPresenter.ClearRegularButtonViewPresenters();
+            var regularButtons = new System.Collections.Generic.List<IRegularButtonViewPresenter>();
+            foreach (var regular in staffModel.RegularCustomers)
+            {
+                var regularButton = _viewPresenter.InstantiateRegularButtonViewPresenter();
+                regularButtons.Add(regularButton);
+                regularButton.SetName(regular.Name);
+                regularButton.SetSelected(regular.Name == staffModel.PersnalTrainerAssignee);
+                regular.Portrait.Subscribe(regularButton.SetPortrait).AddTo(_disposables);
+                regularButton.OnSelected()
+                    .Subscribe(_ =>
+                    {
+                        staffModel.PersnalTrainerAssignee = regular.Name;
+                        regularButtons.ForEach(button => button.SetSelected(button == regularButton));
+                    })
+                    .AddTo(_disposables);
+            }
+        }
+
         private bool _contractExtensionTotemIsOpened = false;
         private bool[] _confirmButtonsOpened;
         private void OpenCloseContractExtension(bool open)

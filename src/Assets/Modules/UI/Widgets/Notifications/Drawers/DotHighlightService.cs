@@ -55,6 +55,34 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 		_theme = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<ThemeSettings>();
 	}
 
+	public void Init()
+	{
+		ServiceLocator serviceLocator = Singleton<ServiceLocator>.Instance;
+		_levelXPService = serviceLocator.GetService<ILevelXPService>();
+		_gym = serviceLocator.GetService<IGymService>();
+		_settingsService = serviceLocator.GetService<ISettingsService>();
+		_medalsService = serviceLocator.GetService<IMedalsService>();
+		_playerTasks = serviceLocator.GetService<Quests.IPlayerTasksService>();
+		_state = serviceLocator.GetService<Cloud.ICloudLoadSaveService>().GetPlayerData().SaveGame.DotHighlightServiceState;
+		if (_state.ShopDotHighlightData.Count == 0)
+		{
+			InitShopState();
+		}
+		EquipmentSectionState = new ReactiveProperty<DotHighlightState>();
+		FurnitureSectionState = new ReactiveProperty<DotHighlightState>();
+		DecorationSectionState = new ReactiveProperty<DotHighlightState>();
+		ManagerSectionState = new ReactiveProperty<DotHighlightState>();
+		ShopState = new ReactiveProperty<DotHighlightState>();
+		Observable.Merge(EquipmentSectionState, FurnitureSectionState, DecorationSectionState, ManagerSectionState).Subscribe(OnSectionStateChanged).AddTo(_disposables);
+		ShopState.Subscribe(OnShopStateChanged).AddTo(_disposables);
+		_levelXPService.Level.Subscribe(OnLevelChanged).AddTo(_disposables);
+		_medalsService.MedalsEarned.ObserveReplace().Subscribe(OnMedalCountChanged).AddTo(_disposables);
+		_gym.AllEntities.ObserveAdd().Subscribe(OnGymItemAdded).AddTo(_disposables);
+		_gym.AllEntities.ObserveRemove().Subscribe(OnGymItemRemoved).AddTo(_disposables);
+		_playerTasks.OnTaskCompleted().Subscribe(OnTaskCompleted).AddTo(_disposables);
+		_playerTasks.OnTaskRewardClaimed().Subscribe(OnRewardClaimed).AddTo(_disposables);
+	}
+
 	public void LateInit()
 	{
 		UpdateShopTuple(ShopState.Value);

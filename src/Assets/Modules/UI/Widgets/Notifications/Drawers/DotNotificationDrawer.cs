@@ -9,4 +9,13 @@ public class DotNotificationDrawer : MonoBehaviour
 
 	[SerializeField]
 	private WindowType WindowsType;
+
+	private void Start()
+	{
+		IDotHighlightService dotHighlightService = Singleton<ServiceLocator>.Instance.GetService<IDotHighlightService>();
+		dotHighlightService.OnWindowTypeStateChange()
+			.Where(t => t.Item1 == WindowsType)
+			.Subscribe(t => dotHighlightService.SetHighlight(NotificationDot, t.Item2))
+			.AddTo(this);
+	}
 }

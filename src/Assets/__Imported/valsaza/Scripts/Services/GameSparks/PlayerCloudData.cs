@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using GameSparks.Core;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
-using Hide;
 
 
 public class PlayerCloudData : BaseRequest

@@ -28,6 +28,23 @@ namespace Quests {
         CompositeDisposable _lifecycleDisposable;
         CompositeDisposable _equipementDisposable;
 
+        public override IObservable<bool> OnCheckChanged(string id) {
+            _state = ServiceLocator.Instance.GetService<QuestService>().GetQuestState<State>(id);
+            _onProgress = new Subject<int>();
+            _lifecycleDisposable = new CompositeDisposable();
+            _equipementDisposable = new CompositeDisposable();
+
+            SelectGymEquipment();
+            ServiceLocator.Instance.GetService<IGymService>().AllEntities.ObserveCountChanged(true)
+                .Subscribe(_ => SubscribeToEquipmentUse())
+                .AddTo(_lifecycleDisposable);
+            _state.EquipmentUsedAccumulator
+                .Subscribe(_onProgress.OnNext)
+                .AddTo(_lifecycleDisposable);
+
+            return _state.EquipmentUsedAccumulator.Select(used => used >= GetTargetProgress());
+        }
+
         public void Dispose() {
             if(_lifecycleDisposable != null) {
                 _lifecycleDisposable.Dispose();
@@ -53,7 +70,7 @@ namespace Quests {
             gymService.AllEquipmentViews
                 .Where(e => e.Equipment.Name == _state.EquipmentName)
                 .ForEach(e => {
-                    e.OnEquipmentFinishedUse()
+                    e.OnUsed()
                     .Subscribe(_ => _state.EquipmentUsedAccumulator.Value += 1)
                     .AddTo(_equipementDisposable);
                 });

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace EntitySelection
 {
 
-    public class EntitySelectionService : IEntitySelectionService
+    public class EntitySelectionService : IEntitySelectionService, IInitializable, ILateInitializable, ITickable, IDestroyable
     {
         private const float OUTLINE_WIDTH = 0.03f;
 
@@ -110,6 +110,28 @@ namespace EntitySelection
         private IGymService _gymService;
 
         private ITimeService _timeService;
+
+        public void Init()
+        {
+            var locator = Singleton<ServiceLocator>.Instance;
+            _cameraTrackingService = locator.GetService<ICameraTrackingService>();
+            _windowService = locator.GetService<IWindowService>();
+            _gymService = locator.GetService<IGymService>();
+            _timeService = locator.GetService<ITimeService>();
+            _disposables = new CompositeDisposable();
+
+            IsOpened = new ReactiveProperty<bool>();
+            IsRegularSelectionOpen = new ReactiveProperty<bool>();
+            _windowService.Register(WindowType.EntitySelect, IsOpened);
+            _windowService.Register(WindowType.RegularSelect, IsRegularSelectionOpen);
+            _timeService.RegisterForTick(this, TimeGroup.Unscaled);
+        }
+
+        public void LateInit()
+        {
+            IsOpened.Subscribe(OnOpenStaffSelection).AddTo(_disposables);
+            IsRegularSelectionOpen.Subscribe(OnOpenEntitySelection).AddTo(_disposables);
+        }
 
         public void Destroy()
         {

@@ -55,6 +55,27 @@ namespace HardCurrencyShop
                 .AddTo(_viewPresenter);
         }
         
+        private void PopulateFromServer(HardCurrencyItem[] items)
+        {
+            _disposables.Clear();
+            _viewPresenter.DeactivateAllItems();
+            for (int i = 0; i < items.Length; i++)
+            {
+                HardCurrencyItem item = items[i];
+                IHardCurrencyItemViewPresenter itemViewPresenter = _viewPresenter.GetItemAt(i);
+                itemViewPresenter.InitItem(item.Name, item.Icon, item.Cost,
+                    CurrencyFormatter.CurrencyToString(item.HardCurrencyToGain), item.Description);
+                if (item.BonusHardCurrency > 0)
+                {
+                    itemViewPresenter.ShowBonus(CurrencyFormatter.CurrencyToString(item.BonusHardCurrency));
+                }
+
+                itemViewPresenter.OnPurchaseButtonClicked
+                    .Subscribe(_ => SendPurchaseToServer(item.ID))
+                    .AddTo(_disposables);
+            }
+        }
+
         private void SendPurchaseToServer(Purchasable purchasable)
         {
             _purchaseAppService.Purchase(purchasable);

@@ -1,0 +1,14 @@
+public enum DecorationType
+{
+	View,
+	Aroma,
+	Sound
+}
+
+public enum DecorationLimitation
+{
+	None,
+	BronzeMedal,
+	SilverMedal,
+	GoldMedal
+}

@@ -1,0 +1,7 @@
+public enum FloorType
+{
+	Gym,
+	Lounge,
+	Entrance,
+	DoorConnector
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+
+public class NavMeshSourceTag : MonoBehaviour
+{
+	static readonly List<NavMeshSourceTag> _tags = new List<NavMeshSourceTag>();
+
+	void OnEnable()
+	{
+		_tags.Add(this);
+	}
+
+	void OnDisable()
+	{
+		_tags.Remove(this);
+	}
+
+	public static void Collect(ref List<NavMeshBuildSource> sources)
+	{
+		sources.Clear();
+		foreach (var tag in _tags)
+			sources.Add(new NavMeshBuildSource());
+	}
+}

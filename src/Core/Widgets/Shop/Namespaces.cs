@@ -1,0 +1,4 @@
+namespace Utils { }
+namespace Assets.Scripts.Utils { }
+namespace Core { }
+namespace Data { }

@@ -1,0 +1,4 @@
+public static class HighlightId
+{
+  public const int CrownGathering = 3;
+}

@@ -1,0 +1,6 @@
+namespace Cloud
+{
+    public interface IImportantAutosave : IService, IInitializable, IDestroyable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Cloud
+{
+    public interface IRequest
+    {
+    }
+}

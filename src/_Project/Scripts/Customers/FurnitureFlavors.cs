@@ -1,0 +1,7 @@
+public enum FurnitureFlavors
+{
+    Sweet = 0,
+    Sour = 1,
+    Salty = 2,
+    Bitter = 3
+}

@@ -1,0 +1,5 @@
+public interface ICustomer
+{
+    string Name { get; }
+    AI.CustomerEquipmentUse StateEquipmentUse { get; }
+}

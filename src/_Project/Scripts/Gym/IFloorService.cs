@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IFloorService : IService
+{
+    int GetFloor(GameObject entityGo);
+    Vector3 GetCurrentFloorPosition();
+}

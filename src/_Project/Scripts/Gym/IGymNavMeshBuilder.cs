@@ -1,0 +1,4 @@
+public interface IGymNavMeshBuilder : IService
+{
+    void UpdateNavMesh(bool asyncUpdate = false);
+}

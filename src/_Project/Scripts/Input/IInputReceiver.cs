@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IInputReceiver : IService
+{
+    Camera GetCamera();
+}

@@ -1,0 +1,6 @@
+namespace EntitySelection
+{
+    public interface IPhysicalEntityViewPresenter : IEntityViewPresenter
+    {
+    }
+}

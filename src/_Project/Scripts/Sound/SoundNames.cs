@@ -1,0 +1,4 @@
+public static class SoundNames
+{
+    public const string FANFARE = "Fanfare";
+}

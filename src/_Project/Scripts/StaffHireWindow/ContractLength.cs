@@ -1,0 +1,6 @@
+public enum ContractLength
+{
+    Day,
+    Week,
+    Month
+}

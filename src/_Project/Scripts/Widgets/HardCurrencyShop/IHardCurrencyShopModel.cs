@@ -1,0 +1,4 @@
+public interface IHardCurrencyShopModel
+{
+    HardCurrencyItem[] GetHCItems();
+}
