@@ -198,6 +198,7 @@ namespace HeadhunterWidget
 			UpdateContractCosts();
 			CalculateCostToOpen();
 			_viewPresenter.SetConfirmOpenText(_costToOpen);
+			_viewPresenter.SetConfirmButtonTextColor(_costToOpen <= _coinService.Coins.Value);
 		}
 
 		private void CloseHeadhunterWindow()

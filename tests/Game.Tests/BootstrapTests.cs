@@ -15,15 +15,18 @@ public class BootstrapTests : GameTest
     [Fact]
     public void GymSceneBootstrapperInitsThenLateInitsAndTicks()
     {
-        Engine.LoadScene("_Gym");
+        Open(Scenes.First);
+        while (Engine.ActiveScene != "_Gym") Engine.Step(0.1f);
         var probe = new Probe();
         Singleton<ServiceLocator>.Instance.RegisterService(probe);
         Service<ITimeService>().RegisterForTick(probe);
+        int opened = Time.frameCount;
 
         Engine.Run(1f, 0.1f);
 
-        Assert.Equal(1, probe.InitFrame);
-        Assert.Equal(2, probe.LateInitFrame);
+        Assert.NotNull(Service<ICoinsService>());
+        Assert.Equal(opened + 1, probe.InitFrame);
+        Assert.Equal(opened + 2, probe.LateInitFrame);
         Assert.InRange(probe.Ticked, 0.99f, 1.01f);
     }
 }

@@ -16,6 +16,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.Reload();
         Debug.Echo = false;
         Engine.Reset();
+        Singleton<ServiceLocator>.Instance.DestroyServices();
         Scenes.Register();
     }
 
@@ -23,6 +24,15 @@ public abstract class GameTest : IDisposable
     {
         Engine.LoadScene(scene);
         Engine.Step(Host.Frame);
+    }
+
+    // Starts as the player does: the Startup scene logs in and loads the save, then the gym opens.
+    protected static void StartGame()
+    {
+        Open(Scenes.First);
+        for (int i = 0; i < 300 && Engine.ActiveScene != "_Gym"; i++) Engine.Step(Host.Frame);
+        Assert.Equal("_Gym", Engine.ActiveScene);
+        Engine.Run(0.5f, Host.Frame);
     }
 
     protected static T Service<T>() => Singleton<ServiceLocator>.Instance.GetService<T>();

@@ -67,7 +67,9 @@ namespace UnityEngine
             {
                 List<GameObject> loaded = _loading;
                 _loading = null;
-                foreach (GameObject go in loaded) if (!go.destroyed && go.transform.parent == null) Adopt(go);
+                List<GameObject> tree = loaded.Where(go => !go.destroyed && go.transform.parent == null).SelectMany(go => go.SelfAndDescendants()).ToList();
+                foreach (GameObject go in tree) if (!go.adopted) { go.adopted = true; Objects.Add(go); }
+                Activate(tree);
             }
         }
 

@@ -135,8 +135,12 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsInterface || t.IsAbstract || t.IsGenericTypeDefinition || typeof(Delegate).IsAssignableFrom(t)) return false;
-            return t.IsSerializable && (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null);
+            return t.IsSerializable;
         }
+
+        // As Unity does, a serializable class without a parameterless constructor is made without calling a constructor.
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
         internal static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
@@ -164,7 +168,7 @@ namespace UnityEngine
                 return copy;
             }
             if (t.IsValueType) return value;
-            object instance = Activator.CreateInstance(t, true);
+            object instance = New(t);
             CopyFields(value, instance, map);
             return instance;
         }
@@ -182,7 +186,7 @@ namespace UnityEngine
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
                 else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType)
                 {
-                    object instance = Activator.CreateInstance(t, true);
+                    object instance = New(t);
                     FillDefaults(instance, depth + 1);
                     f.SetValue(target, instance);
                 }

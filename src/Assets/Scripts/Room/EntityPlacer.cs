@@ -107,8 +107,7 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
         {
             _rotation = Quaternion.identity;
             _collisionMatrix = entity.CollisionMatrix.Clone();
-            var position = Camera.main.GetPositionAtMiddleOfCamera() * CollisionMatrix.WORLD_TO_COLLISION;
-            position = new Vector3(Mathf.Round(position.x), 0f, Mathf.Round(position.z)) * CollisionMatrix.COLLISION_TO_WORLD;
+            var position = Camera.main.GetPositionAtMiddleOfCamera();
             if (_collisionMatrix.Centered)
             {
                 position -= new Vector3(CollisionMatrix.HALF_STEP, 0f, CollisionMatrix.HALF_STEP);

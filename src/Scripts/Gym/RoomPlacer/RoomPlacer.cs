@@ -142,6 +142,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
 
                 var draggable = colliderGO.AddComponent<Draggable>();
                 draggable.DragTransform = transform;
+                draggable.DragStep = CollisionMatrix.COLLISION_TO_WORLD;
                 draggable.OnDrag().Subscribe(_ => CheckPlace()).AddTo(draggable);
             }
         }

@@ -66,7 +66,7 @@ public class SettingsService : ISettingsService
 
     public IEnumerable<Entity> GetAllGameEntities()
     {
-        return GetAllPhysicalGameEntities().Cast<Entity>().Concat(GetRooms()).Concat(GetAllEvolvables());
+        return GetAllPhysicalGameEntities().Cast<Entity>();
     }
 
     public Dictionary<string, List<string>> GetNamesDB()

@@ -12,7 +12,8 @@ public static class CameraExtensions
 
     public static Vector3 GetPositionAtMiddleOfCamera(this Camera camera)
     {
-        return camera.GetPointOnPlaneFromScreenPoint(new Plane(Vector3.up, Vector3.zero), new Vector2(Screen.width / 2f, Screen.height / 2f));
+        Vector3 point = camera.GetPointOnPlaneFromScreenPoint(new Plane(Vector3.up, Vector3.zero), new Vector2(Screen.width / 2f, Screen.height / 2f));
+        return new Vector3(Mathf.Round(point.x), 0f, Mathf.Round(point.z));
     }
 
     public static Vector3 ClampWithinGymBounds(this Camera camera, Vector3 holderPos)

@@ -26,6 +26,8 @@ namespace RegularCustomerSelectionWidget
             }
         }
 
+        public int Count => CommandViewPresenters.Length;
+
         public void Open()
         {
             Panel.gameObject.SetActive(true);

@@ -175,7 +175,7 @@ namespace RegularCustomerSelectionWidget
                 model.OnCommandsChanged.Subscribe((_) =>
                 {
                     queueDisposables.Clear();
-                    for (int i = 0; i < model.Commands.Count; i++)
+                    for (int i = 0; i < model.Commands.Count && i < queueViewPresenter.Count; i++)
                     {
                         var cmd = model.Commands[i];
                         var viewPresenter = queueViewPresenter.GetCommandViewPresenterAt(i);
@@ -194,6 +194,11 @@ namespace RegularCustomerSelectionWidget
                         {
                             model.CancelCommand(index);
                         }).AddTo(queueDisposables);
+                    }
+
+                    for (int i = model.Commands.Count; i < queueViewPresenter.Count; i++)
+                    {
+                        queueViewPresenter.GetCommandViewPresenterAt(i).SetData(string.Empty);
                     }
                 }).AddTo(commandsDisposable);
             };
