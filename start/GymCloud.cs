@@ -24,8 +24,7 @@ public static partial class Scenes
         SceneBuilder.Set(gems.AddComponent(Type.GetType("CurrencyWidget.HardCurrencyInstaller, Game")), "ViewPresenter", counter);
         OpenButton(shopButton, WindowType.GemShop);
 
-        // The account window (opened from the settings window and its HUD button).
-        OpenButton(SceneBuilder.Add<Button>(hud, "AccountButton"), WindowType.AccountLogin);
+        // The account window (opened from the settings window).
         GameObject account = SceneBuilder.Child(hud, "AccountWindow");
         var accountView = account.AddComponent<AccountLoginWidgetViewPresenter>();
         SceneBuilder.Set(account.AddComponent<AccountLoginWidgetInstaller>(), "ViewPresenter", accountView);
@@ -33,7 +32,7 @@ public static partial class Scenes
         Transform info = Field<GameObject>(accountView, accountBase, "InfoPanel").transform;
         Field<Text>(accountView, info, "DisplayNameText");
         Field<GameObject>(accountView, info, "LoggedWithFacebookIcon");
-        Field<Text>(accountView, info, "Warning").text = "Playing as a guest: register to keep your progress";
+        Field<GameObject>(accountView, info, "Warning").AddComponent<Text>().text = "Playing as a guest: register to keep your progress";
         Field<Button>(accountView, info, "LoginOptionsButton");
         Transform login = Field<GameObject>(accountView, accountBase, "LoginPanel").transform;
         foreach (string field in new[] { "DisplayNameLogin", "UserNameRegister", "PasswordRegister", "RegisterButton", "UserNameLogin", "PasswordLogin", "LoginButton", "FacebookLoginButton" })

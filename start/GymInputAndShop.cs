@@ -13,7 +13,7 @@ public static partial class Scenes
         Set(shopButton.gameObject.AddComponent<OpenWindowButton>(), "Button", shopButton);
         Set(shopButton.GetComponent<OpenWindowButton>(), "windowType", WindowType.Shop);
         var drawer = shopButton.gameObject.AddComponent<DotNotificationDrawer>();
-        Set(drawer, "NotificationDot", Add<Image>(shopButton.transform, "Dot"));
+        Set(drawer, "NotificationDot", Dot(shopButton.transform));
         Set(drawer, "WindowsType", WindowType.Shop);
 
         var shop = Child(hud, "Shop", typeof(RectTransform), typeof(ShopInstaller), typeof(ShopViewPresenter));
@@ -28,7 +28,7 @@ public static partial class Scenes
 
         var tabs = Child(window.transform, "Tabs", typeof(RectTransform)).transform;
         var buttons = new Button[5];
-        var dots = new Image[5];
+        var dots = new Image[4];
         string[] names = { "Equipment", "Furniture", "Decoration", "Manager", "Rooms" };
         for (int i = 0; i < 5; i++)
         {
@@ -38,7 +38,7 @@ public static partial class Scenes
             Set(tab, "SectionBackground", tab.GetComponent<Image>());
             Set(tab, "SectionButton", buttons[i] = tab.GetComponent<Button>());
             FillBlanks(tab);
-            dots[i] = Add<Image>(tab.transform, "Dot");
+            if (i < 4) dots[i] = Dot(tab.transform);
             Set(shop.GetComponent<ShopInstaller>(), "Section" + names[i], tab);
         }
         Set(view, "SectionButtons", buttons);
@@ -58,13 +58,21 @@ public static partial class Scenes
         FillBlanks(view);
     }
 
+    // A dot on a button or card: the game shows or hides it (a red or grey dot); the mark makes it readable on `show`.
+    private static Image Dot(Transform parent)
+    {
+        var dot = Add<Image>(parent, "Dot");
+        Add<Text>(dot.transform, "Mark").text = "!";
+        return dot;
+    }
+
     // The card of one item: its name, icon, price, properties, buy button, lock and dot.
     private static GameObject ShopItemPrefab()
     {
         using (Engine.BuildAssets())
         {
             var card = Child(null, "ShopItem", typeof(RectTransform), typeof(ShopItemViewPresenter));
-            ((RectTransform)card.transform).sizeDelta = new Vector2(200f, 300f);
+            ((RectTransform)card.transform).sizeDelta = new Vector2(140f, 300f);
             var presenter = card.GetComponent<ShopItemViewPresenter>();
             var content = Child(card.transform, "Content", typeof(RectTransform)).transform;
             Set(presenter, "Content", content.gameObject);
@@ -75,7 +83,7 @@ public static partial class Scenes
             Set(presenter, "LockPanel", lockPanel);
             Set(presenter, "LockText", Add<Text>(lockPanel.transform, "Text"));
             Set(presenter, "PropertiesContainer", Child(content, "Properties", typeof(RectTransform)).transform);
-            Set(presenter, "HighlightDot", Add<Image>(content, "Dot"));
+            Set(presenter, "HighlightDot", Dot(content));
             var property = Child(null, "Property", typeof(RectTransform), typeof(ShopPropertyViewPresenter));
             Set(property.GetComponent<ShopPropertyViewPresenter>(), "PropertyText", Add<Text>(property.transform, "Text"));
             FillBlanks(property.GetComponent<ShopPropertyViewPresenter>());

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -23,6 +24,10 @@ public static class Host
                     return "";
                 case "tap":
                     return Tap(parts[1]);
+                case "drag":
+                    float[] p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    Drag(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
+                    return "";
                 case "type":
                     return Type(parts[1], parts.Length > 2 ? parts[2] : "");
                 case "show":
@@ -33,14 +38,39 @@ public static class Host
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
-            return "usage: wait N | tap PATH | type PATH TEXT | show | quit";
+            return "usage: wait N | tap PATH | drag X1 Y1 X2 Y2 | type PATH TEXT | show | quit";
         }
     }
 
-    public static GameObject Find(string path)
+    // A path from a root; NAME#N is the N-th active child of that name (as `show` prints them).
+    public static GameObject Find(string path) => Find(Engine.SceneRoots.Select(r => r.transform), path.Trim('/').Split('/'), 0)?.gameObject;
+
+    private static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
     {
-        GameObject go = GameObject.Find(path.Contains("/") ? path : "/" + path);
-        return go;
+        string[] p = parts[i].Split('#');
+        var named = level.Where(c => c.name == p[0] && c.gameObject.activeInHierarchy);
+        if (p.Length > 1) named = named.Skip(int.Parse(p[1]) - 1).Take(1);
+        foreach (Transform t in named)
+        {
+            Transform found = i == parts.Length - 1 ? t : Find(t.Cast<Transform>(), parts, i + 1);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    // A finger on the screen: down at one point, moved to another over a few frames, lifted (a frame without touches follows).
+    public static void Drag(Vector2 from, Vector2 to, int frames = 10)
+    {
+        Finger(from, TouchPhase.Began);
+        for (int i = 1; i <= frames; i++) Finger(from + (to - from) * i / frames, TouchPhase.Moved);
+        Finger(to, TouchPhase.Ended);
+        Engine.Step(Frame);
+    }
+
+    public static void Finger(Vector2 at, TouchPhase phase)
+    {
+        Input.SetTouches(new Touch { position = at, phase = phase });
+        Engine.Step(Frame);
     }
 
     public static string Tap(string path)
@@ -48,9 +78,18 @@ public static class Host
         GameObject go = Find(path);
         if (go == null) return "nothing at " + path;
         var button = go.GetComponent<Button>();
-        if (button == null) return "no button at " + path;
+        if (button == null && !(go.transform is RectTransform))
+        {
+            var collider = go.GetComponentInChildren<Collider>();
+            Vector2 at = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            Finger(at, TouchPhase.Began);
+            Finger(at, TouchPhase.Ended);
+            Engine.Step(Frame);
+            return "";
+        }
         EventSystem.PointerOverUI = true;
-        button.Press();
+        if (button != null) button.Press();
+        else if (!EventSystem.Click(go)) return "no button at " + path;
         Engine.Step(Frame);
         EventSystem.PointerOverUI = false;
         return "";
@@ -59,8 +98,15 @@ public static class Host
     public static string Type(string path, string text)
     {
         GameObject go = Find(path);
+        var slider = go != null ? go.GetComponent<Slider>() : null;
+        if (slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+        {
+            slider.value = value;
+            Engine.Step(Frame);
+            return "";
+        }
         var field = go != null ? go.GetComponent<InputField>() : null;
-        if (field == null) return "no input field at " + path;
+        if (field == null) return "no input field or slider at " + path;
         field.text = text;
         field.onEndEdit.Invoke(text);
         Engine.Step(Frame);
@@ -79,10 +125,17 @@ public static class Host
         var text = t.GetComponent<Text>();
         var input = t.GetComponent<InputField>();
         var button = t.GetComponent<Button>();
+        var slider = t.GetComponent<Slider>();
         if (input != null) sb.AppendLine(path + " [input] " + input.text);
+        if (slider != null) sb.AppendLine(path + " [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
         else if (text != null && !string.IsNullOrEmpty(text.text) && t.GetComponentInParent<InputField>() == null) sb.AppendLine(path + ": " + text.text);
         if (button != null) sb.AppendLine(path + (button.interactable ? " [button]" : " [button, disabled]"));
-        foreach (Transform child in t)
-            if (child.gameObject.activeSelf) Show(child, path + "/" + child.name, sb);
+        if (t.GetComponent<Collider>() != null && t.GetComponent<IClickable>() != null) sb.AppendLine(path + " [object]");
+        var shown = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();
+        for (int i = 0; i < shown.Count; i++)
+        {
+            int n = shown.Take(i).Count(c => c.name == shown[i].name);
+            Show(shown[i], path + "/" + shown[i].name + (n > 0 ? "#" + (n + 1) : ""), sb);
+        }
     }
 }

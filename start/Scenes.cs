@@ -45,10 +45,12 @@ public static partial class Scenes
         var camera = SceneBuilder.Add<Camera>(holder, "Main Camera");
         camera.tag = "MainCamera";
         camera.orthographic = true;
-        camera.orthographicSize = 8f;
+        camera.orthographicSize = 6f;
         camera.transform.localPosition = new Vector3(-10f, 14f, -10f);
         camera.transform.localRotation = Quaternion.Euler(45f, 45f, 0f);
-        SceneBuilder.Add<Camera>(camera.transform, "ZoomCamera").orthographic = true;
+        var zoom = SceneBuilder.Add<Camera>(camera.transform, "ZoomCamera");
+        zoom.orthographic = true;
+        zoom.orthographicSize = 6f;
         return camera;
     }
 }

@@ -14,7 +14,7 @@ namespace GameSparks.Core
     internal static partial class GameSparksServer
     {
         private static readonly List<Action> Due = new List<Action>();
-        private static readonly DateTime ClockStart = DateTime.UtcNow;
+        private static DateTime _clockStart = DateTime.UtcNow;
         private static double _elapsed;
         private static State _state;
         private static string _statePath;
@@ -25,12 +25,13 @@ namespace GameSparks.Core
         static GameSparksServer()
         {
             Engine.Updated += OnFrame;
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (_state != null && File.Exists(_statePath)) SaveState(); };
         }
 
         internal static string CurrentUserId => Store.CurrentUserId;
 
-        /// <summary>The server's clock: the wall clock when the server was first used, then advanced by the engine's frames.</summary>
-        private static DateTime Now => ClockStart.AddSeconds(_elapsed);
+        /// <summary>The server's clock: the wall clock when the server was first used (never behind the last time it answered at), then advanced by the engine's frames.</summary>
+        private static DateTime Now => _clockStart.AddSeconds(_elapsed);
 
         private static long NowMs => new DateTimeOffset(Now).ToUnixTimeMilliseconds();
 
@@ -245,12 +246,17 @@ namespace GameSparks.Core
                 {
                     _statePath = path;
                     _state = File.Exists(path) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(path)) : new State();
+                    if (_state.Time > NowMs) _clockStart = _clockStart.AddMilliseconds(_state.Time - NowMs);
                 }
                 return _state;
             }
         }
 
-        private static void SaveState() => File.WriteAllText(_statePath ?? Path.Combine(Application.persistentDataPath, "gamesparks.json"), JsonConvert.SerializeObject(Store, Formatting.Indented));
+        private static void SaveState()
+        {
+            Store.Time = NowMs;
+            File.WriteAllText(_statePath ?? Path.Combine(Application.persistentDataPath, "gamesparks.json"), JsonConvert.SerializeObject(Store, Formatting.Indented));
+        }
 
         private static ServerData Data
         {
@@ -270,6 +276,7 @@ namespace GameSparks.Core
         {
             public string CurrentUserId;
             public long NextId = 1;
+            public long Time;
             public List<Account> Accounts = new List<Account>();
             public List<Upload> Uploads = new List<Upload>();
             public List<Entry> Entries = new List<Entry>();

@@ -19,7 +19,7 @@ public class BootstrapTests : GameTest
         while (Engine.ActiveScene != "_Gym") Engine.Step(0.1f);
         var probe = new Probe();
         Singleton<ServiceLocator>.Instance.RegisterService(probe);
-        Service<ITimeService>().RegisterForTick(probe);
+        Service<ITimeService>().RegisterForTick(probe, TimeGroup.Unscaled);
         int opened = Time.frameCount;
 
         Engine.Run(1f, 0.1f);

@@ -112,7 +112,8 @@ public class Startup : MonoBehaviour
             }
 
             _playerCloudData.SaveGame.ServerTime = serverTimeRequest.ServerTime;
-            new VersionUpgradeService().Upgrade().Take(1).Subscribe(__ => SceneManager.LoadScene("_Gym")).AddTo(this);
+            _cloudSaveService.GetRequest<GetCompetitionsRequest>().Execute(_playerCloudData.SaveGame.Level.Value).Take(1)
+                .SelectMany(__ => new VersionUpgradeService().Upgrade()).Take(1).Subscribe(__ => SceneManager.LoadScene("_Gym")).AddTo(this);
         }).AddTo(this);
     }
 }

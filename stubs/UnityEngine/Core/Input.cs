@@ -39,7 +39,12 @@ namespace UnityEngine
         public static float GetAxis(string axis) => axis == "Mouse ScrollWheel" ? _scroll : 0f;
 
         // The host's side: what the device reports during the next frame.
-        public static void SetTouches(params Touch[] value) => touches = value;
+        // As Unity simulates the mouse with touches, the first finger also moves the mouse pointer.
+        public static void SetTouches(params Touch[] value)
+        {
+            touches = value;
+            if (value.Length > 0) mousePosition = value[0].position;
+        }
         public static void PressKey(KeyCode key) => KeysDown.Add(key);
         public static void Scroll(float amount) => _scroll = amount;
 

@@ -32,6 +32,7 @@ namespace RegularCustomerSelectionButton
                     var regularSlotViewPresenter = viewPresenter.GetOrInstantiateRegularSlotViewPresenterAt(i);
                     regularSlotViewPresenter.SetActive(true);
                     var regularModel = model.Regulars[i];
+                    regularSlotViewPresenter.SetName(regularModel.Name);
                     regularModel.Portrait.Subscribe(portrait => regularSlotViewPresenter.SetPortrait(portrait)).AddTo(compositeDisposable);
                     regularModel.Injured.Subscribe(injured => regularSlotViewPresenter.SetInjured(injured)).AddTo(compositeDisposable);
                     regularSlotViewPresenter.OnRegularSlotClicked.Subscribe(__ => model.RegularSelected(regularModel)).AddTo(compositeDisposable);

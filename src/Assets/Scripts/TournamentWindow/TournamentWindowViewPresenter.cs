@@ -132,7 +132,7 @@ namespace TournamentWindow
 
         public void SetSelectedRegularButtonText(string text)
         {
-            SelectedCustomerButton.GetComponentInChildren<Text>().text = text;
+            SelectedCustomerButton.GetComponentInChildren<Text>(true).text = text;
         }
 
         public IObservable<Unit> OnJoinPlayButtonClicked()

@@ -121,6 +121,9 @@ public class SettingsService : ISettingsService
             ImportField(instance, "AnimationTrigger", new StringImporter(), row, "animation");
             ImportField(instance, "FloorType", new EnumImporter(), row, "floor type");
         }
+        var purchasable = (entity as IPurchasable)?.GetPurchasable();
+        if (purchasable != null)
+            purchasable.Image = Resources.Load<Sprite>("Icons/" + entity.Name);
         return instance;
     }
 

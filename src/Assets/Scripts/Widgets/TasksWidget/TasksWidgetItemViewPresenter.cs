@@ -32,6 +32,7 @@ namespace TasksWidget
 
         private IUnityService _unityService;
         private ThemeSettings _theme;
+        private bool _done;
 
         IUnityService UnityService
         {
@@ -59,8 +60,8 @@ namespace TasksWidget
 
         void Awake()
         {
-            ClaimText.SetActive(true);
-            ClaimedCheckmark.SetActive(false);
+            ClaimText.SetActive(!_done);
+            ClaimedCheckmark.SetActive(_done);
         }
 
         public void SetDescription(string text)
@@ -94,6 +95,7 @@ namespace TasksWidget
 
         public void SetToDone()
         {
+            _done = true;
             ClaimText.SetActive(false);
             ClaimedCheckmark.SetActive(true);
             Background.color = Theme.InactiveColorBrighter;

@@ -1,0 +1,235 @@
+using System.Linq;
+using Minigames;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StaffAndCompetitionTests : GameTest
+{
+    private const string Item = "HUD/Headhunter/Window/Scroller/Items/StaffItem(Clone)", Totem = "HUD/StaffSelection/Totem/", Window = "HUD/Tournament/Window/";
+    private static long Coins => Service<ICoinsService>().Coins.Value;
+    private static IStaffService Staff => Service<IStaffService>();
+    private static string Text(string path) => Host.Find(path)?.GetComponent<Text>().text;
+    private static long Fee => long.Parse(new string(Text("HUD/Headhunter/OpenDialog/Cost").Where(char.IsDigit).ToArray()));
+
+    private static void Play(long coins)
+    {
+        StartGame();
+        Host.Tap("HUD/Focus/Base/Next");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Service<Tutorial.IFocusService>().Unfocus();
+        Service<ICoinsService>().Add(CoinsVerb.Reward, coins, false);
+    }
+
+    private static void Hire(string item, string length)
+    {
+        if (Host.Find(Item) == null) Host.Tap("HUD/HeadhunterButton");
+        Host.Tap("HUD/Headhunter/OpenDialog/OK");
+        Host.Tap(item + "/Hire");
+        Host.Tap(item + "/Options/" + length);
+    }
+
+    // A regular hired from the regulars' shop joins the strength competition from the tournament window.
+    private static Competition Join()
+    {
+        Host.Tap("HUD/Regulars/Drawer/Hire");
+        Host.Tap("HUD/RegularShop/Window/Items/Content/Regular(Clone)/HireRetire");
+        Engine.Run(2f);
+        Host.Tap("HUD/TournamentButton");
+        Host.Tap(Window + "Regulars/Regular(Clone)");
+        Host.Tap(Window + "Competitions/Competition(Clone)");
+        Host.Tap(Window + "JoinPlay");
+        return Service<ICompetitionsService>().GetCompetition(Service<IVisitDirectorService>().RegularCustomers[0].Name);
+    }
+
+    [Fact]
+    public void HeadhunterOpensForItsFeeAndHiresACandidateForAContract()
+    {
+        Play(100000);
+        long coins = Coins;
+        Host.Tap("HUD/HeadhunterButton");
+        long fee = Fee;
+        Host.Tap("HUD/Headhunter/OpenDialog/OK");
+
+        Assert.Equal(coins - fee, Coins);
+        Assert.Equal("PersonalTrainer", Text(Item + "#5/Job"));
+        string name = Text(Item + "/Name");
+        coins = Coins;
+        Hire(Item, "Week");
+
+        StaffContract contract = Staff.StaffContracts.Single();
+        Assert.Equal((name, StaffType.Receptionist, ContractLength.Week), (contract.Name, contract.StaffType, contract.ContractLength));
+        Assert.Equal(coins - contract.Cost, Coins);
+        Assert.Equal("DISMISS", Text(Item + "/Hire/Text"));
+        Assert.NotNull(Staff.GetStaffView<Receptionist>());
+    }
+
+    [Fact]
+    public void TooFewCoinsKeepTheHeadhunterShutAndAnAwardedContractHiresForFree()
+    {
+        Play(0);
+        Host.Tap("HUD/HeadhunterButton");
+        Host.Tap("HUD/Headhunter/OpenDialog/OK");
+        Assert.Null(Host.Find("HUD/Headhunter/Window"));
+
+        Service<ICoinsService>().Add(CoinsVerb.Reward, Fee, false);
+        Staff.AwardContractReward(ContractLength.Month);
+        Hire(Item + "#2", "Month");
+
+        Assert.Equal(0, Coins);
+        Assert.Equal(ContractLength.Month, Staff.GetContractFor(StaffType.Barista).ContractLength);
+        Assert.Empty(Staff.AwardedContracts);
+    }
+
+    [Fact]
+    public void SelectedTrainerExtendsTheContractTrainsHarshAndFollowsTheAssignedRegular()
+    {
+        Play(100000);
+        Hire(Item + "#5", "Day");
+        Host.Tap("HUD/Regulars/Drawer/Hire");
+        Host.Tap("HUD/RegularShop/Window/Items/Content/Regular(Clone)/HireRetire");
+        Engine.Run(2f);
+        Host.Tap("PersonalTrainer(Clone)");
+        StaffContract contract = Staff.GetContractFor(StaffType.PersonalTrainer);
+        (double left, long coins) = (contract.TimeLeft.Value, Coins);
+
+        foreach (string button in new[] { "Extend", "Extensions/Week", "Extensions/WeekConfirm", "TrainingStyle", "TrainingStyles/Harsh", "Assign", "Assignment/Regulars/Regular(Clone)" })
+            Assert.Equal("", Host.Tap(Totem + button));
+
+        Assert.Equal(coins - contract.ExtensionCosts[ContractLength.Week], Coins);
+        Assert.InRange(contract.TimeLeft.Value - left, 7 * 86400 - 1, 7 * 86400);
+        Assert.Equal(TrainingStyle.Harsh, Staff.PersonalTrainerTrainingStyle);
+        Assert.Null(Host.Find(Totem + "TrainingStyles/Normal/Check"));
+        Assert.Equal(Service<IVisitDirectorService>().RegularCustomers[0].Name, Staff.GetAssigneeForTrainer().Name);
+        Assert.NotNull(Host.Find(Totem + "Assignment/Regulars/Regular(Clone)/Check"));
+    }
+
+    [Fact]
+    public void DismissedOrExpiredStaffLeaveTheGym()
+    {
+        Play(100000);
+        Hire(Item, "Day");
+        Hire(Item + "#2", "Day");
+        Host.Tap(Item + "/Hire");
+        Host.Tap("HUD/ConfirmationDialog/Window/Yes");
+        Staff.GetContractFor(StaffType.Barista).TimeLeft.Value = 1;
+        Engine.Run(2f);
+
+        Assert.Empty(Staff.StaffContracts);
+        Assert.Empty(Staff.StaffMemberViews);
+        Engine.Run(60f);
+        Assert.Empty(Staff.DismissedStaffMemberViews);
+        Assert.Null(Host.Find("Receptionist(Clone)") ?? Host.Find("Barista(Clone)"));
+    }
+
+    [Fact]
+    public void TournamentListsTheOpenCompetitionsAndARegularJoinsAndPlaysStrength()
+    {
+        Play(100000);
+        Host.Tap("HUD/TournamentButton");
+        Assert.Equal(new[] { "BenchPress", "Treadmill" }, new[] { "", "#2" }.Select(n => Text(Window + "Competitions/Competition(Clone)" + n + "/EquipmentName")));
+        Host.Tap(Window + "Close");
+        Competition competition = Join();
+        Assert.Equal("PLAY", Text(Window + "JoinPlay/Text"));
+
+        Host.Tap(Window + "JoinPlay");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Host.Tap("MinigameStrength");
+        Transform pointer = Host.Find("MinigameStrength/Pointer").transform;
+        for (int attempt = 0; attempt < 3; attempt++)
+        {
+            float last, y = pointer.position.y;
+            do { last = y; Engine.Step(Host.Frame); y = pointer.position.y; } while (y <= last || y + (y - last) < 365f);
+            Host.Tap("MinigameStrength");
+        }
+        Engine.Run(8f);
+
+        Assert.EndsWith("scored 30 points. Final result: " + competition.Result, Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
+        var server = Service<Cloud.ICloudLoadSaveService>().GetRequest<GetCompetitionsRequest>();
+        server.Execute(1);
+        Engine.Step(Host.Frame);
+        Assert.Equal(competition.Result, server.Data.Single(c => c.ID == competition.ID).Result);
+        Host.Tap("HUD/TournamentButton");
+        Assert.False(Host.Find(Window + "JoinPlay").GetComponent<Button>().interactable);
+    }
+
+    [Fact]
+    public void PlayAttemptsCostCoinsThenGemsAndAtMostThreeAreSold()
+    {
+        Play(100000);
+        Service<IGemsService>().Add(100);
+        Competition competition = Join();
+        var settings = Service<ISettingsService>().Load<CompetitionsSettings>();
+        int first = Service<ILevelXPService>().ExperienceNeeded / settings.FirstPlayAttemptDivider + settings.FirstPlayAttemptAddition;
+        long coins = Coins;
+
+        foreach (var (price, icon) in new[] { (first, "Coins"), (settings.SecondPlayAttemptGemsCost, "Gems"), (settings.ThirdPlayAttemptGemsCost, "Gems") })
+        {
+            Assert.Equal(price.ToString(), Text(Window + "BuyAttempt/Price"));
+            Assert.NotNull(Host.Find(Window + "BuyAttempt/" + icon));
+            Host.Tap(Window + "BuyAttempt");
+            Host.Tap("HUD/ConfirmationDialog/Window/Yes");
+        }
+
+        Assert.Equal((coins - first, 100 - settings.SecondPlayAttemptGemsCost - settings.ThirdPlayAttemptGemsCost), (Coins, Service<IGemsService>().Gems.Value));
+        Assert.Equal((4, "4"), (competition.PlayAttempts, Text(Window + "PlayAttempts")));
+        Assert.Null(Host.Find(Window + "BuyAttempt"));
+    }
+
+    [Fact]
+    public void AnEndedCompetitionShowsThePlacementsAndItsMedalCanBeDisplayed()
+    {
+        Play(100000);
+        Competition competition = Join();
+        Service<ICompetitionsService>().CalculateResultAndAddHistoryLog(competition, 5000);
+        competition.CompetitionEnd.Value = 0.5;
+        Engine.Run(3f);
+
+        const string row = "HUD/CompetitionResults/Window/Placements/Placement(Clone)";
+        Assert.Equal(("1.", competition.RegularCustomerName), (Text(row + "/Placement"), Text(row + "/RegularName")));
+        Assert.NotNull(Host.Find(row + "/GoldMedal"));
+        Assert.Equal("IronMike", Text(row + "#2/DisplayName"));
+        Assert.NotNull(Host.Find(row + "#4"));
+        var medals = Service<IMedalsService>();
+        Assert.Equal(1, medals.MedalsEarned[Medal.Gold]);
+
+        Decoration trophy = Service<ISettingsService>().GetDecorations().Single(d => d.Limitation == DecorationLimitation.GoldMedal);
+        trophy.OnEntityPlaced();
+        Assert.False(medals.CanReserverForDisplay(Medal.Gold));
+        trophy.OnEntityRemoved();
+        Assert.True(medals.CanReserverForDisplay(Medal.Gold));
+    }
+
+    [Fact]
+    public void BeautyScoresTheRowsADroppedJewelCompletesAndEndsAfterItsDrags()
+    {
+        Play(100000);
+        string name = Join().RegularCustomerName;
+        var server = Service<Cloud.ICloudLoadSaveService>().GetRequest<GetCompetitionsRequest>();
+        server.Execute(5);
+        Engine.Step(Host.Frame);
+        GymEquipment yogaMat = Service<ISettingsService>().GetGymEquipment().Single(e => e.Name == "YogaMat");
+        Service<IMinigamesService>().StartMinigame(name, new Competition { ID = server.Data.Single(c => c.GymEquipmentName == "YogaMat").ID, Equipment = yogaMat, RegularCustomerName = name });
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Transform game = Host.Find("MinigameBeauty").transform, grid = game.Find("Grid");
+        ReplaceableJewel At(int x, int y) => grid.GetChild(x * 5 + y).GetComponent<ReplaceableJewel>();
+        for (int i = 0; i < 25; i++) At(i / 5, i % 5).SetColor((JewelColor)((i / 5 + i % 5) % 2), Color.white);
+        foreach (int x in new[] { 0, 1, 3 }) At(x, 0).SetColor(JewelColor.Type3, Color.white);
+        void Drop(int jewel, JewelColor color, int x, int y)
+        {
+            var draggable = game.Find("Jewel" + jewel).GetComponent<DraggableJewel>();
+            draggable.JewelColor = color;
+            Camera camera = game.GetComponentInChildren<Camera>();
+            Host.Drag(camera.WorldToScreenPoint(draggable.transform.position), camera.WorldToScreenPoint(At(x, y).transform.position));
+        }
+
+        Drop(1, JewelColor.Type3, 2, 0); // completes a row of four
+        Drop(2, JewelColor.Type1, 4, 4); // on its own colour: refused
+        Assert.Equal("2 TRIES LEFT", Text("MinigameBeauty/Tries"));
+        Drop(2, JewelColor.Type1, 4, 3); // completes a column of three
+        Drop(3, JewelColor.Type4, 0, 4);
+        Engine.Run(6f);
+
+        Assert.StartsWith(name + " scored 7 points", Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
+    }
+}
