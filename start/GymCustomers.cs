@@ -151,6 +151,7 @@ public static partial class Scenes
             Set(stats, stat + "Bar", UiPart<Image>(stats.transform, stat + "Bar"));
         }
         var injury = Child(stats.transform, "Injury", typeof(RectTransform));
+        injury.SetActive(false);
         Set(stats, "InjuryPanel", injury);
         Set(stats, "InjuryIcon", UiPart<Image>(injury.transform, "Icon"));
         Set(stats, "InjuryLabel", UiPart<Text>(injury.transform, "Label"));
@@ -167,7 +168,9 @@ public static partial class Scenes
             Set(command, "Name", UiPart<Text>(command.transform, "Time"));
             Set(command, "EmptyIcon", UiPart<Image>(command.transform, "Empty"));
             Set(command, "Image", UiPart<Image>(command.transform, "Icon"));
-            Set(command, "CancelCommandButton", LabelledButton(command.transform, "Cancel", "X"));
+            var cancel = LabelledButton(command.transform, "Cancel", "X");
+            cancel.gameObject.SetActive(false);
+            Set(command, "CancelCommandButton", cancel);
         }
     }
 }

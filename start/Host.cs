@@ -122,6 +122,8 @@ public static class Host
 
     private static void Show(Transform t, string path, StringBuilder sb)
     {
+        var group = t.GetComponent<CanvasGroup>();
+        if (group != null && group.alpha == 0f) return;
         var text = t.GetComponent<Text>();
         var input = t.GetComponent<InputField>();
         var button = t.GetComponent<Button>();

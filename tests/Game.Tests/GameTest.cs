@@ -42,5 +42,6 @@ public abstract class GameTest : IDisposable
         var errors = Engine.Exceptions.ToArray();
         Engine.Reset();
         if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
+        Assert.Empty(errors);
     }
 }

@@ -56,6 +56,8 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             _pendingScene = null;
+            // MEC's coroutines run on its controller object, which goes with the scene.
+            MEC.Timing.Reset();
             foreach (GameObject root in Roots) DestroyNow(root);
             Objects.Clear();
             ActiveScene = name;
