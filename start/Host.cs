@@ -23,7 +23,7 @@ public static class Host
                     Engine.Run(float.Parse(parts[1], CultureInfo.InvariantCulture), Frame);
                     return "";
                 case "tap":
-                    return Tap(parts[1]);
+                    return Tap(parts[1], parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "drag":
                     float[] p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                     Drag(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
@@ -38,7 +38,7 @@ public static class Host
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
-            return "usage: wait N | tap PATH | drag X1 Y1 X2 Y2 | type PATH TEXT | show | quit";
+            return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | type PATH TEXT | show | quit";
         }
     }
 
@@ -73,7 +73,7 @@ public static class Host
         Engine.Step(Frame);
     }
 
-    public static string Tap(string path)
+    public static string Tap(string path, float holdSeconds = 0f)
     {
         GameObject go = Find(path);
         if (go == null) return "nothing at " + path;
@@ -83,6 +83,7 @@ public static class Host
             var collider = go.GetComponentInChildren<Collider>();
             Vector2 at = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
             Finger(at, TouchPhase.Began);
+            for (float held = 0f; held < holdSeconds; held += Frame) Finger(at, TouchPhase.Moved);
             Finger(at, TouchPhase.Ended);
             Engine.Step(Frame);
             return "";
@@ -132,7 +133,11 @@ public static class Host
         if (slider != null) sb.AppendLine(path + " [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
         else if (text != null && !string.IsNullOrEmpty(text.text) && t.GetComponentInParent<InputField>() == null) sb.AppendLine(path + ": " + text.text);
         if (button != null) sb.AppendLine(path + (button.interactable ? " [button]" : " [button, disabled]"));
-        if (t.GetComponent<Collider>() != null && t.GetComponent<IClickable>() != null) sb.AppendLine(path + " [object]");
+        if (t.GetComponent<Collider>() != null && t.GetComponent<IClickable>() != null)
+        {
+            Vector3 at = Camera.main.WorldToScreenPoint(t.GetComponent<Collider>().bounds.center);
+            sb.AppendLine(path + $" [object] at {Mathf.RoundToInt(at.x)} {Mathf.RoundToInt(at.y)}");
+        }
         var shown = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();
         for (int i = 0; i < shown.Count; i++)
         {
