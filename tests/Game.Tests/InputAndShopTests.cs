@@ -96,8 +96,12 @@ public class InputAndShopTests : GameTest
         TwoFingers(0f, 400f, 50f);
         Assert.Equal(6f, Camera.main.orthographicSize, 2);
 
+        Wall[] walls = Engine.SceneRoots.First(r => r.name == "Walls").GetComponentsInChildren<Wall>();
+        bool[] pillars = walls.Select(w => w.IsPillarVisible).ToArray();
         TwoFingers(60f, 200f, 200f);
         Assert.Equal(90f, Holder.eulerAngles.y, 1);
+        Assert.All(walls, w => Assert.Equal(Vector3.Dot(w.ForwardVec, Camera.main.transform.forward) < -0.1f, w.IsPillarVisible));
+        Assert.NotEqual(pillars, walls.Select(w => w.IsPillarVisible));
         TwoFingers(15f, 200f, 200f);
         Assert.Equal(90f, Holder.eulerAngles.y, 1);
     }

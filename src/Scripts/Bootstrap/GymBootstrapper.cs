@@ -42,12 +42,14 @@ public class GymBootstrapper : Bootstrapper
         serviceLocator.RegisterService(new Competitions());
         serviceLocator.RegisterService(new Minigames.MinigamesService());
         serviceLocator.RegisterService(new EntitySelection.EntitySelectionService());
+        var rotateInputModule = new RotateInputModule();
+        serviceLocator.RegisterService(rotateInputModule);
         serviceLocator.RegisterService(new InputReceiver(new InputReceiverSettings
         {
             StationaryNonObjects = new List<IHoldPointerStationary> { new InputCleanUpModule() },
             DraggableNonObjects = new List<IDraggable> { new CameraDragInputModule(true) },
             ClickableNonObjects = new List<IClickable> { new RegularGoToInputModule() },
-            PinchableNonObjects = new List<IPinchable> { new ZoomInputModule(), new RotateInputModule() }
+            PinchableNonObjects = new List<IPinchable> { new ZoomInputModule(), rotateInputModule }
         }));
         serviceLocator.RegisterService(new InAppPurchaseService());
         serviceLocator.RegisterService(new OfflineService());

@@ -31,6 +31,7 @@ public class WallService : IWallService, IInitializable, IDestroyable, IService
         _gym = locator.GetService<IGymService>();
         _collisionService = locator.GetService<CollisionService>();
         _settings = locator.GetService<ISettingsService>().Load<WallServiceSettings>();
+        locator.GetService<RotateInputModule>().OnRotated().Subscribe(OnCameraChanged);
 
         CreateWalls();
     }
