@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         PlayerPrefs.Reload();
         Debug.Echo = false;
+        UnityEngine.Random.InitState(1);
         Engine.Reset();
         Singleton<ServiceLocator>.Instance.DestroyServices();
         Scenes.Register();

@@ -299,7 +299,7 @@ namespace AI
             while (equipmentUse.Target == null)
             {
                 yield return runner.WaitFor(runner.Run(FindFreeFurniture(runner)));
-                if (satisfaction != null && satisfaction.Satisfaction < 0)
+                if (satisfaction != null && satisfaction.Satisfaction <= 0)
                     yield break;
                 yield return runner.WaitFor(runner.Run(Behaviours.GoTo(runner, equipmentUse.Target.transform.position, 2f)));
                 if (equipmentUse.Target != null && !equipmentUse.Target.IsAvailable)
