@@ -201,4 +201,19 @@ public class EconomyTests : GameTest
         Assert.True(open.GetBool("Open"));
         Assert.InRange(Object.FindObjectsOfType<Customer>().Min(c => (c.transform.position - door.transform.position).magnitude), 0f, 2f);
     }
+
+    [Fact]
+    public void EveryPaymentIsReportedAsASinkOfWhatWasSpent()
+    {
+        StartGame();
+        Service<ICoinsService>().Coins.Value = 30;
+        Service<IGemsService>().Gems.Value = 5;
+        var purchases = Service<IPurchaseService>();
+
+        purchases.Purchase(20, 0, () => { }, "equipment", "Treadmill");
+        purchases.Purchase(0, 3, () => { }, "regular", "Vip");
+
+        Assert.Contains(Debug.Lines, l => l.Contains("resource Sink SC 20 equipment Treadmill"));
+        Assert.Contains(Debug.Lines, l => l.Contains("resource Sink HC 3 regular Vip"));
+    }
 }

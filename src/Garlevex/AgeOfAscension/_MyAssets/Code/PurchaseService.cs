@@ -78,12 +78,14 @@ public class PurchaseService : IPurchaseService, IService, IInitializable
 
                     _gemsService.Spend(gemsCost);
                     actionUponPurchase();
+                    TrackSinks(itemType, itemGUID, 0, gemsCost);
                 };
             }
             else
             {
                 _gemsService.Spend(gemsCost);
                 actionUponPurchase();
+                TrackSinks(itemType, itemGUID, 0, gemsCost);
             }
         }
         else
@@ -93,7 +95,10 @@ public class PurchaseService : IPurchaseService, IService, IInitializable
                 Action callback = () =>
                  {
                      if (_gemsPopupService.TryToPay(out coinsSpent, out gemsSpent))
+                     {
                          actionUponPurchase();
+                         TrackSinks(itemType, itemGUID, coinsSpent, gemsSpent);
+                     }
                  };
 
                 if (fromWindow != "-")
@@ -109,9 +114,13 @@ public class PurchaseService : IPurchaseService, IService, IInitializable
             {
                 _coinsService.Spend(coinsCost);
                 actionUponPurchase();
+                TrackSinks(itemType, itemGUID, coinsCost, 0);
             }
         }
+    }
 
+    private void TrackSinks(string itemType, string itemGUID, int coinsSpent, int gemsSpent)
+    {
         if (coinsSpent > 0)
         {
             _analytics.TrackCoinsSink(itemType, itemGUID, coinsSpent);
