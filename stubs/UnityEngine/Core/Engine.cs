@@ -105,7 +105,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
             Guard(Updated);
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            foreach (MonoBehaviour mb in live)
             {
                 foreach (Coroutine c in mb.coroutines.ToList()) c.MoveNext();
                 mb.coroutines.RemoveAll(c => c.done);

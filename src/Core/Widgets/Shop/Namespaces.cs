@@ -1,4 +1,0 @@
-namespace Utils { }
-namespace Assets.Scripts.Utils { }
-namespace Core { }
-namespace Data { }
