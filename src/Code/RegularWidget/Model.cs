@@ -1,6 +1,5 @@
 using System;
 using MVC;
-using Core;
 using UniRx;
 using UnityEngine;
 

@@ -2,9 +2,7 @@ using MVC;
 using StaminaWidget;
 using UniRx;
 using XPLevelWidget;
-using Utils;
 using TournamentWindow;
-using Assets.Scripts.Utils;
 
 namespace ShopWidget
 {

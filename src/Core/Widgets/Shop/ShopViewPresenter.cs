@@ -4,7 +4,6 @@ using ScrollViewVirtualization;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Core;
 
 namespace ShopWidget
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using XPLevelWidget;
-using Core;
 using Quests;
 using MVC;
 using GameSparks.Core;

@@ -1,5 +1,4 @@
 using MVC;
-using Core;
 using GameSparks.Core;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Assets.GameScripts.Input;
 using EntitySelection;
 using UnityEngine;
 

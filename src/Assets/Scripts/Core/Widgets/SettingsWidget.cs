@@ -3,7 +3,6 @@ using MVC;
 using UnityEngine.UI;
 using GameSparks.Core;
 using GameSparks.Api.Responses;
-using Core;
 using DG.Tweening;
 using UniRx;
 using UnityEngine;

@@ -3,9 +3,7 @@ using MVC;
 using UniRx;
 using UnityEngine;
 using ShopWidget;
-using Core;
 using UnityEngine.UI;
-using Utils;
 
 namespace TournamentWindow
 {

@@ -3,7 +3,6 @@ using MVC;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Core;
 using DG.Tweening;
 
 namespace TournamentWindow
