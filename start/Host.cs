@@ -32,13 +32,18 @@ public static class Host
                     return Type(parts[1], parts.Length > 2 ? parts[2] : "");
                 case "show":
                     return Show();
+                case "press":
+                    return Press(parts[1], parts.Length > 2 ? parts[2] : null);
+                case "away":
+                    Away(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                    return "";
                 default:
                     return "unknown command: " + parts[0];
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
-            return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | type PATH TEXT | show | quit";
+            return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | type PATH TEXT | show | press KEY [X Y] | away SECONDS | quit";
         }
     }
 
@@ -81,7 +86,7 @@ public static class Host
         if (button == null && !(go.transform is RectTransform))
         {
             var collider = go.GetComponentInChildren<Collider>();
-            Vector2 at = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            Vector2 at = ScreenPoint(go.transform, collider != null ? collider.bounds.center : go.transform.position);
             Finger(at, TouchPhase.Began);
             for (float held = 0f; held < holdSeconds; held += Frame) Finger(at, TouchPhase.Moved);
             Finger(at, TouchPhase.Ended);
@@ -94,6 +99,32 @@ public static class Host
         Engine.Step(Frame);
         EventSystem.PointerOverUI = false;
         return "";
+    }
+
+    // A key (Escape is the back button) or a mouse button (Mouse0, Mouse1) with the pointer at X Y, down for one frame.
+    public static string Press(string key, string at)
+    {
+        if (!Enum.TryParse(key, out KeyCode code)) return "no key " + key;
+        if (at != null)
+        {
+            float[] p = at.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            Input.mousePosition = new Vector3(p[0], p[1], 0f);
+        }
+        if (code >= KeyCode.Mouse0) Input.SetMouseButton(code - KeyCode.Mouse0, true, true, false);
+        else Input.PressKey(code);
+        Engine.Step(Frame);
+        return "";
+    }
+
+    // The player leaves the game (it is paused and closed), the world's clocks go on for that long, then it is started again.
+    public static void Away(float seconds)
+    {
+        Engine.Pause(true);
+        Engine.RegisterScene("Away", () => { });
+        Engine.LoadScene("Away");
+        Engine.Run(seconds, 600f);
+        Engine.LoadScene(Scenes.First);
+        Engine.Run(0.5f, Frame);
     }
 
     public static string Type(string path, string text)
@@ -113,6 +144,9 @@ public static class Host
         Engine.Step(Frame);
         return "";
     }
+
+    // Where a world point shows on the screen: through the camera of the object's own room if it has one (a minigame's), else the main camera.
+    private static Vector3 ScreenPoint(Transform t, Vector3 world) => (t.root.GetComponentInChildren<Camera>() ?? Camera.main).WorldToScreenPoint(world);
 
     public static string Show()
     {
@@ -135,7 +169,7 @@ public static class Host
         if (button != null) sb.AppendLine(path + (button.interactable ? " [button]" : " [button, disabled]"));
         if (t.GetComponent<Collider>() != null && t.GetComponent<IClickable>() != null)
         {
-            Vector3 at = Camera.main.WorldToScreenPoint(t.GetComponent<Collider>().bounds.center);
+            Vector3 at = ScreenPoint(t, t.GetComponent<Collider>().bounds.center);
             sb.AppendLine(path + $" [object] at {Mathf.RoundToInt(at.x)} {Mathf.RoundToInt(at.y)}");
         }
         var shown = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).ToList();

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 // The start: plays the host's part (Unity) for the game's code. It builds the first scene, runs frames and reads
-// commands from standard input, one a line: wait N, tap PATH, drag X1 Y1 X2 Y2, type PATH TEXT, show, quit.
+// commands from standard input, one a line: wait N, tap PATH, drag X1 Y1 X2 Y2, type PATH TEXT, show,
+// press KEY [X Y], away SECONDS, quit.
 public static class Program
 {
     public static int Main(string[] args)

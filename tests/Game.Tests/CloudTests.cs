@@ -40,11 +40,7 @@ public class CloudTests : GameTest
         return request.HasNewSave ? request.UploadID : null;
     }
 
-    private static void Back()
-    {
-        Input.PressKey(KeyCode.Escape);
-        Engine.Step(Host.Frame);
-    }
+    private static void Back() => Host.Press("Escape", null);
 
     private static void AccountWindow(bool loginPanel = true)
     {

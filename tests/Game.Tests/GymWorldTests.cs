@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UniRx;
@@ -166,8 +167,8 @@ public class GymWorldTests : GameTest
         Assert.Equal(2, room.childCount);
         for (int i = 0; i < 2; i++) // the first right click drops the selection
         {
-            Input.mousePosition = OnScreen(5f, 1f);
-            Input.SetMouseButton(1, true, true, false);
+            Vector2 at = OnScreen(5f, 1f);
+            Host.Press("Mouse1", FormattableString.Invariant($"{at.x} {at.y}"));
             Engine.Run(0.1f);
         }
         Assert.Equal(1, room.childCount);

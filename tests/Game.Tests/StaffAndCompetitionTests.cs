@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Minigames;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -102,6 +104,31 @@ public class StaffAndCompetitionTests : GameTest
         Assert.Null(Host.Find(Totem + "TrainingStyles/Normal/Check"));
         Assert.Equal(Service<IVisitDirectorService>().RegularCustomers[0].Name, Staff.GetAssigneeForTrainer().Name);
         Assert.NotNull(Host.Find(Totem + "Assignment/Regulars/Regular(Clone)/Check"));
+    }
+
+    // The receptionist brings the next customer sooner by her contract's value, until Internship Days switch staff bonuses off.
+    [Fact]
+    public void HiredStaffWorkAtTheirStationsAndGiveTheirBonusButNotDuringInternshipDays()
+    {
+        Play(100000);
+        Service<IGemsService>().Add(10);
+        Hire(Item, "Week");
+        var customers = Service<IVisitDirectorService>().Customers;
+        var waits = new List<float>();
+        float last = Time.time;
+        customers.ObserveRemove().Subscribe(_ => last = Time.time);
+        customers.ObserveAdd().Subscribe(_ => { waits.Add(Time.time - last); last = Time.time; });
+        Engine.Run(30f);
+
+        Vector3 station = Service<IGymService>().Reception.StaffPos.position;
+        Assert.InRange(Vector3.Distance(Staff.GetStaffView<Receptionist>().transform.position, station), 0f, 1f);
+        float rate = Service<ISettingsService>().Load<VisitDirectorSettings>().BaseSpawnRate;
+        Assert.Equal(rate / 2 - Staff.GetContractFor(StaffType.Receptionist).Value, waits[1], 1);
+
+        Service<IConsumableTracker>().Purchase<InternshipDays>();
+        Host.Tap("HUD/ConfirmationDialog/Window/Yes");
+        Engine.Run(150f);
+        Assert.Equal(rate, waits.Last(), 1);
     }
 
     [Fact]
