@@ -31,15 +31,15 @@ public class StaffAndCompetitionTests : GameTest
         Host.Tap(item + "/Options/" + length);
     }
 
-    // A regular hired from the regulars' shop joins the strength competition from the tournament window.
-    private static Competition Join()
+    // A regular hired from the regulars' shop joins the strength competition (or the card given) from the tournament window.
+    private static Competition Join(string card = "")
     {
         Host.Tap("HUD/Regulars/Drawer/Hire");
         Host.Tap("HUD/RegularShop/Window/Items/Content/Regular(Clone)/HireRetire");
         Engine.Run(2f);
         Host.Tap("HUD/TournamentButton");
         Host.Tap(Window + "Regulars/Regular(Clone)");
-        Host.Tap(Window + "Competitions/Competition(Clone)");
+        Host.Tap(Window + "Competitions/Competition(Clone)" + card);
         Host.Tap(Window + "JoinPlay");
         return Service<ICompetitionsService>().GetCompetition(Service<IVisitDirectorService>().RegularCustomers[0].Name);
     }
@@ -178,6 +178,27 @@ public class StaffAndCompetitionTests : GameTest
         Assert.Equal(competition.Result, server.Data.Single(c => c.ID == competition.ID).Result);
         Host.Tap("HUD/TournamentButton");
         Assert.False(Host.Find(Window + "JoinPlay").GetComponent<Button>().interactable);
+    }
+
+    // A floaty tapped while a drawn line runs under it scores a hit; one tapped away from the lines scores nothing.
+    [Fact]
+    public void SpeedScoresOnlyAFloatyTappedOnALine()
+    {
+        Play(100000);
+        Join("#2");
+        Host.Tap(Window + "JoinPlay");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Host.Tap("MinigameSpeed");
+        Engine.Run(4.5f); // the first line is drawing, the second not yet
+        Transform floaty = Host.Find("MinigameSpeed/Floaties/Floaty").transform;
+        floaty.position = Host.Find("MinigameSpeed/LineColliders").GetComponentInChildren<SegmentCollider>().transform.position;
+        Host.Tap("MinigameSpeed/Floaties/Floaty");
+        floaty = Host.Find("MinigameSpeed/Floaties/Floaty(Clone)").transform;
+        floaty.localPosition = new Vector3(3.5f, 2.5f, 0f); // far ahead of the first line
+        Host.Tap("MinigameSpeed/Floaties/Floaty(Clone)");
+        Engine.Run(90f);
+
+        Assert.Contains("scored 5 points", Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
     }
 
     [Fact]
