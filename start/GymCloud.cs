@@ -22,7 +22,7 @@ public static partial class Scenes
         var shopButton = Field<Button>(counter, gems.transform, "ToggleButton", "GemShopButton");
         Field<Text>(counter, gems.transform, "CurrencyText");
         SceneBuilder.Set(gems.AddComponent(Type.GetType("CurrencyWidget.HardCurrencyInstaller, Game")), "ViewPresenter", counter);
-        OpenButton(shopButton, WindowType.GemShop);
+        SceneBuilder.OpenButton(shopButton, WindowType.GemShop);
 
         // The account window (opened from the settings window).
         GameObject account = SceneBuilder.Child(hud, "AccountWindow");
@@ -66,13 +66,6 @@ public static partial class Scenes
             Field<Button>(view, windowBase, "BackgroundCloseButton");
             Field<Button>(view, windowBase, "CloseButton");
             return windowBase;
-        }
-
-        static void OpenButton(Button button, WindowType window)
-        {
-            var open = button.gameObject.AddComponent<OpenWindowButton>();
-            SceneBuilder.Set(open, "Button", button);
-            SceneBuilder.Set(open, "windowType", window);
         }
 
         // A child named after the serialized field (or given name) that the field references.

@@ -24,37 +24,25 @@ public static partial class Scenes
         {
             var panel = Child(entities.transform, type.Name.Replace("ViewPresenter", "Panel"), typeof(RectTransform), type).GetComponent(type);
             Set(entities.GetComponent<EntitySelectionInstaller>(), type.Name, panel);
-            Set(panel, "Name", UiPart<Text>(panel.transform, "Name"));
+            Set(panel, "Name", Ui<Text>(panel.transform, "Name"));
             if (panel is DecorationViewPresenter)
             {
                 foreach (string field in new[] { "DecorationRadius", "DecorationType", "DecorationBonus" })
-                    Set(panel, field, UiPart<Text>(panel.transform, field.Replace("Decoration", "")));
+                    Set(panel, field, Ui<Text>(panel.transform, field.Replace("Decoration", "")));
                 continue;
             }
             if (panel is FurnitureViewPresenter)
             {
-                Set(panel, "FurnitureFlavour", UiPart<Text>(panel.transform, "Flavour"));
-                Set(panel, "Retention", UiPart<Text>(panel.transform, "Retention"));
+                Set(panel, "FurnitureFlavour", Ui<Text>(panel.transform, "Flavour"));
+                Set(panel, "Retention", Ui<Text>(panel.transform, "Retention"));
             }
-            Set(panel, "TimeUsage", UiPart<Text>(panel.transform, "TimePerUse"));
-            Set(panel, "CoinReward", UiPart<Text>(panel.transform, "CoinsPerUse"));
-            Set(panel, "StaminaIcon", UiPart<Image>(panel.transform, "StaminaIcon"));
-            Set(panel, "StaminaText", UiPart<Text>(panel.transform, "Stamina"));
-            Set(panel, "Stat", UiPart<Text>(panel.transform, "Stat"));
+            Set(panel, "TimeUsage", Ui<Text>(panel.transform, "TimePerUse"));
+            Set(panel, "CoinReward", Ui<Text>(panel.transform, "CoinsPerUse"));
+            Set(panel, "StaminaIcon", Ui<Image>(panel.transform, "StaminaIcon"));
+            Set(panel, "StaminaText", Ui<Text>(panel.transform, "Stamina"));
+            Set(panel, "Stat", Ui<Text>(panel.transform, "Stat"));
             Set(panel, "UpgradeButton", LabelledButton(panel.transform, "Upgrade", "UPGRADE"));
         }
-    }
-
-    private static T UiPart<T>(Transform parent, string name) where T : Component
-    {
-        return Child(parent, name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-    }
-
-    private static Button LabelledButton(Transform parent, string name, string label)
-    {
-        var button = UiPart<Button>(parent, name);
-        UiPart<Text>(button.transform, "Text").text = label;
-        return button;
     }
 
     // The HUD button that slides out the drawer of hired regulars (one portrait slot each) and the button to the regular shop.
@@ -74,9 +62,9 @@ public static partial class Scenes
         {
             var slot = Child(null, "Slot", typeof(RectTransform), typeof(Button), typeof(RegularSlotViewPresenter)).GetComponent<RegularSlotViewPresenter>();
             Set(slot, "Button", slot.GetComponent<Button>());
-            Set(slot, "Portrait", UiPart<Image>(slot.transform, "Portrait"));
-            Set(slot, "Name", UiPart<Text>(slot.transform, "Name"));
-            var injured = UiPart<Text>(slot.transform, "Injured");
+            Set(slot, "Portrait", Ui<Image>(slot.transform, "Portrait"));
+            Set(slot, "Name", Ui<Text>(slot.transform, "Name"));
+            var injured = Ui<Text>(slot.transform, "Injured");
             injured.text = "INJURED";
             Set(slot, "InjuredMarker", injured.gameObject);
             Set(view, "RegularSlotViewPrefab", slot.gameObject);
@@ -92,32 +80,32 @@ public static partial class Scenes
         var window = Child(go.transform, "Window", typeof(RectTransform));
         window.SetActive(false);
         Set(view, "Base", window);
-        Set(view, "BackgroundCloseButton", UiPart<Button>(window.transform, "Background"));
+        Set(view, "BackgroundCloseButton", Ui<Button>(window.transform, "Background"));
         Set(view, "CloseButton", LabelledButton(window.transform, "Close", "X"));
-        var items = UiPart<ScrollRect>(window.transform, "Items");
+        var items = Ui<ScrollRect>(window.transform, "Items");
         Set(view, "ItemScroller", items);
         Set(view, "ItemContainer", Child(items.transform, "Content", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform);
         using (Engine.BuildAssets())
         {
             var card = Child(null, "Regular", typeof(RectTransform), typeof(RegularItemViewPresenter)).GetComponent<RegularItemViewPresenter>();
-            Set(card, "DisplayName", UiPart<Text>(card.transform, "Name"));
-            Set(card, "Icon", UiPart<Image>(card.transform, "Portrait"));
+            Set(card, "DisplayName", Ui<Text>(card.transform, "Name"));
+            Set(card, "Icon", Ui<Image>(card.transform, "Portrait"));
             var stars = Child(card.transform, "Stars", typeof(RectTransform)).transform;
-            for (int i = 0; i < 5; i++) UiPart<Image>(stars, "Star");
+            for (int i = 0; i < 5; i++) Ui<Image>(stars, "Star");
             Set(card, "StarsPanel", stars);
-            var vip = UiPart<Text>(card.transform, "VIP");
+            var vip = Ui<Text>(card.transform, "VIP");
             vip.text = "VIP";
             Set(card, "VipBadge", vip.gameObject);
             var cost = Child(card.transform, "Price", typeof(RectTransform));
             Set(card, "CostPanel", cost);
-            Set(card, "CostIcon", UiPart<Image>(cost.transform, "Icon"));
-            Set(card, "Cost", UiPart<Text>(cost.transform, "Amount"));
+            Set(card, "CostIcon", Ui<Image>(cost.transform, "Icon"));
+            Set(card, "Cost", Ui<Text>(cost.transform, "Amount"));
             var locked = Child(card.transform, "Lock", typeof(RectTransform));
             Set(card, "LockPanel", locked);
-            Set(card, "LockText", UiPart<Text>(locked.transform, "Text"));
-            var button = UiPart<Button>(card.transform, "HireRetire");
+            Set(card, "LockText", Ui<Text>(locked.transform, "Text"));
+            var button = Ui<Button>(card.transform, "HireRetire");
             Set(card, "AttractRetireButton", button);
-            Set(card, "AttractRetireText", UiPart<Text>(button.transform, "Text"));
+            Set(card, "AttractRetireText", Ui<Text>(button.transform, "Text"));
             Set(view, "ItemPrefab", card.gameObject);
         }
     }
@@ -132,42 +120,42 @@ public static partial class Scenes
         var view = go.GetComponent<RegularCustomerSelectionWidgetViewPresenter>();
         Set(installer, "RegularCustomerSelectionWidgetViewPresenter", view);
         Set(installer, "XPLevelWidgetInstaller", hud.Find("Level").GetComponent<XPLevelWidget.XPLevelWidgetInstaller>());
-        var panel = UiPart<CanvasGroup>(go.transform, "Panel");
+        var panel = Ui<CanvasGroup>(go.transform, "Panel");
         Set(view, "Base", panel);
 
-        var info = UiPart<BaseInfoViewPresenter>(panel.transform, "Info");
+        var info = Ui<BaseInfoViewPresenter>(panel.transform, "Info");
         Set(installer, "StatsPanelViewPresenter", info);
-        Set(info, "Portrait", UiPart<Image>(info.transform, "Portrait"));
-        Set(info, "Name", UiPart<Text>(info.transform, "Name"));
+        Set(info, "Portrait", Ui<Image>(info.transform, "Portrait"));
+        Set(info, "Name", Ui<Text>(info.transform, "Name"));
         Set(info, "ViewBioButton", LabelledButton(info.transform, "Bio", "BIO"));
         Set(info, "CloseButton", LabelledButton(info.transform, "Close", "X"));
 
-        var stats = UiPart<InfoPanelViewPresenter>(panel.transform, "Stats");
+        var stats = Ui<InfoPanelViewPresenter>(panel.transform, "Stats");
         Set(installer, "InfoPanelViewPresenter", stats);
         foreach (string stat in new[] { "Strength", "Speed", "Beauty" })
         {
-            Set(stats, stat + "Stat", UiPart<Text>(stats.transform, stat));
-            Set(stats, stat + "XP", UiPart<Text>(stats.transform, stat + "XP"));
-            Set(stats, stat + "Bar", UiPart<Image>(stats.transform, stat + "Bar"));
+            Set(stats, stat + "Stat", Ui<Text>(stats.transform, stat));
+            Set(stats, stat + "XP", Ui<Text>(stats.transform, stat + "XP"));
+            Set(stats, stat + "Bar", Ui<Image>(stats.transform, stat + "Bar"));
         }
         var injury = Child(stats.transform, "Injury", typeof(RectTransform));
         injury.SetActive(false);
         Set(stats, "InjuryPanel", injury);
-        Set(stats, "InjuryIcon", UiPart<Image>(injury.transform, "Icon"));
-        Set(stats, "InjuryLabel", UiPart<Text>(injury.transform, "Label"));
-        Set(stats, "InjuryNumber", UiPart<Text>(injury.transform, "Countdown"));
+        Set(stats, "InjuryIcon", Ui<Image>(injury.transform, "Icon"));
+        Set(stats, "InjuryLabel", Ui<Text>(injury.transform, "Label"));
+        Set(stats, "InjuryNumber", Ui<Text>(injury.transform, "Countdown"));
         Set(stats, "SpeedupButton", LabelledButton(injury.transform, "SpeedUp", "HEAL NOW"));
 
-        var queue = UiPart<QueueViewPresenter>(panel.transform, "Queue");
+        var queue = Ui<QueueViewPresenter>(panel.transform, "Queue");
         Set(installer, "QueueViewPresenter", queue);
         var commands = Child(queue.transform, "Commands", typeof(RectTransform)).transform;
         Set(queue, "Panel", commands);
         for (int i = 0; i < 5; i++)
         {
-            var command = UiPart<CommandViewPresenter>(commands, "Command" + (i + 1));
-            Set(command, "Name", UiPart<Text>(command.transform, "Time"));
-            Set(command, "EmptyIcon", UiPart<Image>(command.transform, "Empty"));
-            Set(command, "Image", UiPart<Image>(command.transform, "Icon"));
+            var command = Ui<CommandViewPresenter>(commands, "Command" + (i + 1));
+            Set(command, "Name", Ui<Text>(command.transform, "Time"));
+            Set(command, "EmptyIcon", Ui<Image>(command.transform, "Empty"));
+            Set(command, "Image", Ui<Image>(command.transform, "Icon"));
             var cancel = LabelledButton(command.transform, "Cancel", "X");
             cancel.gameObject.SetActive(false);
             Set(command, "CancelCommandButton", cancel);

@@ -9,15 +9,13 @@ using StaminaWidget;
 using UnityEngine;
 using UnityEngine.UI;
 using XPLevelWidget;
+using static SceneBuilder;
 
 public static partial class Scenes
 {
     // The gym scene's coins, gems, crowns, XP, dialogs, settings window, sound, ascension, time controller, effects (issues 6, 16).
     private static void GymEconomy(Transform hud)
     {
-        // A UI object with its components, under a parent.
-        T Ui<T>(Transform parent, string name) where T : Component => SceneBuilder.Child(parent, name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-        Text Label(Transform parent, string name, string text = "") { var t = Ui<Text>(parent, name); t.text = text; return t; }
         // A row of stamina pips (one Image each) that the crowns and ascension widgets fill.
         StaminaWidgetInstaller Stamina(Transform parent, string name)
         {
@@ -25,41 +23,25 @@ public static partial class Scenes
             for (int i = 1; i <= 6; i++) Ui<Image>(go.transform, "Pip" + i);
             return go.GetComponent<StaminaWidgetInstaller>();
         }
-        // A window: its view presenter on the widget, its Base panel (closed), a close and a background button in it.
-        GameObject Window(Component view)
-        {
-            GameObject window = SceneBuilder.Child(view.transform, "Window", typeof(RectTransform));
-            window.SetActive(false);
-            SceneBuilder.Set(view, "Base", view is DialogBoxViewPresenter ? (object)window.transform : window);
-            SceneBuilder.Set(view, "BackgroundCloseButton", Ui<Button>(window.transform, "Background"));
-            SceneBuilder.Set(view, "CloseButton", Ui<Button>(window.transform, "Close"));
-            return window;
-        }
-        T Widget<T>(string name, Type installer, string field) where T : Component
-        {
-            GameObject go = SceneBuilder.Child(hud, name, typeof(RectTransform), typeof(T), installer);
-            SceneBuilder.Set(go.GetComponent(installer), field, go.GetComponent<T>());
-            return go.GetComponent<T>();
-        }
 
         // HUD counters.
-        var coins = Widget<CurrencyViewPresenter>("Coins", typeof(CurrencyViewPresenter).Assembly.GetType("CurrencyWidget.CurrencyInstaller"), "ViewPresenter");
+        var coins = Widget<CurrencyViewPresenter>(hud, "Coins", typeof(CurrencyViewPresenter).Assembly.GetType("CurrencyWidget.CurrencyInstaller"), "ViewPresenter");
         RectTransform coinIcon = Ui<Image>(coins.transform, "Icon").rectTransform;
         SceneBuilder.Set(coins, "CurrencyText", Label(coins.transform, "Amount"));
 
-        var crowns = Widget<CrownsWidgetViewPresenter>("Crowns", typeof(CrownsWidgetInstaller), "ViewPresenter");
+        var crowns = Widget<CrownsWidgetViewPresenter>(hud, "Crowns", typeof(CrownsWidgetInstaller), "ViewPresenter");
         RectTransform crownIcon = Ui<Image>(crowns.transform, "Icon").rectTransform;
         SceneBuilder.Set(crowns, "Crowns", Label(crowns.transform, "Amount"));
         SceneBuilder.Set(crowns, "StaminaWidgetInstaller", Stamina(crowns.transform, "CustomerStamina"));
 
-        var level = Widget<XPLevelWidgetViewPresenter>("Level", typeof(XPLevelWidgetInstaller), "ViewPresenter");
+        var level = Widget<XPLevelWidgetViewPresenter>(hud, "Level", typeof(XPLevelWidgetInstaller), "ViewPresenter");
         SceneBuilder.Set(level, "Portrait", Ui<Image>(level.transform, "Portrait"));
         SceneBuilder.Set(level, "LevelText", Label(level.transform, "Level"));
         var xpBar = Ui<Image>(level.transform, "XPBar");
         SceneBuilder.Set(level, "ExperienceBar", xpBar);
         SceneBuilder.Set(level, "ExperienceText", Label(level.transform, "XP"));
 
-        var maxCustomers = Widget<MaxCustomersWidgetViewPresenter>("MaxCustomers", typeof(MaxCustomersWidgetInstaller), "ViewPresenter");
+        var maxCustomers = Widget<MaxCustomersWidgetViewPresenter>(hud, "MaxCustomers", typeof(MaxCustomersWidgetInstaller), "ViewPresenter");
         SceneBuilder.Set(maxCustomers, "MaxCustomersText", Label(maxCustomers.transform, "Amount"));
 
         // HUD buttons that open their windows.
@@ -87,8 +69,8 @@ public static partial class Scenes
         SceneBuilder.Set(time, "TotalTimeText", Label(panel.transform, "TotalTime"));
 
         // The settings window.
-        var settings = Widget<SettingsWidgetViewPresenter>("Settings", typeof(SettingsWidgetInstaller), "VolumeViewPresenter");
-        Transform settingsWindow = Window(settings).transform;
+        var settings = Widget<SettingsWidgetViewPresenter>(hud, "Settings", typeof(SettingsWidgetInstaller), "VolumeViewPresenter");
+        Transform settingsWindow = Window(settings, false);
         SceneBuilder.Set(settings, "BgmSlider", Ui<Slider>(settingsWindow, "Music"));
         SceneBuilder.Set(settings, "SfxSlider", Ui<Slider>(settingsWindow, "Sound"));
         SceneBuilder.Set(settings, "LoginSettingsButton", Ui<Button>(settingsWindow, "Account"));
@@ -96,8 +78,8 @@ public static partial class Scenes
         SceneBuilder.Set(settings, "VersionCodeText", Label(settingsWindow, "VersionCode"));
 
         // The ascension window.
-        var ascension = Widget<AscensionWidgetViewPresenter>("Ascension", typeof(AscensionWidgetInstaller), "ViewPresenter");
-        Transform ascensionWindow = Window(ascension).transform;
+        var ascension = Widget<AscensionWidgetViewPresenter>(hud, "Ascension", typeof(AscensionWidgetInstaller), "ViewPresenter");
+        Transform ascensionWindow = Window(ascension, false);
         var ascend = Ui<Button>(ascensionWindow, "Ascend");
         SceneBuilder.Set(ascension, "AscendButton", ascend);
         SceneBuilder.Set(ascension, "AscendButtonText", Label(ascend.transform, "Cost"));
@@ -108,8 +90,8 @@ public static partial class Scenes
         SceneBuilder.Set(ascension, "StaminaNextInstaller", Stamina(ascensionWindow, "StaminaNext"));
 
         // The dialog box, with its content prefabs: a message box and the rewards list.
-        var dialog = Widget<DialogBoxViewPresenter>("DialogBox", typeof(DialogBoxInstaller), "DialogBoxViewPresenter");
-        Transform dialogWindow = Window(dialog).transform;
+        var dialog = Widget<DialogBoxViewPresenter>(hud, "DialogBox", typeof(DialogBoxInstaller), "DialogBoxViewPresenter");
+        Transform dialogWindow = Window(dialog, true);
         SceneBuilder.Set(dialog, "Title", Label(dialogWindow, "Title"));
         SceneBuilder.Set(dialog, "ContentContainer", SceneBuilder.Child(dialogWindow, "Content", typeof(RectTransform)).transform);
         using (Engine.BuildAssets())
@@ -129,7 +111,7 @@ public static partial class Scenes
         }
 
         // The yes/no confirmation dialog.
-        var confirm = Widget<ConfirmationDialogBoxViewPresenter>("ConfirmationDialog", typeof(ConfirmationDialogBoxInstaller), "ConfirmationDialogBoxViewPresenter");
+        var confirm = Widget<ConfirmationDialogBoxViewPresenter>(hud, "ConfirmationDialog", typeof(ConfirmationDialogBoxInstaller), "ConfirmationDialogBoxViewPresenter");
         GameObject confirmWindow = SceneBuilder.Child(confirm.transform, "Window", typeof(RectTransform));
         confirmWindow.SetActive(false);
         SceneBuilder.Set(confirm, "Base", confirmWindow);

@@ -10,8 +10,7 @@ public static partial class Scenes
     private static void GymInputAndShop(Transform hud)
     {
         var shopButton = Add<Button>(hud, "ShopButton");
-        Set(shopButton.gameObject.AddComponent<OpenWindowButton>(), "Button", shopButton);
-        Set(shopButton.GetComponent<OpenWindowButton>(), "windowType", WindowType.Shop);
+        OpenButton(shopButton, WindowType.Shop);
         var drawer = shopButton.gameObject.AddComponent<DotNotificationDrawer>();
         Set(drawer, "NotificationDot", Dot(shopButton.transform));
         Set(drawer, "WindowsType", WindowType.Shop);

@@ -25,7 +25,7 @@ public static partial class Scenes
         Set(widget, "Text", Add<Text>(textBox, "Text"));
         Set(widget, "Arrow", Child(focusBase.transform, "Arrow", typeof(RectTransform)).transform);
         Set(widget, "DragArrow", Child(focusBase.transform, "DragArrow", typeof(RectTransform)).transform);
-        Set(widget, "NextButton", Label(Add<Button>(focusBase.transform, "Next"), "Next"));
+        Set(widget, "NextButton", LabelledButton(focusBase.transform, "Next", "Next"));
         Set(focus, "FocusWidget", widget);
 
         // The daily tasks window, opened from its HUD button once the tutorial's first step is done.
@@ -36,7 +36,7 @@ public static partial class Scenes
             FillBlanks(reward);
             rewardItem = reward.gameObject;
             var item = Add<TasksItemViewPresenter>(null, "Task");
-            var claim = Label(Add<Button>(item.transform, "Claim"), "Claim");
+            var claim = LabelledButton(item.transform, "Claim", "Claim");
             Set(item, "ClaimButton", claim);
             Set(item, "ClaimText", claim.transform.Find("Text").gameObject);
             var done = Add<Text>(item.transform, "Claimed");
@@ -52,21 +52,13 @@ public static partial class Scenes
         Set(tasks, "Base", tasksBase);
         Set(tasks, "DailyQuestsBase", Child(tasksBase.transform, "List", typeof(RectTransform)).transform);
         Set(tasks, "DailiesResetText", Add<Text>(tasksBase.transform, "Refresh"));
-        Set(tasks, "CloseButton", Label(Add<Button>(tasksBase.transform, "Close"), "X"));
+        Set(tasks, "CloseButton", LabelledButton(tasksBase.transform, "Close", "X"));
         Set(tasks, "BackgroundCloseButton", Add<Button>(tasksBase.transform, "Background"));
         Set(tasks, "QuestItemView", taskItem);
         Set(tasks.gameObject.AddComponent<TasksWidgetInstaller>(), "ViewPresenter", tasks);
-        var tasksButton = Label(Add<Button>(hud, "TasksButton"), "Tasks");
-        var open = tasksButton.gameObject.AddComponent<OpenWindowButton>();
-        Set(open, "Button", tasksButton);
-        Set(open, "windowType", WindowType.PlayerTasks);
+        var tasksButton = LabelledButton(hud, "TasksButton", "Tasks");
+        OpenButton(tasksButton, WindowType.PlayerTasks);
         Gate(tasksButton.gameObject, ProgressLevel.Step1);
-
-        Button Label(Button button, string text)
-        {
-            Add<Text>(button.transform, "Text").text = text;
-            return button;
-        }
 
         // The object stays hidden until the tutorial reaches that step.
         void Gate(GameObject target, ProgressLevel step)

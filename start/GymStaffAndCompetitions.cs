@@ -7,46 +7,22 @@ using Minigames;
 using TournamentWindow;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneBuilder;
 
 public static partial class Scenes
 {
     // The gym scene's staff, headhunter, competitions and minigames (issues 12, 13).
     private static void GymStaffAndCompetitions(Transform hud)
     {
-        T Ui<T>(Transform parent, string name) where T : Component => SceneBuilder.Child(parent, name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-        Text Label(Transform parent, string name, string text = "") { var t = Ui<Text>(parent, name); t.text = text; return t; }
-        Button Btn(Transform parent, string name, string text) { var b = Ui<Button>(parent, name); Label(b.transform, "Text", text); return b; }
         RectTransform Box(Transform parent, string name) => (RectTransform)SceneBuilder.Child(parent, name, typeof(RectTransform)).transform;
         Transform Stars(Transform parent) { var p = Box(parent, "Stars"); for (int i = 1; i <= 5; i++) Label(p, "Star" + i, "*"); return p; }
-        T Widget<T>(string name, Type installer, string field) where T : Component
-        {
-            GameObject go = SceneBuilder.Child(hud, name, typeof(RectTransform), typeof(T), installer);
-            SceneBuilder.Set(go.GetComponent(installer), field, go.GetComponent<T>());
-            return go.GetComponent<T>();
-        }
-        // A window: the view presenter's Base panel (closed) with a close and a background button in it.
-        Transform Window(Component view, bool baseIsTransform = false)
-        {
-            RectTransform window = Box(view.transform, "Window");
-            window.gameObject.SetActive(false);
-            SceneBuilder.Set(view, "Base", baseIsTransform ? (object)window : window.gameObject);
-            SceneBuilder.Set(view, "BackgroundCloseButton", Ui<Button>(window, "Background"));
-            SceneBuilder.Set(view, "CloseButton", Btn(window, "Close", "X"));
-            return window;
-        }
-        void OpenButton(string name, WindowType type)
-        {
-            var open = SceneBuilder.Child(hud, name, typeof(RectTransform), typeof(Button), typeof(OpenWindowButton));
-            SceneBuilder.Set(open.GetComponent<OpenWindowButton>(), "Button", open.GetComponent<Button>());
-            SceneBuilder.Set(open.GetComponent<OpenWindowButton>(), "windowType", type);
-        }
         string[] lengths = { "Day", "Week", "Month" };
         var gray = new Color(0.5f, 0.5f, 0.5f);
 
         // The headhunter: the HUD button opens the fee dialog; paying opens the window of candidates.
-        OpenButton("HeadhunterButton", WindowType.HeadhunterDialog);
-        var headhunter = Widget<HeadhunterViewPresenter>("Headhunter", typeof(HeadhunterInstaller), "HeadhunterViewPresenter");
-        Transform hhWindow = Window(headhunter);
+        OpenButton(Ui<Button>(hud, "HeadhunterButton"), WindowType.HeadhunterDialog);
+        var headhunter = Widget<HeadhunterViewPresenter>(hud, "Headhunter", typeof(HeadhunterInstaller), "HeadhunterViewPresenter");
+        Transform hhWindow = Window(headhunter, false, "X");
         var free = Ui<FreeContractViewPresenter>(hhWindow, "FreeContracts");
         SceneBuilder.Set(headhunter, "FreeContractViewPresenter", free);
         SceneBuilder.Set(headhunter.GetComponent<HeadhunterInstaller>(), "FreeContractViewPresenter", free);
@@ -65,10 +41,10 @@ public static partial class Scenes
         RectTransform openDialog = Box(headhunter.transform, "OpenDialog");
         SceneBuilder.Set(headhunter, "ConfirmOpenDialog", openDialog.gameObject);
         SceneBuilder.Set(headhunter, "ConfirmOpenText", Label(openDialog, "Cost"));
-        var ok = Btn(openDialog, "OK", "OPEN");
+        var ok = LabelledButton(openDialog, "OK", "OPEN");
         SceneBuilder.Set(headhunter, "ConfirmOpenOKButton", ok);
         SceneBuilder.Set(headhunter, "ConfirmOpenOKButtonText", ok.GetComponentInChildren<Text>());
-        SceneBuilder.Set(headhunter, "ConfirmOpenCancelButton", Btn(openDialog, "Cancel", "CANCEL"));
+        SceneBuilder.Set(headhunter, "ConfirmOpenCancelButton", LabelledButton(openDialog, "Cancel", "CANCEL"));
         using (Engine.BuildAssets())
         {
             var item = SceneBuilder.Child(null, "StaffItem", typeof(RectTransform), typeof(StaffItemViewPresenter)).GetComponent<StaffItemViewPresenter>();
@@ -77,7 +53,7 @@ public static partial class Scenes
             SceneBuilder.Set(item, "StarsPanel", Stars(item.transform));
             SceneBuilder.Set(item, "DescriptionText", Label(item.transform, "Description"));
             SceneBuilder.Set(item, "Portrait", Ui<Image>(item.transform, "Portrait"));
-            var hire = Btn(item.transform, "Hire", "HIRE");
+            var hire = LabelledButton(item.transform, "Hire", "HIRE");
             SceneBuilder.Set(item, "HireButton", hire);
             SceneBuilder.Set(item, "HireButtonText", hire.GetComponentInChildren<Text>());
             RectTransform options = Box(item.transform, "Options");
@@ -99,7 +75,7 @@ public static partial class Scenes
         }
 
         // The staff selection panel, shown when a staff member in the gym is selected.
-        var staff = Widget<StaffViewPresenter>("StaffSelection", typeof(StaffSelectionInstaller), "StaffViewPresenter");
+        var staff = Widget<StaffViewPresenter>(hud, "StaffSelection", typeof(StaffSelectionInstaller), "StaffViewPresenter");
         RectTransform totem = Box(staff.transform, "Totem");
         SceneBuilder.Set(staff, "Base", totem.gameObject);
         SceneBuilder.Set(staff, "Name", Label(totem, "Name"));
@@ -107,7 +83,7 @@ public static partial class Scenes
         SceneBuilder.Set(staff, "Portrait", Ui<Image>(totem, "Portrait"));
         SceneBuilder.Set(staff, "StarsPanel", Stars(totem));
         SceneBuilder.Set(staff, "TimeLeft", Label(totem, "TimeLeft"));
-        SceneBuilder.Set(staff, "ContractExtensionPanelOpenButton", Btn(totem, "Extend", "EXTEND"));
+        SceneBuilder.Set(staff, "ContractExtensionPanelOpenButton", LabelledButton(totem, "Extend", "EXTEND"));
         RectTransform extensions = Box(totem, "Extensions");
         SceneBuilder.Set(staff, "UnderTotemContractExtensions", extensions);
         var prices = new Text[3];
@@ -117,24 +93,24 @@ public static partial class Scenes
         {
             extend[i] = Ui<Button>(extensions, lengths[i]);
             prices[i] = Label(extend[i].transform, "Price");
-            confirm[i] = Btn(extensions, lengths[i] + "Confirm", "OK");
+            confirm[i] = LabelledButton(extensions, lengths[i] + "Confirm", "OK");
         }
         SceneBuilder.Set(staff, "ContractExtensionsPrices", prices);
         SceneBuilder.Set(staff, "ContractExtensionsButtons", extend);
         SceneBuilder.Set(staff, "ContractExtensionsConfirmButtons", confirm);
-        SceneBuilder.Set(staff, "TraingStyleOpenButton", Btn(totem, "TrainingStyle", "STYLE"));
+        SceneBuilder.Set(staff, "TraingStyleOpenButton", LabelledButton(totem, "TrainingStyle", "STYLE"));
         RectTransform styles = Box(totem, "TrainingStyles");
         SceneBuilder.Set(staff, "UnderTotemTraingStyle", styles);
         var styleButtons = new Button[3];
         var checkMarks = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            styleButtons[i] = Btn(styles, ((TrainingStyle)i).ToString(), ((TrainingStyle)i).ToString().ToUpper());
+            styleButtons[i] = LabelledButton(styles, ((TrainingStyle)i).ToString(), ((TrainingStyle)i).ToString().ToUpper());
             checkMarks[i] = Label(styleButtons[i].transform, "Check", "✓").gameObject;
         }
         SceneBuilder.Set(staff, "TraingStyleButtons", styleButtons);
         SceneBuilder.Set(staff, "TrainingStyleCheckMarks", checkMarks);
-        SceneBuilder.Set(staff, "AssignmentOpenButton", Btn(totem, "Assign", "ASSIGN"));
+        SceneBuilder.Set(staff, "AssignmentOpenButton", LabelledButton(totem, "Assign", "ASSIGN"));
         RectTransform assignment = Box(totem, "Assignment");
         SceneBuilder.Set(staff, "AssignmentUnderTotem", assignment);
         SceneBuilder.Set(staff, "AssignmentContent", Box(assignment, "Regulars"));
@@ -163,16 +139,16 @@ public static partial class Scenes
             SceneBuilder.Set(card, "GrayColor", gray);
             return card;
         }
-        OpenButton("TournamentButton", WindowType.Tournament);
-        var tournament = Widget<TournamentWindowViewPresenter>("Tournament", typeof(TournamentWindowViewPresenter).Assembly.GetType("TournamentWindow.TournamentWindowInstaller"), "TournamentWindowViewPresenter");
-        Transform tWindow = Window(tournament);
+        OpenButton(Ui<Button>(hud, "TournamentButton"), WindowType.Tournament);
+        var tournament = Widget<TournamentWindowViewPresenter>(hud, "Tournament", typeof(TournamentWindowViewPresenter).Assembly.GetType("TournamentWindow.TournamentWindowInstaller"), "TournamentWindowViewPresenter");
+        Transform tWindow = Window(tournament, false, "X");
         SceneBuilder.Set(tournament, "AvailableTournaments", Label(tWindow, "Available"));
         SceneBuilder.Set(tournament, "CompetitionsContent", Box(tWindow, "Competitions"));
         SceneBuilder.Set(tournament, "RegularCustomersContent", Box(tWindow, "Regulars"));
         SceneBuilder.Set(tournament, "SelectedRegular", RegularCard(tWindow, "SelectedRegular"));
         SceneBuilder.Set(tournament, "SelectedCustomerPortrait", Ui<Image>(tWindow, "SelectedPortrait"));
         SceneBuilder.Set(tournament, "SelectedCustomerPlayAttempts", Label(tWindow, "PlayAttempts"));
-        SceneBuilder.Set(tournament, "SelectedCustomerButton", Btn(tWindow, "JoinPlay", "JOIN"));
+        SceneBuilder.Set(tournament, "SelectedCustomerButton", LabelledButton(tWindow, "JoinPlay", "JOIN"));
         var buy = Ui<Button>(tWindow, "BuyAttempt");
         SceneBuilder.Set(tournament, "BuyAttemptsButton", buy);
         SceneBuilder.Set(tournament, "BuyAttemptsButtonPrice", Label(buy.transform, "Price"));
@@ -195,8 +171,8 @@ public static partial class Scenes
         }
 
         // The results window: the placements of an ended competition, with the medals.
-        var results = Widget<CompetitionResultsWindowViewPresenter>("CompetitionResults", typeof(CompetitionResultsWindowInstaller), "CompetitionResultsWindowViewPresenter");
-        Transform rWindow = Window(results, true);
+        var results = Widget<CompetitionResultsWindowViewPresenter>(hud, "CompetitionResults", typeof(CompetitionResultsWindowInstaller), "CompetitionResultsWindowViewPresenter");
+        Transform rWindow = Window(results, true, "X");
         SceneBuilder.Set(results, "ResultsContent", Box(rWindow, "Placements"));
         SceneBuilder.Set(results, "BannerAnimators", new[] { SceneBuilder.Add<Animator>(rWindow, "Banner1"), SceneBuilder.Add<Animator>(rWindow, "Banner2") });
         using (Engine.BuildAssets())

@@ -30,9 +30,7 @@ public static partial class Scenes
             var widget = new GameObject("ConfirmWidget", typeof(RectTransform)).AddComponent<ConfirmWidget>();
             foreach (var (field, label) in new[] { ("ConfirmButton", "OK"), ("CancelButton", "Cancel"), ("DeleteButton", "Sell"), ("RotateRightButton", "Rotate") })
             {
-                var button = SceneBuilder.Add<Button>(widget.transform, field.Replace("Button", ""));
-                SceneBuilder.Add<Text>(button.transform, "Text").text = label;
-                SceneBuilder.Set(widget, field, button);
+                SceneBuilder.Set(widget, field, SceneBuilder.LabelledButton(widget.transform, field.Replace("Button", ""), label));
             }
             return widget.gameObject;
         }

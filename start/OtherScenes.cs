@@ -84,8 +84,7 @@ public static partial class Scenes
 
     private static Button ButtonTo(Transform parent, string name, UnityAction onClick)
     {
-        var button = SceneBuilder.Add<Button>(parent, name);
-        SceneBuilder.Add<Text>(button.transform, "Text").text = name;
+        var button = SceneBuilder.LabelledButton(parent, name, name);
         button.onClick.AddListener(onClick);
         return button;
     }
