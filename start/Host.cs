@@ -116,15 +116,21 @@ public static class Host
         return "";
     }
 
-    // The player leaves the game (it is paused and closed), the world's clocks go on for that long, then it is started again.
+    // The player leaves the game (it is paused and closed) for that long, then starts it again.
     public static void Away(float seconds)
     {
         Engine.Pause(true);
+        Closed(seconds);
+        Engine.LoadScene(Scenes.First);
+        Engine.Run(0.5f, Frame);
+    }
+
+    // The game is closed while the world's clocks (the server stand-in's among them) go on for that long.
+    public static void Closed(float seconds)
+    {
         Engine.RegisterScene("Away", () => { });
         Engine.LoadScene("Away");
         Engine.Run(seconds, 600f);
-        Engine.LoadScene(Scenes.First);
-        Engine.Run(0.5f, Frame);
     }
 
     public static string Type(string path, string text)

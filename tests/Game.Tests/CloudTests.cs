@@ -18,9 +18,7 @@ public class CloudTests : GameTest
     // The game is closed for a while (the server's clock goes on), then started again.
     private static void Restart(float away = 0f)
     {
-        Engine.RegisterScene("Away", () => { });
-        Open("Away");
-        Engine.Run(away, 600f);
+        Host.Closed(away);
         StartGame();
     }
 

@@ -50,10 +50,7 @@ public class CustomerTests : GameTest
     {
         Level(level);
         Engine.Pause(true);
-        Assert.Empty(Engine.Exceptions);
-        Engine.Reset();
-        Singleton<ServiceLocator>.Instance.DestroyServices();
-        Engine.Run(away, 1f);
+        Host.Closed(away);
         StartGame();
     }
 
