@@ -30,6 +30,13 @@ namespace UniRx
             }
         }
 
+        // Sets the value and tells observers even when it is the same.
+        public void SetValueAndForceNotify(T value)
+        {
+            _value = value;
+            _changed.OnNext(value);
+        }
+
         // A new observer gets the current value first, then every change.
         public IDisposable Subscribe(IObserver<T> observer)
         {

@@ -66,6 +66,23 @@ public class StaffAndCompetitionTests : GameTest
         Assert.NotNull(Staff.GetStaffView<Receptionist>());
     }
 
+    // Issue 23: the HUD button opens the fee dialog again after the window was paid for and closed.
+    [Fact]
+    public void TheHeadhunterOpensAgainAfterItsWindowWasClosed()
+    {
+        Play(100000);
+        Host.Tap("HUD/HeadhunterButton");
+        Host.Tap("HUD/Headhunter/OpenDialog/OK");
+        Host.Tap("HUD/Headhunter/Window/Close");
+        Assert.Null(Host.Find("HUD/Headhunter/Window"));
+
+        Host.Tap("HUD/HeadhunterButton");
+        (long coins, long fee) = (Coins, Fee);
+        Host.Tap("HUD/Headhunter/OpenDialog/OK");
+        Assert.Equal(coins - fee, Coins);
+        Assert.NotNull(Host.Find(Item));
+    }
+
     [Fact]
     public void TooFewCoinsKeepTheHeadhunterShutAndAnAwardedContractHiresForFree()
     {

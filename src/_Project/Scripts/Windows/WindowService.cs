@@ -33,7 +33,7 @@ public class WindowService : IWindowService
     public void OpenSpecificWindow(WindowType windowType)
     {
         if (_windows.ContainsKey(windowType))
-            _windows[windowType].Value = true;
+            _windows[windowType].SetValueAndForceNotify(true);
     }
 
     public void CloseSpecificWindow(WindowType windowType)
