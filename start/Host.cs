@@ -25,8 +25,15 @@ public static class Host
                 case "tap":
                     return Tap(parts[1], parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "drag":
+                case "pinch":
                     float[] p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-                    Drag(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
+                    int fingers = parts[0] == "pinch" ? 2 : 1;
+                    Vector2[] points = Enumerable.Range(0, 2 * fingers).Select(i => new Vector2(p[2 * i], p[2 * i + 1])).ToArray();
+                    Drag(points.Take(fingers).ToArray(), points.Skip(fingers).ToArray());
+                    return "";
+                case "scroll":
+                    Input.Scroll(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                    Engine.Step(Frame);
                     return "";
                 case "type":
                     return Type(parts[1], parts.Length > 2 ? parts[2] : "");
@@ -43,7 +50,13 @@ public static class Host
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
         {
-            return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | type PATH TEXT | show | press KEY [X Y] | away SECONDS | quit";
+            return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | pinch X1 Y1 X2 Y2 X3 Y3 X4 Y4 | scroll N | type PATH TEXT | show | press KEY [X Y] | away SECONDS | quit";
+        }
+        // As Unity does, a game exception is logged and the game goes on.
+        catch (Exception e)
+        {
+            Engine.Report(e);
+            return "";
         }
     }
 
@@ -64,17 +77,22 @@ public static class Host
     }
 
     // A finger on the screen: down at one point, moved to another over a few frames, lifted (a frame without touches follows).
-    public static void Drag(Vector2 from, Vector2 to, int frames = 10)
+    public static void Drag(Vector2 from, Vector2 to, int frames = 10) => Drag(new[] { from }, new[] { to }, frames);
+
+    // Fingers on the screen (two: a pinch), each from its start point to its end point.
+    public static void Drag(Vector2[] from, Vector2[] to, int frames = 10)
     {
-        Finger(from, TouchPhase.Began);
-        for (int i = 1; i <= frames; i++) Finger(from + (to - from) * i / frames, TouchPhase.Moved);
-        Finger(to, TouchPhase.Ended);
+        Fingers(from, TouchPhase.Began);
+        for (int i = 1; i <= frames; i++) Fingers(from.Select((f, n) => f + (to[n] - f) * i / frames).ToArray(), TouchPhase.Moved);
+        Fingers(to, TouchPhase.Ended);
         Engine.Step(Frame);
     }
 
-    public static void Finger(Vector2 at, TouchPhase phase)
+    public static void Finger(Vector2 at, TouchPhase phase) => Fingers(new[] { at }, phase);
+
+    private static void Fingers(Vector2[] at, TouchPhase phase)
     {
-        Input.SetTouches(new Touch { position = at, phase = phase });
+        Input.SetTouches(at.Select((position, n) => new Touch { fingerId = n, position = position, phase = phase }).ToArray());
         Engine.Step(Frame);
     }
 
@@ -94,10 +112,13 @@ public static class Host
             return "";
         }
         EventSystem.PointerOverUI = true;
-        if (button != null) button.Press();
-        else if (!EventSystem.Click(go)) return "no button at " + path;
-        Engine.Step(Frame);
-        EventSystem.PointerOverUI = false;
+        try
+        {
+            if (button != null) button.Press();
+            else if (!EventSystem.Click(go)) return "no button at " + path;
+            Engine.Step(Frame);
+        }
+        finally { EventSystem.PointerOverUI = false; }
         return "";
     }
 
@@ -173,6 +194,7 @@ public static class Host
         if (slider != null) sb.AppendLine(path + " [slider] " + slider.value.ToString(CultureInfo.InvariantCulture));
         else if (text != null && !string.IsNullOrEmpty(text.text) && t.GetComponentInParent<InputField>() == null) sb.AppendLine(path + ": " + text.text);
         if (button != null) sb.AppendLine(path + (button.interactable ? " [button]" : " [button, disabled]"));
+        if (t.GetComponent<Wall>() is Wall wall && wall.IsPillarVisible) sb.AppendLine(path + " [wall]");
         if (t.GetComponent<Collider>() != null && t.GetComponent<IClickable>() != null)
         {
             Vector3 at = ScreenPoint(t, t.GetComponent<Collider>().bounds.center);

@@ -136,6 +136,14 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.isActiveAndEnabled) Call(mb, "OnApplicationFocus", !paused);
         }
 
+        /// <summary>Ends as Unity does when the application quits: OnApplicationQuit, the scene unloaded, PlayerPrefs written.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.isActiveAndEnabled) Call(mb, "OnApplicationQuit");
+            foreach (GameObject root in Roots) DestroyNow(root);
+            PlayerPrefs.Save();
+        }
+
         private static void Guard(Action action)
         {
             if (action == null) return;
@@ -146,7 +154,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
             Exceptions.Add(e);
