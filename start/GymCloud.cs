@@ -23,6 +23,7 @@ public static partial class Scenes
         Field<Text>(counter, gems.transform, "CurrencyText");
         SceneBuilder.Set(gems.AddComponent(Type.GetType("CurrencyWidget.HardCurrencyInstaller, Game")), "ViewPresenter", counter);
         SceneBuilder.OpenButton(shopButton, WindowType.GemShop);
+        SceneBuilder.Uri(shopButton, "gem_shop");
 
         // The account window (opened from the settings window).
         GameObject account = SceneBuilder.Child(hud, "AccountWindow");

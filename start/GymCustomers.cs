@@ -51,13 +51,18 @@ public static partial class Scenes
         var go = Child(hud, "Regulars", typeof(RectTransform), typeof(RegularCustomerSelectionButtonViewPresenter), typeof(RegularCustomerSelectionButtonInstaller));
         var view = go.GetComponent<RegularCustomerSelectionButtonViewPresenter>();
         Set(go.GetComponent<RegularCustomerSelectionButtonInstaller>(), "ViewPresenter", view);
-        Set(view, "RegularButton", LabelledButton(go.transform, "Open", "REGULARS"));
+        var open = LabelledButton(go.transform, "Open", "REGULARS");
+        Set(view, "RegularButton", open);
+        Uri(open, "regular_select_button");
+        Gate(hud, open.gameObject, Tutorial.ProgressLevel.Step3);
         var drawer = Child(go.transform, "Drawer", typeof(RectTransform)).transform;
         Set(view, "DrawerTransform", drawer);
         var viewport = Child(drawer, "Viewport", typeof(RectTransform)).transform;
         Set(view, "Viewport", viewport);
         Set(view, "RegularSlotsScrollContent", Child(viewport, "Slots", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform);
-        Set(view, "BuyMoreSlotsButton", LabelledButton(drawer, "Hire", "+"));
+        var hire = LabelledButton(drawer, "Hire", "+");
+        Set(view, "BuyMoreSlotsButton", hire);
+        Uri(hire, "regular_shop");
         using (Engine.BuildAssets())
         {
             var slot = Child(null, "Slot", typeof(RectTransform), typeof(Button), typeof(RegularSlotViewPresenter)).GetComponent<RegularSlotViewPresenter>();

@@ -50,6 +50,7 @@ public static partial class Scenes
             var open = SceneBuilder.Child(hud, type + "Button", typeof(RectTransform), typeof(Button), typeof(OpenWindowButton));
             SceneBuilder.Set(open.GetComponent<OpenWindowButton>(), "Button", open.GetComponent<Button>());
             SceneBuilder.Set(open.GetComponent<OpenWindowButton>(), "windowType", type);
+            Uri(open.transform, type.ToString().ToLower());
         }
 
         // The time controller panel: pause/play and the game speed; the scene binds the buttons to its public methods.

@@ -11,6 +11,7 @@ public static partial class Scenes
     {
         var shopButton = Add<Button>(hud, "ShopButton");
         OpenButton(shopButton, WindowType.Shop);
+        Uri(shopButton, "shop");
         var drawer = shopButton.gameObject.AddComponent<DotNotificationDrawer>();
         Set(drawer, "NotificationDot", Dot(shopButton.transform));
         Set(drawer, "WindowsType", WindowType.Shop);
@@ -36,6 +37,7 @@ public static partial class Scenes
             Set(tab, "SectionTitle", tab.transform.Find("Title").GetComponent<Text>());
             Set(tab, "SectionBackground", tab.GetComponent<Image>());
             Set(tab, "SectionButton", buttons[i] = tab.GetComponent<Button>());
+            Uri(tab, names[i].ToLower());
             FillBlanks(tab);
             if (i < 4) dots[i] = Dot(tab.transform);
             Set(shop.GetComponent<ShopInstaller>(), "Section" + names[i], tab);

@@ -58,15 +58,6 @@ public static partial class Scenes
         Set(tasks.gameObject.AddComponent<TasksWidgetInstaller>(), "ViewPresenter", tasks);
         var tasksButton = LabelledButton(hud, "TasksButton", "Tasks");
         OpenButton(tasksButton, WindowType.PlayerTasks);
-        Gate(tasksButton.gameObject, ProgressLevel.Step1);
-
-        // The object stays hidden until the tutorial reaches that step.
-        void Gate(GameObject target, ProgressLevel step)
-        {
-            target.SetActive(false);
-            var gate = hud.gameObject.AddComponent<HideUntilProgressReached>();
-            Set(gate, "ObjectToHide", target);
-            Set(gate, "ProgressLevelRequiredToUnhide", step);
-        }
+        Gate(hud, tasksButton.gameObject, ProgressLevel.Step1);
     }
 }

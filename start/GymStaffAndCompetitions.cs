@@ -20,7 +20,9 @@ public static partial class Scenes
         var gray = new Color(0.5f, 0.5f, 0.5f);
 
         // The headhunter: the HUD button opens the fee dialog; paying opens the window of candidates.
-        OpenButton(Ui<Button>(hud, "HeadhunterButton"), WindowType.HeadhunterDialog);
+        var headhunterButton = Ui<Button>(hud, "HeadhunterButton");
+        OpenButton(headhunterButton, WindowType.HeadhunterDialog);
+        SceneBuilder.Uri(headhunterButton, "headhunter");
         var headhunter = Widget<HeadhunterViewPresenter>(hud, "Headhunter", typeof(HeadhunterInstaller), "HeadhunterViewPresenter");
         Transform hhWindow = Window(headhunter, false, "X");
         var free = Ui<FreeContractViewPresenter>(hhWindow, "FreeContracts");
@@ -139,7 +141,9 @@ public static partial class Scenes
             SceneBuilder.Set(card, "GrayColor", gray);
             return card;
         }
-        OpenButton(Ui<Button>(hud, "TournamentButton"), WindowType.Tournament);
+        var tournamentButton = Ui<Button>(hud, "TournamentButton");
+        OpenButton(tournamentButton, WindowType.Tournament);
+        SceneBuilder.Uri(tournamentButton, "tournament");
         var tournament = Widget<TournamentWindowViewPresenter>(hud, "Tournament", typeof(TournamentWindowViewPresenter).Assembly.GetType("TournamentWindow.TournamentWindowInstaller"), "TournamentWindowViewPresenter");
         Transform tWindow = Window(tournament, false, "X");
         SceneBuilder.Set(tournament, "AvailableTournaments", Label(tWindow, "Available"));

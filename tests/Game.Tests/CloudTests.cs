@@ -66,7 +66,7 @@ public class CloudTests : GameTest
     [Fact]
     public void FirstStartMakesAGuestGameAndTheNextStartLoadsItWithOfflineCoins()
     {
-        StartGame();
+        Play();
         string guest = Service<ICloudLoadSaveService>().UserID;
         AccountWindow(false);
         Assert.StartsWith("Guest", Text("HUD/AccountWindow/Base/InfoPanel/DisplayNameText"));
@@ -147,6 +147,7 @@ public class CloudTests : GameTest
     public void AccountWindowRegistersLogsInToEachAccountsSaveAndRefusesWrongPasswordAndFacebook()
     {
         StartGame();
+        Service<Tutorial.IFocusService>().Unfocus();
         Earn(60);
         AccountWindow();
         Host.Tap(Login + "FacebookLoginButton");
@@ -160,11 +161,13 @@ public class CloudTests : GameTest
         Assert.Equal("_Gym", Engine.ActiveScene);
         Assert.Equal(1, Level);
 
+        Service<Tutorial.IFocusService>().Unfocus();
         AccountWindow();
         Account("Login", "anna", "wrong");
         Dialog("ERROR LOGIN");
         Account("Login", "anna", "secret");
         Assert.Equal(2, Level);
+        Service<Tutorial.IFocusService>().Unfocus();
         AccountWindow(false);
         Assert.Equal("Anna", Text("HUD/AccountWindow/Base/InfoPanel/DisplayNameText"));
         Assert.Null(Host.Find("HUD/AccountWindow/Base/InfoPanel/Warning"));
@@ -174,6 +177,7 @@ public class CloudTests : GameTest
     public void GemShopListsTheChestsAndOnlyAPaidPurchaseGrantsGems()
     {
         StartGame();
+        Service<Tutorial.IFocusService>().Unfocus();
         const string card = "HUD/GemShop/Base/Items/GemChestCard(Clone)#2/";
         Host.Tap("HUD/Gems/GemShopButton");
         Assert.Equal(5, Host.Find("HUD/GemShop/Base/Items").transform.childCount);

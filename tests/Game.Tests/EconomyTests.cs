@@ -113,6 +113,7 @@ public class EconomyTests : GameTest
     public void SettingsVolumesHoldAfterARestart()
     {
         StartGame();
+        PastWelcome();
         Tap("SettingsButton");
         Volume("Music").value = 0.25f;
         Volume("Sound").value = 0.5f;
@@ -124,6 +125,7 @@ public class EconomyTests : GameTest
         Engine.Reset();
         PlayerPrefs.Reload();
         StartGame();
+        PastWelcome();
         Assert.Equal(0.5f, Service<ISoundService>().SfxVolume.Value);
         Tap("SettingsButton");
         Assert.Equal(0.25f, Volume("Music").value);
@@ -133,6 +135,7 @@ public class EconomyTests : GameTest
     public void AscendingSpendsCrownsAndRaisesTheCustomerTierOnlyWhenTheySuffice()
     {
         StartGame();
+        PastWelcome();
         var crowns = Service<ICrownsService>().Crowns;
         var tier = Service<IAscensionService>().CustomerTier;
         crowns.Value = 9;

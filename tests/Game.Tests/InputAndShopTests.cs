@@ -147,7 +147,7 @@ public class InputAndShopTests : GameTest
     [Fact]
     public void ShopShowsSectionsWithPricesAndLevelLocksAndTheTutorialCanHoldIt()
     {
-        StartGame();
+        Play();
         Host.Tap("HUD/ShopButton");
         foreach (string tab in new[] { "Furniture", "Decoration", "Manager", "Rooms", "Equipment" })
         {
@@ -175,7 +175,7 @@ public class InputAndShopTests : GameTest
     [Fact]
     public void BuyingAnItemClosesTheShopAndOpensItsPlacer()
     {
-        StartGame();
+        Play();
         ReachLevel(2);
         Host.Tap("HUD/ShopButton");
         Host.Tap(Shop + "Tabs/Rooms");
@@ -192,7 +192,7 @@ public class InputAndShopTests : GameTest
     [Fact]
     public void ManagerUpgradeRaisesItsStageOnlyWhenPaid()
     {
-        StartGame();
+        Play();
         ReachLevel(4);
         Service<ICoinsService>().Spend((int)Coins);
         var upgrade = Service<IEvolvableTracker>().GetEvolvable<HeadhunterCostUpgrade>();
@@ -213,7 +213,7 @@ public class InputAndShopTests : GameTest
     [Fact]
     public void ConsumableRaisesMaxCustomersUntilItExpires()
     {
-        StartGame();
+        Play();
         ReachLevel(3);
         var consumables = Service<IConsumableTracker>();
         int before = Service<IVisitDirectorService>().MaxCustomers.Value;
@@ -236,7 +236,7 @@ public class InputAndShopTests : GameTest
     [Fact]
     public void NewlyUnlockedItemShowsItsDotUntilItsSectionIsSeenOrItIsPlaced()
     {
-        StartGame();
+        Play();
         ReachLevel(2);
         var theme = Service<ISettingsService>().Load<ThemeSettings>();
         Host.Tap("HUD/ShopButton");
