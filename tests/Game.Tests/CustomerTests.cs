@@ -72,6 +72,19 @@ public class CustomerTests : GameTest
         Run(2f);
     }
 
+    // A regular hired at level 5, selected and sent to a machine that injures it.
+    private static RegularCustomer InjureARegular()
+    {
+        Play(true);
+        Level(5);
+        var regular = Hire(Card);
+        Select();
+        regular.Injury.ForceInjuryOn = true;
+        CollectCoins();
+        Host.Tap(Machine + "/Machine(Clone)");
+        return regular;
+    }
+
     [Fact]
     public void CustomersArriveTrainPayRestAndLeave()
     {
@@ -201,13 +214,7 @@ public class CustomerTests : GameTest
     [Fact]
     public void AnInjuredRegularQueuesAtTheMassageBedAndHealsAtOnceForGems()
     {
-        Play(true);
-        Level(5);
-        var regular = Hire(Card);
-        Select();
-        regular.Injury.ForceInjuryOn = true;
-        CollectCoins();
-        Host.Tap(Machine + "/Machine(Clone)");
+        var regular = InjureARegular();
         Run(40f);
 
         Assert.Same(regular, Gym.MasseuseBed.RegularQueue[0]);
@@ -221,6 +228,29 @@ public class CustomerTests : GameTest
         Assert.Equal(3, Service<IGemsService>().Gems.Value);
         Assert.False(regular.Injury.Injury.Value);
         Assert.Null(Host.Find(Panel + "Stats/Injury"));
+    }
+
+    [Fact]
+    public void AnInjuredRegularGoesBackToHealFirstWhenTheGameStartsAgain()
+    {
+        var regular = InjureARegular();
+        Host.Tap(Seat);
+        Until(() => Host.Find(Panel + "Stats/Injury/SpeedUp") != null);
+        Restart(0f, 4); // below the injury level: the machine still queued cannot injure it again
+
+        regular = Director.RegularCustomers.Single();
+        Select();
+        Run(3f);
+        var countdown = Text(Panel + "Stats/Injury/Countdown");
+        Run(2f);
+        Assert.NotEqual(countdown, Text(Panel + "Stats/Injury/Countdown"));
+        Service<IGemsService>().Add(5);
+        Host.Tap(Panel + "Stats/Injury/SpeedUp"); // HEAL NOW
+        Host.Tap("HUD/ConfirmationDialog/Window/Yes");
+        Run(60f);
+
+        Assert.False(regular.Injury.Injury.Value);
+        Assert.Empty(regular.Commands);
     }
 
     [Fact]

@@ -115,6 +115,11 @@ namespace CustomerBehaviourSystem
                 yield return _runner.WaitFor(_runner.Run(CustomerBehaviours.EnterGym(_runner)));
             }
 
+            if (_regular.Injury.Injury.Value)
+            {
+                yield return _runner.WaitFor(_runner.Run(RegularCustomerBehaviours.GoToBedAndRecoverInjury(_runner)));
+            }
+
             float idleTime = 0;
             while (!_retired)
             {
