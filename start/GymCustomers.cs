@@ -54,7 +54,7 @@ public static partial class Scenes
         var open = LabelledButton(go.transform, "Open", "REGULARS");
         Set(view, "RegularButton", open);
         Uri(open, "regular_select_button");
-        Gate(hud, open.gameObject, Tutorial.ProgressLevel.Step3);
+        Gate(go.transform, open.gameObject, Tutorial.ProgressLevel.Step3); // after its installer, whose controller it updates
         var drawer = Child(go.transform, "Drawer", typeof(RectTransform)).transform;
         Set(view, "DrawerTransform", drawer);
         var viewport = Child(drawer, "Viewport", typeof(RectTransform)).transform;
