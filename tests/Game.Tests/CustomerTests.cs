@@ -90,6 +90,31 @@ public class CustomerTests : GameTest
         Assert.True(rested > 0 && left > 0);
     }
 
+    // Two ascensions bring customers of stamina tier 3, whom the first tier's sofa cannot serve: the furniture that
+    // unlocks with that tier's level rests them, and they go on training.
+    [Fact]
+    public void AfterTwoAscensionsCustomersRestOnTheFurnitureOfTheirTierAndTrain()
+    {
+        Play();
+        Service<ICrownsService>().Crowns.Value = 40;
+        Host.Tap("HUD/AscensionButton");
+        Host.Tap("HUD/Ascension/Window/Ascend");
+        Host.Tap("HUD/Ascension/Window/Ascend");
+        Host.Tap("HUD/Ascension/Window/Close");
+        Level(8);
+        var furniture = Service<ISettingsService>().GetFurniture().Single(f => f.Purchasable.LevelUnlocked == 8);
+        Gym.CreateEntityInsideGymAt(furniture, new Vector3(3f, 0f, 1f), Quaternion.identity);
+        int rested = 0;
+        Gym.AllFurnitureViews.Single(f => f.Furniture == furniture).OnUsed().Subscribe(_ => rested++);
+        Run(40f);
+        Assert.True(Coins > 0);
+        CollectCoins();
+        Engine.Run(120f, 0.1f);
+
+        Assert.True(rested > 0 && Coins > 0);
+        Assert.Equal(Service<IAscensionService>().GetCustomerStamina().Type, furniture.Usable.StaminaChange.Type);
+    }
+
     [Fact]
     public void WithNoFreeMachineACustomerGrowsDissatisfiedSaysSoAndLeaves()
     {

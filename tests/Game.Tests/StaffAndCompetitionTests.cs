@@ -44,6 +44,22 @@ public class StaffAndCompetitionTests : GameTest
         return Service<ICompetitionsService>().GetCompetition(Service<IVisitDirectorService>().RegularCustomers[0].Name);
     }
 
+    // Plays the joined strength competition, stopping the pointer in the green zone on each of the three tries.
+    private static void PlayStrengthWell()
+    {
+        Host.Tap(Window + "JoinPlay");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Host.Tap("MinigameStrength");
+        Transform pointer = Host.Find("MinigameStrength/Pointer").transform;
+        for (int attempt = 0; attempt < 3; attempt++)
+        {
+            float last, y = pointer.position.y;
+            do { last = y; Engine.Step(Host.Frame); y = pointer.position.y; } while (y <= last || y + (y - last) < 365f);
+            Host.Tap("MinigameStrength");
+        }
+        Engine.Run(8f);
+    }
+
     [Fact]
     public void HeadhunterOpensForItsFeeAndHiresACandidateForAContract()
     {
@@ -159,17 +175,7 @@ public class StaffAndCompetitionTests : GameTest
         Competition competition = Join();
         Assert.Equal("PLAY", Text(Window + "JoinPlay/Text"));
 
-        Host.Tap(Window + "JoinPlay");
-        Host.Tap("HUD/DialogBox/Window/Close");
-        Host.Tap("MinigameStrength");
-        Transform pointer = Host.Find("MinigameStrength/Pointer").transform;
-        for (int attempt = 0; attempt < 3; attempt++)
-        {
-            float last, y = pointer.position.y;
-            do { last = y; Engine.Step(Host.Frame); y = pointer.position.y; } while (y <= last || y + (y - last) < 365f);
-            Host.Tap("MinigameStrength");
-        }
-        Engine.Run(8f);
+        PlayStrengthWell();
 
         Assert.EndsWith("scored 30 points. Final result: " + competition.Result, Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
         var server = Service<Cloud.ICloudLoadSaveService>().GetRequest<GetCompetitionsRequest>();
@@ -246,6 +252,31 @@ public class StaffAndCompetitionTests : GameTest
         Assert.False(medals.CanReserverForDisplay(Medal.Gold));
         trophy.OnEntityRemoved();
         Assert.True(medals.CanReserverForDisplay(Medal.Gold));
+    }
+
+    // A new player's first regular, playing strength well, beats the weakest rival: the round ends while the game is
+    // closed, the results show it third with the bronze medal, and the bronze trophy is for sale in the shop.
+    [Fact]
+    public void AWellPlayedCompetitionEndsInATopThreePlaceWhoseMedalUnlocksItsTrophy()
+    {
+        Play(100000);
+        string name = Join().RegularCustomerName;
+        PlayStrengthWell();
+        Service<ILevelXPService>().Level.Value = 2; // the game saves from level 2, where the bronze trophy unlocks
+        Engine.Pause(true);
+        Host.Closed(86400f);
+        StartGame();
+        Engine.Run(3f);
+
+        const string row = "HUD/CompetitionResults/Window/Placements/Placement(Clone)#3";
+        Assert.Equal(("3.", name), (Text(row + "/Placement"), Text(row + "/RegularName")));
+        Assert.NotNull(Host.Find(row + "/BronzeMedal"));
+        Host.Tap("HUD/CompetitionResults/Window/Close");
+        Host.Tap("HUD/ShopButton");
+        Host.Tap("HUD/Shop/Window/Tabs/Decoration");
+        string card = "HUD/Shop/Window/Items/Content/ShopItem(Clone)#" + (Service<ISettingsService>().GetDecorations().FindIndex(d => d.Name == "BronzeTrophy") + 1);
+        Assert.Equal("BronzeTrophy", Text(card + "/Content/Name"));
+        Assert.True(Host.Find(card + "/Content/Buy").GetComponent<Button>().interactable);
     }
 
     [Fact]
