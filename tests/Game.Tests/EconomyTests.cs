@@ -121,7 +121,7 @@ public class EconomyTests : GameTest
         Tap("Settings/Window/Close");
         Assert.Null(Host.Find("HUD/Settings/Window"));
 
-        PlayerPrefs.Save(); // as Unity does on quit
+        Engine.Quit();
         Engine.Reset();
         PlayerPrefs.Reload();
         StartGame();
