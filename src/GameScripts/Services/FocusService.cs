@@ -48,6 +48,7 @@ namespace Tutorial
         int SCREEN_HEIGHT;
 
         FocusDetails _focusDetails;
+        CoroutineHandle _focusWithDelay;
 
 
         void Awake()
@@ -141,7 +142,7 @@ namespace Tutorial
             }
             else
             {
-                Timing.RunCoroutine(FocusWithDelay(changeOpenWindow));
+                _focusWithDelay = Timing.RunCoroutine(FocusWithDelay(changeOpenWindow));
             }
         }
 
@@ -367,12 +368,14 @@ namespace Tutorial
 
         public void ContinueFocus(string text = "", bool showButtonNext = false, bool enableTargetButton = true)
         {
+            _enableTargetButton = enableTargetButton;
             FocusWidget.SetText(text);
             FocusWidget.ShowNextButton(showButtonNext);
         }
 
         public void Unfocus()
         {
+            Timing.KillCoroutines(_focusWithDelay);
             FocusWidget.ShowWidget(false);
             _timeController.Pause(false);
             _tracking.StopTracking();
