@@ -626,6 +626,7 @@ public class UriInterpreter :
       else if (targetParams.ContainsKey("name"))
       {
         string itemIndex = targetParams["name"];
+        _targetObject = null;
         foreach (Transform child in itemContainer.transform)
         {
           ShopWidget.ShopItemViewPresenter vp = child.GetComponent<ShopWidget.ShopItemViewPresenter>();
@@ -634,6 +635,10 @@ public class UriInterpreter :
             _targetObject = child.gameObject;
             break;
           }
+        }
+        if (_targetObject == null)
+        {
+          return;
         }
       }
 
