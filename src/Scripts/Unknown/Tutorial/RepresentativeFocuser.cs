@@ -10,7 +10,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            _parentFocuser.FocusWidth = value;
+            if (_parentFocuser != null) _parentFocuser.FocusWidth = value;
         }
     }
     public int FocusHeight
@@ -20,7 +20,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            _parentFocuser.FocusHeight = value;
+            if (_parentFocuser != null) _parentFocuser.FocusHeight = value;
         }
     }
 
@@ -30,7 +30,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            _parentFocuser.OffsetX = value;
+            if (_parentFocuser != null) _parentFocuser.OffsetX = value;
         }
     }
     public int OffsetY  {
@@ -39,7 +39,7 @@ public class RepresentativeFocuser : MonoBehaviour, Tutorial.IFocuser
         }
         set
         {
-            _parentFocuser.OffsetY = value;
+            if (_parentFocuser != null) _parentFocuser.OffsetY = value;
         }
     }
     void Start()
