@@ -16,13 +16,13 @@ namespace Quests
             if (regulars.Count > 0)
                 return ObserveCommandCountChanges(regulars[0]);
 
-            return regulars.ObserveAdd()
+            return regulars.ObserveAdd().Take(1)
                 .SelectMany(e => ObserveCommandCountChanges(e.Value));
         }
 
         IObservable<bool> ObserveCommandCountChanges(RegularCustomer regularCustomer)
         {
-            return regularCustomer.Commands.ObserveCountChanged(false)
+            return regularCustomer.Commands.ObserveCountChanged(true)
                 .Select(count => count > 0);
         }
     }

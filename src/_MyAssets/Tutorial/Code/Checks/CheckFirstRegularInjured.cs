@@ -16,7 +16,7 @@ namespace Quests
             if (regulars.Count > 0)
                 return ObserveInjured(regulars[0]);
 
-            return regulars.ObserveAdd()
+            return regulars.ObserveAdd().Take(1)
                 .SelectMany(e => ObserveInjured(e.Value));
         }
 

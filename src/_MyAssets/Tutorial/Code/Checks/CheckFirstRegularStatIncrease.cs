@@ -33,7 +33,7 @@ namespace Quests
             if (regulars.Count > 0)
                 return ObserveAffinityChanges(regulars[0], state);
 
-            return regulars.ObserveAdd()
+            return regulars.ObserveAdd().Take(1)
                 .SelectMany(e => ObserveAffinityChanges(e.Value, state));
         }
 
