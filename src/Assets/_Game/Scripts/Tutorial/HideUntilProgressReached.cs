@@ -29,7 +29,7 @@ namespace Tutorial
                                 ShowObject();
                                 disposables.Clear();
                             }
-                        }, ex => Debug.LogError(ex.Message)).AddTo(disposables));
+                        }, ex => Debug.LogError(ex.Message)).AddTo(disposables).AddTo(this));
                 yield return MEC.Timing.WaitForOneFrame;
                 yield break;
         }
