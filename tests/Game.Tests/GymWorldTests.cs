@@ -78,6 +78,20 @@ public class GymWorldTests : GameTest
         Assert.False(Service<IEntityPlacerService>().IsOpened.Value);
     }
 
+    // An object that carries a Draggable but whose drags no one follows still moves with the finger.
+    [Fact]
+    public void ADraggableNoOneListensToStillMovesItsObject()
+    {
+        Play();
+        var crate = new GameObject("Crate");
+        crate.transform.position = new Vector3(1f, 0f, 3f);
+        crate.AddComponent<BoxCollider>();
+        crate.AddComponent<Draggable>();
+        Engine.Step(Host.Frame);
+        Drag(1f, 3f, 3.5f, 3f);
+        Assert.Equal(new Vector3(3f, 0f, 3f), crate.transform.position);
+    }
+
     [Fact]
     public void MoveAnItemByLongPressThenSellItForARefund()
     {

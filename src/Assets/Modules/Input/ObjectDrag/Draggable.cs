@@ -18,7 +18,7 @@ public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModu
 
 	private InputSettings _inputSettings;
 
-	private Subject<Unit> _dragSubject;
+	private Subject<Unit> _dragSubject = new Subject<Unit>();
 
 	public InputModulePriority Priority => InputModulePriority.ObjectDrag;
 
