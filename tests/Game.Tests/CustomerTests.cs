@@ -237,6 +237,17 @@ public class CustomerTests : GameTest
     }
 
     [Fact]
+    public void ClosingTheSelectedRegularsPanelAlsoClosesItsCommandQueue()
+    {
+        Play();
+        Hire(Card);
+        Select();
+        Assert.NotNull(Host.Find(Panel + "Queue/Commands"));
+        Host.Tap(Panel + "Info/Close");
+        Assert.Null(Host.Find(Panel + "Queue/Commands"));
+    }
+
+    [Fact]
     public void AnInjuredRegularQueuesAtTheMassageBedAndHealsAtOnceForGems()
     {
         var regular = InjureARegular();

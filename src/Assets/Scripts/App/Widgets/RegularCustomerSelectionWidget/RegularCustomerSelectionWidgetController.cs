@@ -73,6 +73,7 @@ namespace RegularCustomerSelectionWidget
             if (regularCustomerModel == null)
             {
                 _regularCustomerSelectionWidgetViewPresenter.Close();
+                _queueViewPresenter.Close();
                 return;
             }
 
