@@ -23,6 +23,6 @@ public class RoomData
     {
         string path = Path.Combine(Application.streamingAssetsPath, "Levels");
         path = Path.Combine(path, gymRoom + ".room");
-        return ObservableWWW.Get(path).Select(roomJsonData => JsonUtility.FromJson<RoomData>(roomJsonData));
+        return ObservableWWW.Get(path.Contains("://") ? path : "file://" + path).Select(roomJsonData => JsonUtility.FromJson<RoomData>(roomJsonData));
     }
 }

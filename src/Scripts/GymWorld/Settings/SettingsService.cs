@@ -90,7 +90,7 @@ public class SettingsService : ISettingsService
     {
         string path = Path.Combine(Application.streamingAssetsPath, "Rooms");
         path = Path.Combine(path, minigameRoom + ".room");
-        return ObservableWWW.Get(path).Select(roomJsonData => JsonUtility.FromJson<RoomData>(roomJsonData));
+        return ObservableWWW.Get(path.Contains("://") ? path : "file://" + path).Select(roomJsonData => JsonUtility.FromJson<RoomData>(roomJsonData));
     }
 
     private List<T> GetEntities<T>(string table)

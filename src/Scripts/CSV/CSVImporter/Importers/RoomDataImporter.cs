@@ -22,7 +22,7 @@ public class RoomDataImporter : ICSVImporter
         var rootPath = Path.Combine(Application.streamingAssetsPath, "Rooms/");
         var finalPath = Path.Combine(rootPath, value + ".room");
 
-        UniRx.ObservableWWW.Get(finalPath)
+        UniRx.ObservableWWW.Get(finalPath.Contains("://") ? finalPath : "file://" + finalPath)
             .Subscribe(roomJsonData=>
             {
                 RoomData roomData = JsonUtility.FromJson<RoomData>(roomJsonData);
