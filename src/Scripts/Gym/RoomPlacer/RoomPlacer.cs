@@ -251,6 +251,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
                     _doorConnectorsActive.Add(doorConnector);
                     doorConnector.SetActive(true);
                     anyConnected = true;
+                    break;
                 }
             }
         }
