@@ -181,7 +181,7 @@ public class DecorationService : IDecorationService
 
   private void MarkAudioAura(Vector2Int origin, int angle, int range, Action<Vector2Int> markVisible)
   {
-    int[] octants = _angleToOctants[angle];
+    int[] octants = _angleToOctants[Mathf.RoundToInt(angle / 90f) * 90 % 360];
     for (int i = 0; i < octants.Length; i++)
     {
       Visibility.MarkVisbleInRadius(origin, range, octants[i], (p) => { return !_collisionService.IsFloorAt(p); },
