@@ -448,7 +448,7 @@ namespace AI
             while (checkinTrans == null)
             {
                 checkinTrans = gym.Reception.CheckinPos;
-                yield return runner.WaitFor(runner.Run(Behaviours.GoTo(runner, checkinTrans.position, 0.6f)));
+                yield return checkinTrans == null ? Timing.WaitForOneFrame : runner.WaitFor(runner.Run(Behaviours.GoTo(runner, checkinTrans.position, 0.6f)));
             }
             yield return runner.WaitFor(runner.Run(Behaviours.SnapToTransform(runner, checkinTrans, .4f)));
 

@@ -402,7 +402,7 @@ public class InputReceiver : IInputReceiver, ITickable, IDestroyable, ILateIniti
         if (dragDirection.z)
             distanceFromStationary += posDelta.z * posDelta.z;
 
-        _dragDistanceReached = distanceFromStationary > _draggableDragDistance;
+        _dragDistanceReached = distanceFromStationary > _draggableDragDistance * _draggableDragDistance;
     }
 
     private void OnStationaryToMoving()

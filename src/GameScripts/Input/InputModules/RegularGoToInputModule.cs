@@ -31,12 +31,12 @@ public class RegularGoToInputModule : IClickable
     {
         if (_entitySelectionService.SelectedRegularCustomer == null) return false;
 
-        CheckIfDestinationExists(ray);
+        if (!CheckIfDestinationExists(ray)) return false;
         _entitySelectionService.SelectedRegularCustomer.RegularCommandExecutor.ReplaceGoTo(_targetDestination);
         return true;
     }
 
-    void CheckIfDestinationExists(Ray ray)
+    bool CheckIfDestinationExists(Ray ray)
     {
         var distance = 0.0f;
         var floorPlane = new Plane();
@@ -45,10 +45,12 @@ public class RegularGoToInputModule : IClickable
         {
             _targetDestination = ray.GetPoint(distance);
             VfxService.Play(VFX.GoTo, _targetDestination);
+            return true;
         }
         else
         {
             Debug.LogError("Couldn't determine click location");
+            return false;
         }
     }
 
