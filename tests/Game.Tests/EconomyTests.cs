@@ -131,6 +131,22 @@ public class EconomyTests : GameTest
         Assert.Equal(0.25f, Volume("Music").value);
     }
 
+    // Issue 30: music asked for while a crossfade still runs fades in after it and keeps playing.
+    [Fact]
+    public void MusicAskedForDuringACrossfadeKeepsPlaying()
+    {
+        StartGame();
+        var sound = Service<ISoundService>();
+        sound.PlayBgm("Gym");
+        sound.PlayBgm("Gym");
+        Engine.Run(1f);
+        sound.PlayBgm("Gym");
+        Engine.Run(5f);
+
+        var playing = new[] { "BgmPlayer(Clone)", "BgmPlayer(Clone)#2" }.Select(p => Host.Find(p).GetComponent<AudioSource>()).Where(p => p.isPlaying);
+        Assert.Equal(0.5f, Assert.Single(playing).volume);
+    }
+
     [Fact]
     public void AscendingSpendsCrownsAndRaisesTheCustomerTierOnlyWhenTheySuffice()
     {

@@ -15,6 +15,7 @@ public partial class SoundService : ISoundService, IInitializable, IService
 	ReactiveProperty<float> _bgmVolume, _sfxVolume;
 
 	AudioSource[] _bgmPlayers;
+	Tween _crossfade;
 	GameObject _sfxPrefab;
 
 	SoundSettings _soundSettings;
@@ -46,6 +47,8 @@ public partial class SoundService : ISoundService, IInitializable, IService
 
 	public void CrossfadeBGM(string name)
 	{
+		//A crossfade still running ends first, so its players are swapped once before the next one starts.
+		_crossfade?.Kill(true);
 		//If no music is playing, start playing the track on player1.
 		if (!_bgmPlayers[0].isPlaying && !_bgmPlayers[1].isPlaying)
 		{
@@ -60,7 +63,7 @@ public partial class SoundService : ISoundService, IInitializable, IService
 		_bgmPlayers[1].clip = _allBgmSounds[name];
 		_bgmPlayers[1].Play();
 
-		DOTween.To(x =>
+		_crossfade = DOTween.To(x =>
 		{
 			_bgmPlayers[0].volume = maxSound - x;
 			_bgmPlayers[1].volume = x;
