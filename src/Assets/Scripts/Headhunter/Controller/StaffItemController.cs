@@ -59,6 +59,8 @@ namespace HeadhunterWidget
 
         public void Dismiss()
         {
+            _isHired = false;
+            _disposables.Clear();
             _viewPresenter.SetActive(false);
             _staff.Dismiss(_staffHireOptions.Type);
         }
