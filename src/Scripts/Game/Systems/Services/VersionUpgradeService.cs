@@ -60,7 +60,7 @@ public class VersionUpgradeService : IVersionUpgradeService
 
     private bool ShouldUpdateToV1_1(AppVersion version)
     {
-        return version.Minor < 1;
+        return version.Major < 1 || (version.Major == 1 && version.Minor < 1);
     }
 
     private void UpdateToV1_1(PlayerCloudData state)
