@@ -10,6 +10,7 @@ namespace TournamentWindow
 		private readonly IVisitDirectorService _visitDirectorService;
 		private readonly ICompetitionsService _competitionService;
 		private readonly IGymService _gymService;
+		private IRegularCustomerModel[] _customerModels = new IRegularCustomerModel[0];
 
 		public ModelRepository()
 		{
@@ -27,7 +28,8 @@ namespace TournamentWindow
 
 		private IRegularCustomerModel[] GenerateCustomerModels()
 		{
-			return _visitDirectorService.RegularCustomers
+			foreach (var model in _customerModels) model.Dispose();
+			return _customerModels = _visitDirectorService.RegularCustomers
 				.Select(regular => (IRegularCustomerModel)new RegularCustomerModel(regular)).ToArray();
 		}
 

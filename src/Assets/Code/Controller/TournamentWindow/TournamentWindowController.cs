@@ -147,7 +147,11 @@ namespace TournamentWindow
 				.AddTo(_viewPresenter);
 
 			_modelRepo.OnRegularCustomerModelsChanged()
-				.Subscribe(models => _regularCustomerModels = models)
+				.Subscribe(models =>
+				{
+					_regularCustomerModels = models;
+					UpdateCompetitions();
+				})
 				.AddTo(_viewPresenter);
 
 			_gymService.AllEntities.ObserveAdd()
