@@ -16,6 +16,7 @@ public class SaveDialogOnBackButton : MonoBehaviour
 
     private bool _shouldQuit;
     private bool _isDialogClosing;
+    private IDisposable _closeTimer;
 
     private void Start()
     {
@@ -28,6 +29,7 @@ public class SaveDialogOnBackButton : MonoBehaviour
             {
                 _shouldQuit = false;
                 _isDialogClosing = true;
+                _closeTimer?.Dispose();
                 SavePrompt.transform.AnimateClose(() =>
                 {
                     SavePrompt.SetActive(false);
@@ -49,7 +51,7 @@ public class SaveDialogOnBackButton : MonoBehaviour
                 _shouldQuit = false;
                 SavePrompt.transform.AnimateOpen(() =>
                 {
-                    Observable.Interval(TimeSpan.FromSeconds(TimeDialogShown))
+                    _closeTimer = Observable.Interval(TimeSpan.FromSeconds(TimeDialogShown))
                         .Take(1)
                         .Where(__ => !_isDialogClosing)
                         .Subscribe(__ =>
