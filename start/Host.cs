@@ -48,7 +48,8 @@ public static class Host
                     return "unknown command: " + parts[0];
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        // A command's own missing or malformed argument; the same exceptions from game code (run through the engine) are reported below.
+        catch (Exception e) when ((e is IndexOutOfRangeException || e is FormatException) && !new System.Diagnostics.StackTrace(e).GetFrames().Any(f => f.GetMethod()?.DeclaringType?.Assembly == typeof(Engine).Assembly))
         {
             return "usage: wait N | tap PATH [HOLD SECONDS] | drag X1 Y1 X2 Y2 | pinch X1 Y1 X2 Y2 X3 Y3 X4 Y4 | scroll N | type PATH TEXT | show | press KEY [X Y] | away SECONDS | quit";
         }
