@@ -255,4 +255,18 @@ public class InputAndShopTests : GameTest
         Engine.Step(Host.Frame);
         Assert.Null(Host.Find("HUD/ShopButton/Dot"));
     }
+
+    [Fact]
+    public void TheLastItemShownInASectionIsSeenWhenTheSectionIsLeft()
+    {
+        Play();
+        ReachLevel(5);
+        var theme = Service<ISettingsService>().Load<ThemeSettings>();
+        Host.Tap("HUD/ShopButton");
+        Assert.Equal(theme.NegativeColor, Host.Find(CardOf("RowingMachine") + "/Content/Dot").GetComponent<Image>().color);
+
+        Host.Tap(Shop + "Tabs/Decoration");
+        Host.Tap(Shop + "Tabs/Equipment");
+        Assert.Equal(theme.InactiveColor, Host.Find(CardOf("RowingMachine") + "/Content/Dot").GetComponent<Image>().color);
+    }
 }

@@ -120,7 +120,7 @@ namespace ShopWidget
         {
             var seenItems = new List<string>();
 
-            for (int i = _seenItemsLowerBound; i < _seenItemsUpperBound; i++)
+            for (int i = _seenItemsLowerBound; i <= _seenItemsUpperBound; i++)
             {
 
                 IPurchasable item = _sectionControllers[_currentShopSection.Value].GetItemAt(i);
