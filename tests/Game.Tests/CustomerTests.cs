@@ -142,6 +142,19 @@ public class CustomerTests : GameTest
     }
 
     [Fact]
+    public void ABubbleQueuedBehindAnotherLeavesTheShownBubbleActive()
+    {
+        Play();
+        Until(() => Director.Customers.Any());
+        var bubble = Director.Customers.First().ComicsBubble.GetComponent<ComicsBubble>();
+        bubble.ShowSatisfaction();
+        ComicsBubbleType? shown = bubble.IsActive.Value;
+        Assert.NotNull(shown);
+        bubble.ShowDissatisfactionBubbleNoEquipment();
+        Assert.Equal(shown, bubble.IsActive.Value);
+    }
+
+    [Fact]
     public void MaxCustomersFollowsTheLevelAndTheChosenConsumable()
     {
         Play();

@@ -96,7 +96,8 @@ public class ComicsBubble : MonoBehaviour
     {
         if (_bubbleShowTween != null || _queue.Count == 0)
         {
-            IsActive.Value = null;
+            if (_bubbleShowTween == null)
+                IsActive.Value = null;
             return;
         }
 
