@@ -99,6 +99,23 @@ public class CloudTests : GameTest
         Assert.Equal(2, Level);
     }
 
+    // A save of version 1.0 in the cloud is upgraded at the next start and uploaded again as this version's.
+    [Fact]
+    public void AnUpgradedCloudSaveIsUploadedWithThisVersion()
+    {
+        Play();
+        Earn(60);
+        Back();
+        Engine.Run(10f, 0.5f);
+        string version = AppVersionHelper.GetFullAppVersion(), upload = Path.Combine(Application.persistentDataPath, "gamesparks-uploads", CloudSave());
+        File.WriteAllText(upload, File.ReadAllText(upload).Replace(version, "1.0.0"));
+        Engine.Pause(true);
+        File.Delete(SaveFile);
+        Restart();
+
+        Assert.Contains("\"ClientVersion\":\"" + version + "\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "gamesparks-uploads", CloudSave())));
+    }
+
     [Fact]
     public void AnOutdatedVersionStopsAtStartup()
     {

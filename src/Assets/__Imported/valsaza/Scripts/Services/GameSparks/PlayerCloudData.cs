@@ -63,6 +63,7 @@ public class PlayerCloudData : BaseRequest
 	public IObservable<Unit> Save(bool important = false)
 	{
 		SaveGame.ClientVersion = _versionString;
+		SerializeData();
 		var encoder = Encoding.UTF8;
 		new GetUploadUrlRequest().SetUploadData(new GSRequestData().AddBoolean("important", important)).Send((GetUploadUrlResponse response) => {
 			WWWForm form = new WWWForm();
