@@ -224,6 +224,28 @@ public class StaffAndCompetitionTests : GameTest
         Assert.Contains("scored 5 points", Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
     }
 
+    // A Speed line grows as far in a sixth of a second of 60 frames a second as in one of 30 frames a second.
+    [Fact]
+    public void SpeedLinesGrowWithTimeNotFrames()
+    {
+        Play(100000);
+        Join("#2");
+        Host.Tap(Window + "JoinPlay");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Host.Tap("MinigameSpeed");
+        Engine.Run(4.5f);
+        BoxCollider drawn = Host.Find("MinigameSpeed/LineColliders").GetComponentInChildren<BoxCollider>(); // the first line's growing segment
+        float last;
+        do { last = drawn.size.y; Engine.Step(Host.Frame); } while (drawn.size.y >= last); // until a new segment starts
+        Engine.Step(1f / 60f);
+        float start = drawn.size.y;
+        Engine.Run(1f / 6f, 1f / 60f);
+        float middle = drawn.size.y;
+        Engine.Run(1f / 6f, 1f / 30f);
+
+        Assert.InRange((drawn.size.y - middle) / (middle - start), 0.8f, 1.1f);
+    }
+
     [Fact]
     public void PlayAttemptsCostCoinsThenGemsAndAtMostThreeAreSold()
     {

@@ -15,7 +15,7 @@ public class MinigameSpeedSettings : MinigameSettings
     public int PointsPerHit = 5;
     public float LineTravelTime = 15f;
     public float SecondLineDelay = 2f;
-    public float LineBaseSpeed = 0.01f;
+    public float LineBaseSpeed = 0.3f;
     public float LineSpeedDeviation = 0.5f;
     public float MinSegmentDistance = 0.3f;
 

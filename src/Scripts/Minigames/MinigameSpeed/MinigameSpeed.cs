@@ -425,7 +425,7 @@ namespace Minigames
             }
             else
             {
-                line.SegmentProgress += _minigameSettings.LineBaseSpeed * line.LineSpeeds[line.SegmentIndex - 1];
+                line.SegmentProgress += _minigameSettings.LineBaseSpeed * line.LineSpeeds[line.SegmentIndex - 1] * Time.unscaledDeltaTime;
             }
         }
 
