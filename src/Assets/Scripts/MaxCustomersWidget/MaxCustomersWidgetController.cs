@@ -10,7 +10,7 @@ namespace MaxCustomersWidget
             model.MaxCustomers.StartWith(model.MaxCustomers.Value).Subscribe(maxCustomers =>
             {
                 viewPresenter.SetMaxCustomers(maxCustomers);
-            });
+            }).AddTo(viewPresenter);
         }
     }
 }
