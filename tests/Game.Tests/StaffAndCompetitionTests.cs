@@ -318,6 +318,24 @@ public class StaffAndCompetitionTests : GameTest
         Assert.True(Host.Find(card + "/Content/Buy").GetComponent<Button>().interactable);
     }
 
+    // A game saved before the bronze trophy had a shop dot of its own still takes the bronze medal a competition gives.
+    [Fact]
+    public void AMedalForATrophyWithoutASavedDotIsStillEarned()
+    {
+        Play(100000);
+        Join();
+        PlayStrengthWell();
+        Service<IDotHighlightService>().ShopDotHighlightData.RemoveAll(d => d.EntityName == "BronzeTrophy");
+        Service<ILevelXPService>().Level.Value = 2;
+        Engine.Pause(true);
+        Host.Closed(86400f);
+        StartGame();
+        Engine.Run(3f);
+
+        Assert.NotNull(Host.Find("HUD/CompetitionResults/Window/Placements/Placement(Clone)#3/BronzeMedal"));
+        Assert.Equal(1, Service<IMedalsService>().MedalsEarned[Medal.Bronze]);
+    }
+
     [Fact]
     public void BeautyScoresTheRowsADroppedJewelCompletesAndEndsAfterItsDrags()
     {

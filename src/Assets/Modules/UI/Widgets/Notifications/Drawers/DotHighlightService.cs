@@ -157,7 +157,7 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 			select decoration).Select((Decoration e) => _state.ShopDotHighlightData.FirstOrDefault((ShopDotHighlightData s) => s.EntityName == e.Name));
 		foreach (ShopDotHighlightData item in enumerable)
 		{
-			if (item.State == DotHighlightState.Unavailable)
+			if (item != null && item.State == DotHighlightState.Unavailable)
 			{
 				item.State = DotHighlightState.NotSeen;
 			}
