@@ -114,10 +114,11 @@ public class PlayerCloudData : BaseRequest
 	{
 		SaveGame.PreSave();
 		var path = GetSaveFilePath();
+		SerializeData();
+		var data = SaveGameRawData;
 		return Observable.Start(() => {
-			SerializeData();
-			File.WriteAllText(path, SaveGameRawData);
-			return HashData(SaveGameRawData);
+			File.WriteAllText(path, data);
+			return HashData(data);
 		}).ObserveOnMainThread().Select(hash => {
 			SaveHash(hash);
 			Debug.Log("Local persist to " + path);
