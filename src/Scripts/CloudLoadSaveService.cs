@@ -107,6 +107,7 @@ namespace Cloud
 
         private void RunAutosave()
         {
+            Timing.KillCoroutines(_autosaveCoroutine);
             _autosaveCoroutine = Timing.RunCoroutine(DoAutosave());
             _autosaveCounter = 0;
         }
