@@ -224,6 +224,28 @@ public class StaffAndCompetitionTests : GameTest
         Assert.Contains("scored 5 points", Text("HUD/DialogBox/Window/Content/MessageBox(Clone)/Description"));
     }
 
+    // A Speed line grows as far in a sixth of a second of 60 frames a second as in one of 30 frames a second.
+    [Fact]
+    public void SpeedLinesGrowWithTimeNotFrames()
+    {
+        Play(100000);
+        Join("#2");
+        Host.Tap(Window + "JoinPlay");
+        Host.Tap("HUD/DialogBox/Window/Close");
+        Host.Tap("MinigameSpeed");
+        Engine.Run(4.5f);
+        BoxCollider drawn = Host.Find("MinigameSpeed/LineColliders").GetComponentInChildren<BoxCollider>(); // the first line's growing segment
+        float last;
+        do { last = drawn.size.y; Engine.Step(Host.Frame); } while (drawn.size.y >= last); // until a new segment starts
+        Engine.Step(1f / 60f);
+        float start = drawn.size.y;
+        Engine.Run(1f / 6f, 1f / 60f);
+        float middle = drawn.size.y;
+        Engine.Run(1f / 6f, 1f / 30f);
+
+        Assert.InRange((drawn.size.y - middle) / (middle - start), 0.8f, 1.1f);
+    }
+
     [Fact]
     public void PlayAttemptsCostCoinsThenGemsAndAtMostThreeAreSold()
     {
@@ -294,6 +316,24 @@ public class StaffAndCompetitionTests : GameTest
         string card = "HUD/Shop/Window/Items/Content/ShopItem(Clone)#" + (Service<ISettingsService>().GetDecorations().FindIndex(d => d.Name == "BronzeTrophy") + 1);
         Assert.Equal("BronzeTrophy", Text(card + "/Content/Name"));
         Assert.True(Host.Find(card + "/Content/Buy").GetComponent<Button>().interactable);
+    }
+
+    // A game saved before the bronze trophy had a shop dot of its own still takes the bronze medal a competition gives.
+    [Fact]
+    public void AMedalForATrophyWithoutASavedDotIsStillEarned()
+    {
+        Play(100000);
+        Join();
+        PlayStrengthWell();
+        Service<IDotHighlightService>().ShopDotHighlightData.RemoveAll(d => d.EntityName == "BronzeTrophy");
+        Service<ILevelXPService>().Level.Value = 2;
+        Engine.Pause(true);
+        Host.Closed(86400f);
+        StartGame();
+        Engine.Run(3f);
+
+        Assert.NotNull(Host.Find("HUD/CompetitionResults/Window/Placements/Placement(Clone)#3/BronzeMedal"));
+        Assert.Equal(1, Service<IMedalsService>().MedalsEarned[Medal.Bronze]);
     }
 
     [Fact]

@@ -63,6 +63,7 @@ public class PlayerCloudData : BaseRequest
 	public IObservable<Unit> Save(bool important = false)
 	{
 		SaveGame.ClientVersion = _versionString;
+		SerializeData();
 		var encoder = Encoding.UTF8;
 		new GetUploadUrlRequest().SetUploadData(new GSRequestData().AddBoolean("important", important)).Send((GetUploadUrlResponse response) => {
 			WWWForm form = new WWWForm();
@@ -113,10 +114,11 @@ public class PlayerCloudData : BaseRequest
 	{
 		SaveGame.PreSave();
 		var path = GetSaveFilePath();
+		SerializeData();
+		var data = SaveGameRawData;
 		return Observable.Start(() => {
-			SerializeData();
-			File.WriteAllText(path, SaveGameRawData);
-			return HashData(SaveGameRawData);
+			File.WriteAllText(path, data);
+			return HashData(data);
 		}).ObserveOnMainThread().Select(hash => {
 			SaveHash(hash);
 			Debug.Log("Local persist to " + path);
