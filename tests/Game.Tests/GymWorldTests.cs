@@ -192,6 +192,18 @@ public class GymWorldTests : GameTest
     }
 
     [Fact]
+    public void RoomEditorHighlightsBlockedCellsWithTilesLyingOnTheFloor()
+    {
+        Open("RoomEditor");
+        Host.Type("UI/EntityPanel/Search", "gym");
+        Host.Tap("UI/EntityPanel/Entities/Entity(Clone)");
+        foreach (float x in new[] { 1f, 2f }) Drag(x, 1f, x, 1f);
+        var tile = GameObject.Find("FloorHighlights").transform.GetChild(0);
+        Assert.Equal("Quad", tile.GetComponent<MeshFilter>().sharedMesh.name);
+        Assert.Equal(-1f, tile.forward.y, 3); // its face looks up
+    }
+
+    [Fact]
     public void InternalToolOpensTheGymWithAnUploadedSave()
     {
         StartGame();

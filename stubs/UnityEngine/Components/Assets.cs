@@ -1,5 +1,5 @@
 // Stand-ins for UnityEngine's asset types (Unity is not available here): Sprite, Texture, Texture2D, RenderTexture,
-// Material, Shader, AudioClip and TextAsset as blank, named placeholders that keep their state (art and sound are not rebuilt).
+// Material, Shader, Mesh, AudioClip and TextAsset as blank, named placeholders that keep their state (art and sound are not rebuilt).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -97,6 +97,11 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => _colors[name] = value;
 
         public Color GetColor(string name) => _colors.TryGetValue(name, out Color c) ? c : Color.white;
+    }
+
+    public sealed class Mesh : Object
+    {
+        internal Mesh() { }
     }
 
     public sealed class AudioClip : Object

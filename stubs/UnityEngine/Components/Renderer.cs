@@ -1,5 +1,5 @@
 // Stand-ins for UnityEngine's Renderer family (Unity is not available here): MeshRenderer, SkinnedMeshRenderer,
-// SpriteRenderer and LineRenderer keep their materials, color and points; nothing is drawn.
+// SpriteRenderer and LineRenderer keep their materials, color and points, MeshFilter its mesh; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,6 +37,13 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
+
+    public class MeshFilter : Component
+    {
+        [SerializeField] private Mesh m_Mesh;
+
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+    }
 
     public class SkinnedMeshRenderer : Renderer { }
 

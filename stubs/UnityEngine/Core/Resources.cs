@@ -29,6 +29,17 @@ namespace UnityEngine
             return asset;
         }
 
+        // Unity's built-in assets ("Quad.fbx" and the like): one blank placeholder each, named after the file.
+        public static T GetBuiltinResource<T>(string path) where T : Object
+        {
+            if (!Cache.TryGetValue((path, typeof(T)), out Object asset))
+            {
+                asset = Cache[(path, typeof(T))] = (Object)Activator.CreateInstance(typeof(T), true);
+                asset.name = Path.GetFileNameWithoutExtension(path);
+            }
+            return (T)asset;
+        }
+
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string dir = Path.Combine(Root, path);

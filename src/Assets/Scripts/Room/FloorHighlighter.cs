@@ -59,7 +59,9 @@ public class FloorHighlighter : IHighlightService
         GameObject tile = new GameObject("Highlight" + layer);
         tile.transform.SetParent(_container);
         tile.transform.position = new Vector3(position.x, 0.01f, position.z);
+        tile.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         tile.transform.localScale = Vector3.one * CollisionMatrix.COLLISION_TO_WORLD;
+        tile.AddComponent<MeshFilter>().sharedMesh = Resources.GetBuiltinResource<Mesh>("Quad.fbx");
         tile.AddComponent<MeshRenderer>().material.color = color;
 
         if (!_layers.ContainsKey(layer))
