@@ -19,7 +19,11 @@ namespace UnityEngine.AI
 
     public struct NavMeshBuildSettings { }
 
-    public struct NavMeshBuildSource { }
+    public struct NavMeshBuildSource
+    {
+        public Object sourceObject { get; set; }
+        public Matrix4x4 transform { get; set; }
+    }
 
     public struct NavMeshDataInstance
     {

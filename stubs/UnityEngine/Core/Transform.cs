@@ -65,6 +65,16 @@ namespace UnityEngine
 
         public Vector3 up => rotation * Vector3.up;
 
+        // Its columns are the local axes and origin in world space.
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Vector3 x = TransformVector(Vector3.right), y = TransformVector(Vector3.up), z = TransformVector(Vector3.forward), o = position;
+                return new Matrix4x4(new Vector4(x.x, x.y, x.z, 0f), new Vector4(y.x, y.y, y.z, 0f), new Vector4(z.x, z.y, z.z, 0f), new Vector4(o.x, o.y, o.z, 1f));
+            }
+        }
+
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, p);

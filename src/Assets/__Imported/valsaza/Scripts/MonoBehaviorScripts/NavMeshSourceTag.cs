@@ -20,6 +20,6 @@ public class NavMeshSourceTag : MonoBehaviour
 	{
 		sources.Clear();
 		foreach (var tag in _tags)
-			sources.Add(new NavMeshBuildSource());
+			sources.Add(new NavMeshBuildSource { sourceObject = tag.GetComponent<MeshFilter>().sharedMesh, transform = tag.transform.localToWorldMatrix });
 	}
 }
