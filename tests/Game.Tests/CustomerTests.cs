@@ -85,6 +85,24 @@ public class CustomerTests : GameTest
         return regular;
     }
 
+    // A regular queued after the seat for a machine that the player has picked up, then sold.
+    private static RegularCustomer SellAMachineQueuedForARegular()
+    {
+        Play(true);
+        var regular = Hire(Card);
+        Select();
+        Host.Tap(Seat);
+        var machine = Host.Find(Machine + "#2").GetComponent<UsableEntityView>();
+        Until(() => machine.IsAvailable);
+        Host.Tap(Machine + "#2/Machine(Clone)", 1.3f);
+        Host.Tap("EntityPlacer/Machine(Clone)");
+        Host.Tap("EntityPlacer/ConfirmWidget(Clone)/Delete");
+        Host.Tap("HUD/ConfirmationDialog/Window/Yes");
+        Assert.False(machine);
+        Assert.Equal(2, regular.Commands.Count);
+        return regular;
+    }
+
     [Fact]
     public void CustomersArriveTrainPayRestAndLeave()
     {
@@ -348,5 +366,21 @@ public class CustomerTests : GameTest
         Until(() => regular.StateEquipmentUse.IsUsingEquipment);
         Host.Tap(Panel + "Queue/Commands/Command1/Cancel");
         Assert.Single(regular.Commands);
+    }
+
+    [Fact]
+    public void CancellingTheUseOfASoldMachineDropsItFromTheQueue()
+    {
+        var regular = SellAMachineQueuedForARegular();
+        Host.Tap(Panel + "Queue/Commands/Command2/Cancel");
+        Assert.Single(regular.Commands);
+    }
+
+    [Fact]
+    public void ARegularQueuedForASoldMachineIsBackAfterARestart()
+    {
+        SellAMachineQueuedForARegular();
+        Restart(0f, 2);
+        Assert.Single(Director.RegularCustomers);
     }
 }

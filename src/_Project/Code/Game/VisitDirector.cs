@@ -314,7 +314,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var character = characterGO.GetComponent<RegularCustomer>();
             character.State = state;
 
-            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use"))
+            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
             {
                 target.EntityView.Reserve(character);
             }

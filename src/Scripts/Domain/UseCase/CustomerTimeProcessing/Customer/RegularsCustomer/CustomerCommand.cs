@@ -22,7 +22,7 @@ public class CustomerCommand
             if (_entityView == null && Name == "Use")
             {
                 var collisionService = Singleton<ServiceLocator>.Instance.GetService<CollisionService>();
-                _entityView = (UsableEntityView)collisionService.GetEntityAt(_position).UsableEntityView;
+                _entityView = (UsableEntityView)collisionService.GetEntityAt(_position)?.UsableEntityView;
             }
 
             return _entityView;

@@ -81,7 +81,7 @@ namespace CustomerBehaviourSystem
                 return;
             }
 
-            if (command.Name == "Use" && command.EntityView.IsReservedFor(_regular))
+            if (command.Name == "Use" && command.EntityView != null && command.EntityView.IsReservedFor(_regular))
             {
                 command.EntityView.ClearReservation();
             }
