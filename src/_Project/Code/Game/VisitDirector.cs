@@ -367,8 +367,11 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
     private void OnLevelChanged(int newLevel)
     {
         RecalculateMaxCustomers();
-        UpdateSpawnRate();
-        UpdateSpawnCountdown();
+        if (Customers.Count >= MaxCustomers.Value)
+        {
+            UpdateSpawnRate();
+            UpdateSpawnCountdown();
+        }
     }
 
     [Header("Readonly"), SerializeField, ReadOnly] private float _spawnCountdown = float.MaxValue;
