@@ -16,7 +16,7 @@ public class GemCostImporter : ICSVImporter
 
         var value = data.First();
 
-        bool gemCost = (value.Data[0] == 'g');
+        bool gemCost = (value.Data.Length > 0 && value.Data[0] == 'g');
 
         int result = 0;
         if (gemCost)
