@@ -1,4 +1,5 @@
 using MVC;
+using UniRx;
 using UnityEngine;
 
 namespace RegularCustomerSelectionButton
@@ -11,6 +12,7 @@ namespace RegularCustomerSelectionButton
         {
             base.Install();
             var model = new RegularCustomerSelectionButtonModel();
+            model.AddTo(this);
             _controller = new RegularCustomerSelectionButtonController(ViewPresenter, model);
             Singleton<ServiceLocator>.Instance.RegisterService(_controller);
         }
