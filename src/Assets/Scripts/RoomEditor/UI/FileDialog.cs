@@ -173,18 +173,18 @@ namespace RoomEditor
         {
             CleanFileContainer();
 
-            DirectoryInfo parentDirInfo = Directory.GetParent(FolderPath.TrimEnd('/'));
+            DirectoryInfo parentDirInfo = new DirectoryInfo(FolderPath).Parent;
             AFileWidget fileWidget = AddAFileForFileInfo();
             fileWidget.SetData(parentDirInfo, true);
 
-            string[] directories = Directory.GetDirectories(FolderPath);
+            string[] directories = Directory.GetDirectories(FolderPath, "*", new EnumerationOptions { AttributesToSkip = 0 });
             foreach (string d in directories)
             {
                 fileWidget = AddAFileForFileInfo();
                 fileWidget.SetData(new DirectoryInfo(d));
             }
 
-            string[] files = Directory.GetFiles(FolderPath);
+            string[] files = Directory.GetFiles(FolderPath, "*", new EnumerationOptions { AttributesToSkip = 0 });
             foreach (string f in files)
             {
                 fileWidget = AddAFileForFileInfo();
@@ -233,7 +233,7 @@ namespace RoomEditor
             {
                 OnOKClicked();
             }
-            else if (_isSavingFile && SelectedFileInfo.Extension == _extension)
+            else if (_isSavingFile && SelectedFileInfo != null && SelectedFileInfo.Extension == _extension)
             {
                 OnOKClicked();
             }
