@@ -314,7 +314,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var character = characterGO.GetComponent<RegularCustomer>();
             character.State = state;
 
-            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use"))
+            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
             {
                 target.EntityView.Reserve(character);
             }
@@ -367,8 +367,11 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
     private void OnLevelChanged(int newLevel)
     {
         RecalculateMaxCustomers();
-        UpdateSpawnRate();
-        UpdateSpawnCountdown();
+        if (Customers.Count >= MaxCustomers.Value)
+        {
+            UpdateSpawnRate();
+            UpdateSpawnCountdown();
+        }
     }
 
     [Header("Readonly"), SerializeField, ReadOnly] private float _spawnCountdown = float.MaxValue;
