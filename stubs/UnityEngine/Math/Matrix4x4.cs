@@ -9,7 +9,5 @@ namespace UnityEngine
         {
             _columns = new[] { column0, column1, column2, column3 };
         }
-
-        public Vector4 GetColumn(int index) => _columns[index];
     }
 }

@@ -29,7 +29,7 @@ public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModu
 
 	public IObservable<Unit> OnDrag()
 	{
-		return _dragSubject ?? (_dragSubject = new Subject<Unit>());
+		return _dragSubject;
 	}
 
 	public bool OnHoldStarted(Vector2 mousePos)
