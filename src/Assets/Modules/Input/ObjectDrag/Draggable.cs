@@ -12,7 +12,7 @@ public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModu
 
 	private Vector3 _lastPlanePos;
 
-	private Vector3 _dragAccumolator;
+	private Vector3 _dragAccumulator;
 
 	private Plane _objectDragPlane;
 
@@ -35,7 +35,7 @@ public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModu
 	public bool OnHoldStarted(Vector2 mousePos)
 	{
 		_lastPlanePos = _camera.GetPointOnPlaneFromScreenPoint(_objectDragPlane, mousePos);
-		_dragAccumolator = Vector3.zero;
+		_dragAccumulator = Vector3.zero;
 		_dragSubject.OnNext(Unit.Default);
 		return true;
 	}
@@ -43,20 +43,20 @@ public class Draggable : MonoBehaviour, IDraggable, IHoldPointerDown, IInputModu
 	public void OnHoldMoving(Vector2 mousePos)
 	{
 		Vector3 pointOnPlaneFromScreenPoint = _camera.GetPointOnPlaneFromScreenPoint(_objectDragPlane, mousePos);
-		Vector3 vector = pointOnPlaneFromScreenPoint - _lastPlanePos;
-		_dragAccumolator += new Vector3(vector.x, 0f, vector.z);
-		if (Mathf.Abs(_dragAccumolator.x) >= DragStep)
+		Vector3 planeDelta = pointOnPlaneFromScreenPoint - _lastPlanePos;
+		_dragAccumulator += new Vector3(planeDelta.x, 0f, planeDelta.z);
+		if (Mathf.Abs(_dragAccumulator.x) >= DragStep)
 		{
-			int num = (int)(_dragAccumolator.x / DragStep);
-			_dragAccumolator.x -= DragStep * (float)num;
-			DragTransform.position += new Vector3((float)num * DragStep, 0f, 0f);
+			int steps = (int)(_dragAccumulator.x / DragStep);
+			_dragAccumulator.x -= DragStep * steps;
+			DragTransform.position += new Vector3(steps * DragStep, 0f, 0f);
 			_dragSubject.OnNext(Unit.Default);
 		}
-		if (Mathf.Abs(_dragAccumolator.z) >= DragStep)
+		if (Mathf.Abs(_dragAccumulator.z) >= DragStep)
 		{
-			int num2 = (int)(_dragAccumolator.z / DragStep);
-			_dragAccumolator.z -= DragStep * (float)num2;
-			DragTransform.position += new Vector3(0f, 0f, (float)num2 * DragStep);
+			int steps = (int)(_dragAccumulator.z / DragStep);
+			_dragAccumulator.z -= DragStep * steps;
+			DragTransform.position += new Vector3(0f, 0f, steps * DragStep);
 			_dragSubject.OnNext(Unit.Default);
 		}
 		_lastPlanePos = pointOnPlaneFromScreenPoint;
