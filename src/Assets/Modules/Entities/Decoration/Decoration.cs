@@ -31,8 +31,7 @@ public class Decoration : PhysicalEntity, IPurchasable
 		case DecorationLimitation.SilverMedal:
 		case DecorationLimitation.GoldMedal:
 		{
-			IMedalsService service2 = Singleton<ServiceLocator>.Instance.GetService<IMedalsService>();
-			service2.ReserveForDisplay(Limitation.ToMedal());
+			Singleton<ServiceLocator>.Instance.GetService<IMedalsService>().ReserveForDisplay(Limitation.ToMedal());
 			break;
 		}
 		}
@@ -46,8 +45,7 @@ public class Decoration : PhysicalEntity, IPurchasable
 		case DecorationLimitation.SilverMedal:
 		case DecorationLimitation.GoldMedal:
 		{
-			IMedalsService service2 = Singleton<ServiceLocator>.Instance.GetService<IMedalsService>();
-			service2.ReturnFromDisplay(Limitation.ToMedal());
+			Singleton<ServiceLocator>.Instance.GetService<IMedalsService>().ReturnFromDisplay(Limitation.ToMedal());
 			break;
 		}
 		}
