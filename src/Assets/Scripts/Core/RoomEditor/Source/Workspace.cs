@@ -145,12 +145,12 @@ namespace RoomEditor
 				}
 				else
 				{
-					HighlighForDeletion(hitEntityView);
+					HighlightForDeletion(hitEntityView);
 				}
 			}
 			
 			if(hitEntityView != _lastHoveredEntity && _lastHoveredEntity != null)
-				RemoveHiglight(_lastHoveredEntity);
+				RemoveHighlight(_lastHoveredEntity);
 
 			_lastHoveredEntity = hitEntityView;
 		}
@@ -161,16 +161,16 @@ namespace RoomEditor
 			
 			if (_collisionMatrix.Centered)
 			{
-				gPoint.x += .25f;
-				gPoint.z += .25f;
+				gPoint.x += CollisionMatrix.HALF_STEP;
+				gPoint.z += CollisionMatrix.HALF_STEP;
 			}
 			
 			var snappedPosition = SnapToCollisionGrid(gPoint);
 
 			if (_collisionMatrix.Centered)
 			{
-				snappedPosition.x -= .25f;
-				snappedPosition.z -= .25f;
+				snappedPosition.x -= CollisionMatrix.HALF_STEP;
+				snappedPosition.z -= CollisionMatrix.HALF_STEP;
 			}
 			
 			_entityVisual.transform.localPosition = snappedPosition;
@@ -187,8 +187,8 @@ namespace RoomEditor
 
 		private Vector3 SnapToCollisionGrid(Vector3 worldPos)
 		{
-			var four = new Vector2(Mathf.Round(worldPos.x * 2), Mathf.Round(worldPos.z * 2));
-			return new Vector3(four.x * .5f , 0, four.y *.5f);
+			var cell = new Vector2(Mathf.Round(worldPos.x * CollisionMatrix.WORLD_TO_COLLISION), Mathf.Round(worldPos.z * CollisionMatrix.WORLD_TO_COLLISION));
+			return new Vector3(cell.x * CollisionMatrix.COLLISION_TO_WORLD, 0, cell.y * CollisionMatrix.COLLISION_TO_WORLD);
 		}	
 		
 		private Vector3 GetGroundPointOfMousePointer()
@@ -235,7 +235,7 @@ namespace RoomEditor
 			return !collisions.Any(b => b);
 		}
 		
-		private void HighlighForDeletion(EntityView entityView)
+		private void HighlightForDeletion(EntityView entityView)
 		{
 			var mr = entityView.GetComponentInChildren<MeshRenderer>();
 			
@@ -252,7 +252,7 @@ namespace RoomEditor
 			}
 		}
 
-		private void RemoveHiglight(EntityView entityView)
+		private void RemoveHighlight(EntityView entityView)
 		{
 			var mr = entityView.GetComponentInChildren<MeshRenderer>();
 			
@@ -308,10 +308,10 @@ namespace RoomEditor
 		{
 			if (_entity is Decoration)
 			{
-				return 2;
+				return GameLayer.Decoration;
 			}
 			
-			return 1;
+			return GameLayer.Default;
 		}
 	}
 }
