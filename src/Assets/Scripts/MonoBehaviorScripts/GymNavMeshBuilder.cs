@@ -9,7 +9,7 @@ public class GymNavMeshBuilder : MonoBehaviour, IGymNavMeshBuilder, IService
 	NavMeshData _navMesh;
 	AsyncOperation _operation;
 	NavMeshDataInstance _dataInstance;
-	Vector3 _gymSizeContraints = new Vector3(1000.0f, 4.0f, 1000.0f);
+	Vector3 _gymSizeConstraints = new Vector3(1000.0f, 4.0f, 1000.0f);
 	List<NavMeshBuildSource> _buildSources = new List<NavMeshBuildSource>();
 
 	public void UpdateNavMesh(bool asyncUpdate = false)
@@ -33,7 +33,7 @@ public class GymNavMeshBuilder : MonoBehaviour, IGymNavMeshBuilder, IService
 	System.Collections.IEnumerator Start()
 	{
 		var settingsService = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>();
-		_gymSizeContraints = settingsService.Load<GymSettings>().GymMaxSize;
+		_gymSizeConstraints = settingsService.Load<GymSettings>().GymMaxSize;
 
 		while (true) {
 			UpdateNavMesh(true);
@@ -57,7 +57,7 @@ public class GymNavMeshBuilder : MonoBehaviour, IGymNavMeshBuilder, IService
 	{
 		var centerPosition = transform.position;
 		var maxNavMeshBounds = new Vector3((int)centerPosition.x, (int)centerPosition.y, (int)centerPosition.z);
-		return new Bounds(maxNavMeshBounds, _gymSizeContraints);
+		return new Bounds(maxNavMeshBounds, _gymSizeConstraints);
 	}
 
 	void OnDrawGizmosSelected()

@@ -37,7 +37,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
     List<GameObject> _doorConnectorsActive; // Door connectors that on the last check would be in gym adjacent to a placed floor
     List<GameObject> _visualGOs;
 
-    Vector3 _gymSizeContraints;
+    Vector3 _gymSizeConstraints;
 
     readonly Vector3[] _adjacentDirections3 = new Vector3[] { Vector3.forward * 0.5f, Vector3.back * 0.5f, Vector3.left * 0.5f, Vector3.right * 0.5f };
 
@@ -116,7 +116,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
         _soundService = locator.GetService<ISoundService>();
         _collisionService = locator.GetService<CollisionService>();
         _analytics = locator.GetService<IAnalyticsService>();
-        _gymSizeContraints = _settingsService.Load<GymSettings>().GymMaxSize;
+        _gymSizeConstraints = _settingsService.Load<GymSettings>().GymMaxSize;
 
         _windowService.Register(WindowType.RoomPlacer, IsOpened);
         IsOpened.Where(isOpened => !isOpened).Subscribe(_ => CleanUp()).AddTo(this);
@@ -201,7 +201,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
 
     bool IsTileOutOfBounds(Vector3 tilePos)
     {
-        return (tilePos.x <= 0f || tilePos.x >= _gymSizeContraints.x || tilePos.z <= (-4.5f) || tilePos.z >= _gymSizeContraints.z - 4.5f);
+        return (tilePos.x <= 0f || tilePos.x >= _gymSizeConstraints.x || tilePos.z <= (-4.5f) || tilePos.z >= _gymSizeConstraints.z - 4.5f);
     }
 
     bool CanPlace()
@@ -489,6 +489,6 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
     void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.green;
-        Gizmos.DrawWireCube(new Vector3(_gymSizeContraints.x/2f, 0f, 0f), _gymSizeContraints);
+        Gizmos.DrawWireCube(new Vector3(_gymSizeConstraints.x/2f, 0f, 0f), _gymSizeConstraints);
     }
 }
