@@ -39,7 +39,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
 
     Vector3 _gymSizeConstraints;
 
-    readonly Vector3[] _adjacentDirections3 = new Vector3[] { Vector3.forward * 0.5f, Vector3.back * 0.5f, Vector3.left * 0.5f, Vector3.right * 0.5f };
+    readonly Vector3[] _adjacentDirections = new Vector3[] { Vector3.forward * 0.5f, Vector3.back * 0.5f, Vector3.left * 0.5f, Vector3.right * 0.5f };
 
     public ReactiveProperty<bool> IsOpened { get; set; }
     /// <summary>
@@ -241,7 +241,7 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
 
         foreach (var doorConnector in _doorConnectorsVisual)
         {
-            foreach (var direction in _adjacentDirections3)
+            foreach (var direction in _adjacentDirections)
             {
                 var check = doorConnector.transform.position + direction;
                 
@@ -414,10 +414,10 @@ public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
         {
             for (int i = 0; i < 4; i++)
             {
-                Vector3 check = pos + _adjacentDirections3[i];
+                Vector3 check = pos + _adjacentDirections[i];
 
                 if (!tiles.Any(v => (v - check).sqrMagnitude < 0.1f))
-                    _roomAdjacency.Add(pos + _adjacentDirections3[i]);
+                    _roomAdjacency.Add(pos + _adjacentDirections[i]);
             }
         }
     }
