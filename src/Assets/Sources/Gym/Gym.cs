@@ -9,7 +9,7 @@ using UnityEditor;
 #endif //UNITY_EDITOR
 
 #pragma warning disable CS0618
-public partial class Gym : IGymService
+public class Gym : IGymService
 {
     private CollisionService _collisionService;
     private ISettingsService _settingsService;

@@ -5,7 +5,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 
-public partial class RoomPlacer : MonoBehaviour, IRoomPlacerService
+public class RoomPlacer : MonoBehaviour, IRoomPlacerService
 {
     [Header("Prefabs")]
     [SerializeField]
