@@ -310,22 +310,22 @@ public class Gym : IGymService
     {
         if (pos.x < _gymBounds.Xbound.x)
         {
-            _gymBounds.Xbound.x = pos.x - 0.25f;
+            _gymBounds.Xbound.x = pos.x - CollisionMatrix.HALF_STEP;
         }
 
         if (pos.x > _gymBounds.Xbound.y)
         {
-            _gymBounds.Xbound.y = pos.x + 0.25f;
+            _gymBounds.Xbound.y = pos.x + CollisionMatrix.HALF_STEP;
         }
 
         if (pos.y < _gymBounds.Zbound.x)
         {
-            _gymBounds.Zbound.x = pos.y - 0.25f;
+            _gymBounds.Zbound.x = pos.y - CollisionMatrix.HALF_STEP;
         }
 
         if (pos.y > _gymBounds.Zbound.y)
         {
-            _gymBounds.Zbound.y = pos.y + 0.25f;
+            _gymBounds.Zbound.y = pos.y + CollisionMatrix.HALF_STEP;
         }
     }
 
