@@ -157,7 +157,7 @@ public class RoomPlacer : MonoBehaviour, IRoomPlacerService
 
     void ConfirmPlace()
     {
-        PurchasableEntityData roomData = _room.Purchasable;
+        PurchasableEntityData purchasable = _room.Purchasable;
         Action onConfirm = () =>
         {
             AddEntitiesFromRoom();
@@ -169,7 +169,7 @@ public class RoomPlacer : MonoBehaviour, IRoomPlacerService
             IsOpened.Value = false;
         };
 
-        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(roomData.CoinsCost, roomData.GemsCost, onConfirm, "room", _room.GetName(), "-");
+        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(purchasable.CoinsCost, purchasable.GemsCost, onConfirm, "room", _room.GetName(), "-");
     }
     void CancelPlace()
     {
@@ -383,8 +383,8 @@ public class RoomPlacer : MonoBehaviour, IRoomPlacerService
         foreach (var doorConnector in _doorConnectorsActive)
         {
             var worldPos = doorConnector.transform.position;
-            var smallCorridor = floorTiles.First(e => e.Name == "DoorConnector");
-            tupleList.Add(UniRx.Tuple.Create(worldPos, smallCorridor));
+            var doorConnectorFloor = floorTiles.First(e => e.Name == "DoorConnector");
+            tupleList.Add(UniRx.Tuple.Create(worldPos, doorConnectorFloor));
             floorTiles.First(f => f.Name == "DoorConnector").CollisionMatrix.GetWorldCollisionPoints(worldPos).ForEach(pos => _collisionService.AddTempFloorCollision(pos));
         }
 
