@@ -6,9 +6,9 @@ public class ToCollect
     public Vector2 Position;
     public int Amount;
 
-    public ToCollect(Vector2 position, int coins)
+    public ToCollect(Vector2 position, int amount)
     {
         Position = position;
-        Amount = coins;
+        Amount = amount;
     }
 }
