@@ -28,7 +28,7 @@ public class VFXService : MonoBehaviour, IVFXService, IService
     [SerializeField] private ParticleSystem GoToVfx;
     [SerializeField] private ParticleSystem UseEntityVfx;
 
-    private VFXSettings _vFXSettings;
+    private VFXSettings _vfxSettings;
     private readonly Queue<ParticleSystem> _coinTrailCache = new Queue<ParticleSystem>();
     private readonly Queue<ParticleSystem> _xpTrailCache = new Queue<ParticleSystem>();
     private readonly Queue<ParticleSystem> _crownTrailCache = new Queue<ParticleSystem>();
@@ -50,7 +50,7 @@ public class VFXService : MonoBehaviour, IVFXService, IService
     private void Start()
     {
         var locator = Singleton<ServiceLocator>.Instance;
-        _vFXSettings = locator.GetService<ISettingsService>().Load<VFXSettings>();
+        _vfxSettings = locator.GetService<ISettingsService>().Load<VFXSettings>();
         _mainCamera = locator.GetService<IInputReceiver>().GetCamera();
 
         _targetCoinPos = RectTransformToParticlePosition(CoinTarget);
@@ -133,7 +133,7 @@ public class VFXService : MonoBehaviour, IVFXService, IService
 
         trail.transform.GetChild(0).gameObject.SetActive(true);
         trail.Play();
-        trail.transform.DOMove(target, _vFXSettings.CollectEffectSpeed).SetUpdate(true).SetSpeedBased().OnComplete(() =>
+        trail.transform.DOMove(target, _vfxSettings.CollectEffectSpeed).SetUpdate(true).SetSpeedBased().OnComplete(() =>
         {
             trail.Stop();
             trail.transform.GetChild(0).gameObject.SetActive(false);
