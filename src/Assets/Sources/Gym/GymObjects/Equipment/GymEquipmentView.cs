@@ -176,9 +176,9 @@ public class GymEquipmentView : UsableEntityView, ICollectableView
         _analytics.TrackCoinsCollect(collected);
     }
 
-    private void CoinNumChanged(int numb)
+    private void CoinNumChanged(int coins)
     {
-        CoinsCollectObject.SetActive((numb > 0));
+        CoinsCollectObject.SetActive(coins > 0);
     }
     #endregion
 }
