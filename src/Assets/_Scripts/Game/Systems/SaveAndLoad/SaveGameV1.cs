@@ -85,12 +85,12 @@ public class SaveGameV1
         var visitDirectorSettings = ServiceLocator.Instance.GetService<ISettingsService>().Load<VisitDirectorSettings>();
         if (levelXpService.Level.Value >= visitDirectorSettings.LevelNeededForPersistingCustomers)
         {
-            var customerPersistDataArray = new List<CustomerPersistData>();
+            var customersPersistData = new List<CustomerPersistData>();
             foreach (var customer in visitDirectorService.Customers)
             {
                 if (customer.StateEquipmentUse.UsageCountdown.Value > 0)
                 {
-                    customerPersistDataArray.Add(new CustomerPersistData
+                    customersPersistData.Add(new CustomerPersistData
                     {
                         Sex = customer.CustomerSex,
                         EquipmentPosition = customer.StateEquipmentUse.Target.transform.position,
@@ -100,7 +100,7 @@ public class SaveGameV1
                 }
             }
 
-            CustomersState = customerPersistDataArray.ToArray();
+            CustomersState = customersPersistData.ToArray();
         }
 
         var gym = ServiceLocator.Instance.GetService<Gym>();
