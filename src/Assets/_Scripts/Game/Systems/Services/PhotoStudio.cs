@@ -104,7 +104,7 @@ public class PhotoStudio : MonoBehaviour, IPhotoStudioService
         t.ReadPixels(new Rect(0, 0, WIDTH, HEIGHT), 0, 0);
         t.Apply();
 
-        Sprite sprite = Sprite.Create((Texture2D) t, new Rect(0, 0, WIDTH, HEIGHT), Vector2.zero);
+        Sprite sprite = Sprite.Create(t, new Rect(0, 0, WIDTH, HEIGHT), Vector2.zero);
 
         subject.OnNext(sprite);
     }
