@@ -30,14 +30,14 @@ public class DecorationView : MonoBehaviour, ICollectableView
 
     public void Collect()
     {
-        int CrownsToGive = CrownsToCollect.Value;
+        int crownsToGive = CrownsToCollect.Value;
 
-        if (CrownsToGive == 0) { return; }
+        if (crownsToGive == 0) { return; }
         
-        _flyingTextService.ShowFlyingText(new FlyingTextOptions {WorldPos = SpawnFylingTextPos.transform.position, Type = FlyingTextType.Crowns, Value = CrownsToGive });
-        _crownsService.Crowns.Value += CrownsToGive;
+        _flyingTextService.ShowFlyingText(new FlyingTextOptions {WorldPos = SpawnFylingTextPos.transform.position, Type = FlyingTextType.Crowns, Value = crownsToGive });
+        _crownsService.Crowns.Value += crownsToGive;
         CrownsToCollect.Value = 0;
-        _analyticsService.TrackCrownsSource("decor", "other", CrownsToGive);
+        _analyticsService.TrackCrownsSource("decor", "other", crownsToGive);
     }
 
     void OnCrownsChanged(int crowns)
