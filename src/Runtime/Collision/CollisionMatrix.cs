@@ -22,11 +22,11 @@ public class CollisionMatrix
 
     public CollisionMatrix Clone()
     {
-        var Clone = new CollisionMatrix();
-        Clone.Centered = Centered;
-        Clone.Matrix = new Vector2Int[Matrix.Length];
-        Array.Copy(Matrix, Clone.Matrix, Matrix.Length);
-        return Clone;
+        var clone = new CollisionMatrix();
+        clone.Centered = Centered;
+        clone.Matrix = new Vector2Int[Matrix.Length];
+        Array.Copy(Matrix, clone.Matrix, Matrix.Length);
+        return clone;
     }
 
     public CollisionMatrix RotateCollisionMatrix(Quaternion rotation)
