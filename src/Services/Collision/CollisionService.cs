@@ -55,9 +55,9 @@ public class CollisionService : IService
                 continue;
             }
 
-            Floor floor1 = (Floor)entityView.Entity;
-            var isEntrance = floor1.FloorType == FloorType.Entrance;
-            var isSameType = floorType.HasValue ? (floor1.FloorType == floorType && floorType.HasValue) : true;
+            Floor floorEntity = (Floor)entityView.Entity;
+            var isEntrance = floorEntity.FloorType == FloorType.Entrance;
+            var isSameType = floorType.HasValue ? (floorEntity.FloorType == floorType && floorType.HasValue) : true;
             collisions[i] |= (isEntrance || !isSameType);
         }
     }
