@@ -97,7 +97,6 @@ public class PhotoStudio : MonoBehaviour, IPhotoStudioService
 
         var request = _toRender[0];
         _toRender.RemoveAt(0);
-        var data = request.Item1;
         var subject = request.Item2;
 
         var t = new Texture2D(WIDTH, HEIGHT, TextureFormat.ARGB32, false);
