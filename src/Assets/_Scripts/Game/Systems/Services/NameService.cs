@@ -69,14 +69,14 @@ public class NameService : INameService
             lastNames = _femaleSurNames;
         }
 
-        var generateName = GenerateName(firstNames, lastNames);
+        var name = GenerateName(firstNames, lastNames);
         
-        while (_namesTaken.Contains(generateName))
+        while (_namesTaken.Contains(name))
         {
-            generateName = GenerateName(firstNames, lastNames);
+            name = GenerateName(firstNames, lastNames);
         }
 
-        return generateName;
+        return name;
     }
 
     private string GenerateName(List<string> firstNames, List<string> lastNames)
