@@ -56,8 +56,8 @@ public class GymNavMeshBuilder : MonoBehaviour, IGymNavMeshBuilder, IService
 	Bounds QuantizedBounds()
 	{
 		var centerPosition = transform.position;
-		var maxNavMeshBounds = new Vector3((int)centerPosition.x, (int)centerPosition.y, (int)centerPosition.z);
-		return new Bounds(maxNavMeshBounds, _gymSizeConstraints);
+		var quantizedCenter = new Vector3((int)centerPosition.x, (int)centerPosition.y, (int)centerPosition.z);
+		return new Bounds(quantizedCenter, _gymSizeConstraints);
 	}
 
 	void OnDrawGizmosSelected()
