@@ -157,15 +157,15 @@ namespace RoomEditor
 		
 		private void UpdateVisualEntityPosition()
 		{
-			var gPoint = GetGroundPointOfMousePointer();
+			var groundPoint = GetGroundPointOfMousePointer();
 			
 			if (_collisionMatrix.Centered)
 			{
-				gPoint.x += CollisionMatrix.HALF_STEP;
-				gPoint.z += CollisionMatrix.HALF_STEP;
+				groundPoint.x += CollisionMatrix.HALF_STEP;
+				groundPoint.z += CollisionMatrix.HALF_STEP;
 			}
 			
-			var snappedPosition = SnapToCollisionGrid(gPoint);
+			var snappedPosition = SnapToCollisionGrid(groundPoint);
 
 			if (_collisionMatrix.Centered)
 			{
