@@ -7,7 +7,7 @@ namespace AI
 {
     public static class JanitorBehaviours
     {
-        public static IEnumerator<float> JanitorFlow<Т> (IRunner<Т> runner)
+        public static IEnumerator<float> JanitorFlow<T> (IRunner<T> runner)
         {
             var container = runner.Container;
 

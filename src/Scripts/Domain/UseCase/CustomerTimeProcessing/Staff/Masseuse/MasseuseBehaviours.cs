@@ -7,7 +7,7 @@ namespace AI
 {
     public static class MasseuseBehaviours
     {
-        public static IEnumerator<float> MasseuseFlow<Т>(IRunner<Т> runner)
+        public static IEnumerator<float> MasseuseFlow<T>(IRunner<T> runner)
         {
             var container = runner.Container;
 

@@ -7,7 +7,7 @@ namespace AI
 {
     public static class PersonalTrainerBehaviours
     {
-        public static IEnumerator<float> FollowCustomer<Т>(IRunner<Т> runner)
+        public static IEnumerator<float> FollowCustomer<T>(IRunner<T> runner)
         {
             var gym = Singleton<ServiceLocator>.Instance.GetService<IGymService>();
             var exitGym = runner.Container.GetEntity<ExitGymEntity>();

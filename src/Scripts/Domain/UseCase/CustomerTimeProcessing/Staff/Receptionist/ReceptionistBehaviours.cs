@@ -7,7 +7,7 @@ namespace AI
 {
     public static class ReceptionistBehaviours
     {
-        public static IEnumerator<float> GreetCustomers<Т>(IRunner<Т> runner)
+        public static IEnumerator<float> GreetCustomers<T>(IRunner<T> runner)
         {
             var container = runner.Container;
 
