@@ -9,7 +9,7 @@ public class StaffData
     [FromCSV(new [] { "Effect" }, Importer = typeof(StringImporter))]
     public string Effect;
     [FromCSV(new [] { "5-star" }, Importer = typeof(IntImporter))]
-    public int Value5Start;
+    public int Value5Star;
     [FromCSV(new [] { "4-star" }, Importer = typeof(IntImporter))]
     public int Value4Star;
     [FromCSV(new [] { "3-star" }, Importer = typeof(IntImporter))]
@@ -24,7 +24,7 @@ public class StaffData
         switch (starLevel)
         {
             case 5:
-                return Value5Start;
+                return Value5Star;
             case 4:
                 return Value4Star;
             case 3:
