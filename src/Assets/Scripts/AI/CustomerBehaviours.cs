@@ -181,14 +181,14 @@ namespace AI
                 if (firstRun && customerState.Stamina.Value < maxStamina.Value)
                     yield break;
 
-                if (TickDisatisfaction(runner, satisfaction, true)) 
+                if (TickDissatisfaction(runner, satisfaction, true)) 
                     yield break;
                 
                 yield return Timing.WaitForSeconds(Random.Range(.5f, 1.25f));
             }
         }
 
-        private static bool TickDisatisfaction<T>(IRunner<T> runner, CustomerSatisfaction satisfaction, bool noEquipment)
+        private static bool TickDissatisfaction<T>(IRunner<T> runner, CustomerSatisfaction satisfaction, bool noEquipment)
         {
             if (satisfaction == null) return false;
             if (noEquipment)
@@ -325,7 +325,7 @@ namespace AI
                     yield break;
                 }
 
-                if (TickDisatisfaction(runner, satisfaction, false)) 
+                if (TickDissatisfaction(runner, satisfaction, false)) 
                     yield break;
                 
                 yield return Timing.WaitForSeconds(Random.Range(.5f, 1.25f));
