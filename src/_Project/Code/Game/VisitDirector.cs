@@ -388,7 +388,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         _spawnCountdown = spawnCountdown;
     }
 
-    private void OnConsumeableChanged(ConsumableType type)
+    private void OnConsumableChanged(ConsumableType type)
     {
         RecalculateMaxCustomers();
     }
@@ -410,7 +410,7 @@ public partial class VisitDirector : IInitializable
 
         _timeService.RegisterForTick(this);
         _levelXP.Level.Subscribe(OnLevelChanged).AddTo(this);
-        _consumableTracker.ChosenConsumableType.Subscribe(OnConsumeableChanged).AddTo(this);
+        _consumableTracker.ChosenConsumableType.Subscribe(OnConsumableChanged).AddTo(this);
     }
 
     public Customer SpawnCustomer(CustomerSex sex, CharacterVisualData visualData = null)
