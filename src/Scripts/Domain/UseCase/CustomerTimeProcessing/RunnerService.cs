@@ -119,7 +119,7 @@ namespace AI
                     yield return runner.WaitFor(runner.Run(ReceptionistBehaviours.GreetCustomers(runner)));
                     break;
                 case StaffType.Barista:
-                    yield return runner.WaitFor(runner.Run(BaristaBehavioursAndEntities.BaristaFlow(runner)));
+                    yield return runner.WaitFor(runner.Run(BaristaBehaviours.BaristaFlow(runner)));
                     break;
                 case StaffType.Janitor:
                     yield return runner.WaitFor(runner.Run(JanitorBehaviours.JanitorFlow(runner)));

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace AI
 {
 	
-	public static class BaristaBehavioursAndEntities
+	public static class BaristaBehaviours
 	{
 		public static IEnumerator<float> BaristaFlow<T>(IRunner<T> runner)
 		{
