@@ -37,7 +37,7 @@ namespace AI
             int handle;
             var injury = regularCustomer.EntityContainer.GetEntity<RegularCustomerInjury>();
 
-            using (var offlineRunner = runner)
+            using (runner)
             {
                 var customerEquipmentUse = regularCustomer.EntityContainer.GetEntity<CustomerEquipmentUse>();
 
@@ -62,8 +62,6 @@ namespace AI
                     else
                     {
                         var entityView = currentCommand.EntityView;
-                        var oldPos = entityView.transform.position;
-
                         handle = runner.Run(Behaviours.GoTo(runner, entityView.transform.position, 0.6f));
                         runner.ExecuteUntil(handle, ref timePassed);
 
