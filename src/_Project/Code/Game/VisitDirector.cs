@@ -350,12 +350,12 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
 
         if (_unsatisfiedCustomersPunishmentCount > 0)
         {
-            var maxUsageTime = _settingsService.GetFurniture().Where(f => f.Purchasable.LevelUnlocked <= _levelXP.Level.Value)
+            var longestFurniture = _settingsService.GetFurniture().Where(f => f.Purchasable.LevelUnlocked <= _levelXP.Level.Value)
                                                 .OrderBy(f => f.Usable.UseTime).LastOrDefault();
             float timeRequiredForMaxReward = 0;
-            if (maxUsageTime)
+            if (longestFurniture)
             {
-                timeRequiredForMaxReward = maxUsageTime.Usable.UseTime;
+                timeRequiredForMaxReward = longestFurniture.Usable.UseTime;
             }
 
             _nextSpawnCountdown += _unsatisfiedCustomersPunishmentCount * Mathf.Max(60, timeRequiredForMaxReward) / 4;
