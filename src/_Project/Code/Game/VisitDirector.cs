@@ -261,8 +261,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var availableEq = availableEquipment.xGetRandomItem();
             GymEquipment equipment = availableEq.GymEquipment;
             UsableEntityData equipmentData = equipment.Usable;
-            int maxStamina = UnityEngine.Random.Range(-equipmentData.StaminaChange.Value, customer.Stamina.Value + 1);
-            customer.Stamina.Value = maxStamina;
+            customer.Stamina.Value = UnityEngine.Random.Range(-equipmentData.StaminaChange.Value, customer.Stamina.Value + 1);
 
             Vector3 position = availableEq.GetEntryPoint(Vector3.zero).Transform.position;
             customer.Position = position;
