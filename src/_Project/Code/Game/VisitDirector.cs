@@ -117,7 +117,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         Destroy(regular.gameObject);
     }
     
-    public RegularCustomer SpawnSpecificRegular(string Name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData,
+    public RegularCustomer SpawnSpecificRegular(string name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData,
                                                 StaminaType staminaType, CharacterVisualData charVisualData = null)
     {
         if (charVisualData == null)
@@ -130,7 +130,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
 
         var state = new RegularCustomer.RegularCustomerState
             {
-                Name = Name,
+                Name = name,
                 Sex = sex,
                 Stats = stats,
                 RegularShopData = regularShopData,

@@ -9,7 +9,7 @@ public interface IVisitDirectorService : IService
     ReactiveProperty<int> MaxCustomers { get; }
     ReactiveProperty<int> TotalSpeedUps { get; }
 
-    RegularCustomer SpawnSpecificRegular(string Name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData, StaminaType staminaType, CharacterVisualData charVisualData = null);
+    RegularCustomer SpawnSpecificRegular(string name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData, StaminaType staminaType, CharacterVisualData charVisualData = null);
     void RetireRegular(string name);
 
     ReactiveProperty<bool> IsTheFirstSpeedupEnabled { get; }
