@@ -213,10 +213,10 @@ namespace AI
             var preferredEquipment = container.GetEntity<PreferredEquipment>();
             var comicsBubbleEntity = container.GetEntity<ComicsBubbleEntity>();
             equipmentUse.SpeedUp = false;
-            var usable = ((GymEquipmentView) equipmentUse.Target).GymEquipment;
-            yield return runner.WaitFor(runner.Run(UseEquipment(runner, usable.Usable.UseTime)));
+            var gymEquipment = ((GymEquipmentView) equipmentUse.Target).GymEquipment;
+            yield return runner.WaitFor(runner.Run(UseEquipment(runner, gymEquipment.Usable.UseTime)));
 
-            customerState.Stamina.Modify(usable.Usable.StaminaChange, customerInitialSettings.MaxStamina);
+            customerState.Stamina.Modify(gymEquipment.Usable.StaminaChange, customerInitialSettings.MaxStamina);
             equipmentUse.UsageCountdown.Value = -1;
             equipmentUse.SpeedUp = false;
             if (preferredEquipment !=  null && preferredEquipment.EquipmentName == equipmentUse.Target.Equipment.Name)
