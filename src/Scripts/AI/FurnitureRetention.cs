@@ -6,6 +6,6 @@ namespace AI
     public class FurnitureRetention : IEntity
     {
         public bool Retain;
-        public int ConsequentialRetains;
+        public int ConsecutiveRetains;
     }
 }

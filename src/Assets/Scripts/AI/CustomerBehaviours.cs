@@ -14,7 +14,7 @@ namespace AI
             var satisfaction = container.GetEntity<CustomerSatisfaction>();
             var furnitureRetention = container.GetEntity<FurnitureRetention>();
             var customerEquipmentUse = container.GetEntity<CustomerEquipmentUse>();
-            furnitureRetention.ConsequentialRetains = 0;
+            furnitureRetention.ConsecutiveRetains = 0;
 
             if (customerEquipmentUse.Target == null)
             {
@@ -422,7 +422,7 @@ namespace AI
                 furnitureRetention.Retain = retain;
                 if (retain)
                 {
-                    furnitureRetention.ConsequentialRetains++;
+                    furnitureRetention.ConsecutiveRetains++;
                     var furnitureView = (FurnitureView) equipmentUse.Target;
                     furnitureView.ShowRetentionIndication();
                     var analytics = Singleton<ServiceLocator>.Instance.GetService<IAnalyticsService>();
