@@ -4,10 +4,10 @@ public static class DiceRoller
 {
     public static int Roll(string diceData)
     {
-        var splited = diceData.Split('d');
+        var parts = diceData.Split('d');
 
-        int numberOfRolls = int.Parse(splited[0]);
-        int maxValue = int.Parse(splited[1]);
+        int numberOfRolls = int.Parse(parts[0]);
+        int maxValue = int.Parse(parts[1]);
 
         int rolled = 0;
         for (int i = 0; i < numberOfRolls; ++i)
