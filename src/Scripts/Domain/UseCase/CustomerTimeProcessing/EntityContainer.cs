@@ -19,9 +19,9 @@ namespace AI
         }
 
 
-        public void AddEntity(IEntity stateObj)
+        public void AddEntity(IEntity entity)
         {
-            _entities.Add(stateObj);
+            _entities.Add(entity);
         }
 
 
