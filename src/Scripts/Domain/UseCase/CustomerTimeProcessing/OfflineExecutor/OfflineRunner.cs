@@ -92,10 +92,10 @@ namespace AI
                         continue;
                     }
 
-                    var got = coroutine.Current;
-                    if (got > 0)
+                    var waitUntil = coroutine.Current;
+                    if (waitUntil > 0)
                     {
-                        _wait = got - MEC.Timing.LocalTime;
+                        _wait = waitUntil - MEC.Timing.LocalTime;
                     }
 
                     break;
