@@ -9,7 +9,7 @@ namespace AI
 		public static IEnumerator<float> GoTo<T>(IRunner<T> runner, Vector3 destination, float reachDistance = 0.6f)
 		{
 			var agent = runner.Container.GetEntity<IAgent>();
-			var position = runner.Container.GetEntity<IPhysical>();
+			var physical = runner.Container.GetEntity<IPhysical>();
 
 			agent.EnabledAgent = true;
 			yield return Timing.WaitForOneFrame;
@@ -20,7 +20,7 @@ namespace AI
 			while (!agent.IsStopped)
 			{
 				yield return Timing.WaitForOneFrame;
-				var distanceToTarget = Vector3.Distance(destination, position.Position);
+				var distanceToTarget = Vector3.Distance(destination, physical.Position);
 				if (distanceToTarget <= reachDistance)
 				{
 					break;
