@@ -11,8 +11,8 @@ namespace AI
         {
             while (true)
             {
-                var regularHistory = runner.Container.GetEntity<EquipmentUsageHistory>();
-                regularHistory.AlreadyUsed.Clear();
+                var usageHistory = runner.Container.GetEntity<EquipmentUsageHistory>();
+                usageHistory.AlreadyUsed.Clear();
 
                 yield return runner.WaitFor(runner.Run(FindAndUseEquipment(runner)));
                 yield return runner.WaitFor(runner.Run(CustomerBehaviours.FindAndUseFurniture(runner)));
