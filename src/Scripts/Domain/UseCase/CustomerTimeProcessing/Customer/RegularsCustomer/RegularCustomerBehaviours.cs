@@ -56,11 +56,6 @@ namespace AI
 
         public static IEnumerator<float> UseGymEquipment<T>(IRunner<T> runner)
         {
-            var container = runner.Container;
-
-            var equipmentUse = container.GetEntity<CustomerEquipmentUse>();
-            var gymEquipment = ((GymEquipmentView)equipmentUse.Target).GymEquipment;
-
             yield return runner.WaitFor(runner.Run(CustomerBehaviours.UseGymEquipment(runner)));
 
             ILevelXPService levelService = Singleton<ServiceLocator>.Instance.GetService<ILevelXPService>();
