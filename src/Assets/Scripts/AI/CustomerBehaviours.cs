@@ -339,13 +339,13 @@ namespace AI
             var customerInitialSettings = container.GetEntity<ICustomerInitialSettings>();
             var maxStamina = customerInitialSettings.MaxStamina;
 
-            var inRange = gym.AllFurnitureViews
+            var availableFurniture = gym.AllFurnitureViews
                     .Where(f => f.IsAvailable)
                     .OrderByDescending(e => e.Furniture.Usable.StaminaChange.Value)
                     .ThenBy(e => e.Furniture.Usable.UseTime)
                     .ThenBy(e => gym.SquareDistanceBetween(e.transform, physical.Transform));
 
-            var withRightStaminaType = inRange.Where(f => f.Furniture.Usable.StaminaChange.Type == maxStamina.Type);
+            var withRightStaminaType = availableFurniture.Where(f => f.Furniture.Usable.StaminaChange.Type == maxStamina.Type);
             var withPreferedType = withRightStaminaType
                 .FirstOrDefault(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture);
             if (withPreferedType)
@@ -362,7 +362,7 @@ namespace AI
             if (maxStamina.Type != StaminaType.Type5)
             {
                 var oneHigherStaminaType = maxStamina.Type + 1;
-                var withPreferedTypeButOneHigherStamina = inRange
+                var withPreferedTypeButOneHigherStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneHigherStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
@@ -373,7 +373,7 @@ namespace AI
             if (maxStamina.Type != StaminaType.Type0)
             {
                 var oneLowerStaminaType = maxStamina.Type - 1;
-                var withPreferedTypeButOneLowerStamina = inRange
+                var withPreferedTypeButOneLowerStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneLowerStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
