@@ -14,7 +14,7 @@ namespace AI
             var satisfaction = container.GetEntity<CustomerSatisfaction>();
             var furnitureRetention = container.GetEntity<FurnitureRetention>();
             var customerEquipmentUse = container.GetEntity<CustomerEquipmentUse>();
-            furnitureRetention.ConsequentialRetains = 0;
+            furnitureRetention.ConsecutiveRetains = 0;
 
             if (customerEquipmentUse.Target == null)
             {
@@ -181,14 +181,14 @@ namespace AI
                 if (firstRun && customerState.Stamina.Value < maxStamina.Value)
                     yield break;
 
-                if (TickDisatisfaction(runner, satisfaction, true)) 
+                if (TickDissatisfaction(runner, satisfaction, true)) 
                     yield break;
                 
                 yield return Timing.WaitForSeconds(Random.Range(.5f, 1.25f));
             }
         }
 
-        private static bool TickDisatisfaction<T>(IRunner<T> runner, CustomerSatisfaction satisfaction, bool noEquipment)
+        private static bool TickDissatisfaction<T>(IRunner<T> runner, CustomerSatisfaction satisfaction, bool noEquipment)
         {
             if (satisfaction == null) return false;
             if (noEquipment)
@@ -213,10 +213,10 @@ namespace AI
             var preferredEquipment = container.GetEntity<PreferredEquipment>();
             var comicsBubbleEntity = container.GetEntity<ComicsBubbleEntity>();
             equipmentUse.SpeedUp = false;
-            var usable = ((GymEquipmentView) equipmentUse.Target).GymEquipment;
-            yield return runner.WaitFor(runner.Run(UseEquipment(runner, usable.Usable.UseTime)));
+            var gymEquipment = ((GymEquipmentView) equipmentUse.Target).GymEquipment;
+            yield return runner.WaitFor(runner.Run(UseEquipment(runner, gymEquipment.Usable.UseTime)));
 
-            customerState.Stamina.Modify(usable.Usable.StaminaChange, customerInitialSettings.MaxStamina);
+            customerState.Stamina.Modify(gymEquipment.Usable.StaminaChange, customerInitialSettings.MaxStamina);
             equipmentUse.UsageCountdown.Value = -1;
             equipmentUse.SpeedUp = false;
             if (preferredEquipment !=  null && preferredEquipment.EquipmentName == equipmentUse.Target.Equipment.Name)
@@ -325,7 +325,7 @@ namespace AI
                     yield break;
                 }
 
-                if (TickDisatisfaction(runner, satisfaction, false)) 
+                if (TickDissatisfaction(runner, satisfaction, false)) 
                     yield break;
                 
                 yield return Timing.WaitForSeconds(Random.Range(.5f, 1.25f));
@@ -339,13 +339,13 @@ namespace AI
             var customerInitialSettings = container.GetEntity<ICustomerInitialSettings>();
             var maxStamina = customerInitialSettings.MaxStamina;
 
-            var inRange = gym.AllFurnitureViews
+            var availableFurniture = gym.AllFurnitureViews
                     .Where(f => f.IsAvailable)
                     .OrderByDescending(e => e.Furniture.Usable.StaminaChange.Value)
                     .ThenBy(e => e.Furniture.Usable.UseTime)
                     .ThenBy(e => gym.SquareDistanceBetween(e.transform, physical.Transform));
 
-            var withRightStaminaType = inRange.Where(f => f.Furniture.Usable.StaminaChange.Type == maxStamina.Type);
+            var withRightStaminaType = availableFurniture.Where(f => f.Furniture.Usable.StaminaChange.Type == maxStamina.Type);
             var withPreferedType = withRightStaminaType
                 .FirstOrDefault(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture);
             if (withPreferedType)
@@ -362,7 +362,7 @@ namespace AI
             if (maxStamina.Type != StaminaType.Type5)
             {
                 var oneHigherStaminaType = maxStamina.Type + 1;
-                var withPreferedTypeButOneHigherStamina = inRange
+                var withPreferedTypeButOneHigherStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneHigherStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
@@ -373,7 +373,7 @@ namespace AI
             if (maxStamina.Type != StaminaType.Type0)
             {
                 var oneLowerStaminaType = maxStamina.Type - 1;
-                var withPreferedTypeButOneLowerStamina = inRange
+                var withPreferedTypeButOneLowerStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneLowerStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
@@ -422,7 +422,7 @@ namespace AI
                 furnitureRetention.Retain = retain;
                 if (retain)
                 {
-                    furnitureRetention.ConsequentialRetains++;
+                    furnitureRetention.ConsecutiveRetains++;
                     var furnitureView = (FurnitureView) equipmentUse.Target;
                     furnitureView.ShowRetentionIndication();
                     var analytics = Singleton<ServiceLocator>.Instance.GetService<IAnalyticsService>();

@@ -117,7 +117,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         Destroy(regular.gameObject);
     }
     
-    public RegularCustomer SpawnSpecificRegular(string Name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData,
+    public RegularCustomer SpawnSpecificRegular(string name, CustomerSex sex, RegularStats stats, RegularMetaData regularShopData,
                                                 StaminaType staminaType, CharacterVisualData charVisualData = null)
     {
         if (charVisualData == null)
@@ -130,7 +130,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
 
         var state = new RegularCustomer.RegularCustomerState
             {
-                Name = Name,
+                Name = name,
                 Sex = sex,
                 Stats = stats,
                 RegularShopData = regularShopData,
@@ -261,8 +261,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var availableEq = availableEquipment.xGetRandomItem();
             GymEquipment equipment = availableEq.GymEquipment;
             UsableEntityData equipmentData = equipment.Usable;
-            int maxStamina = UnityEngine.Random.Range(-equipmentData.StaminaChange.Value, customer.Stamina.Value + 1);
-            customer.Stamina.Value = maxStamina;
+            customer.Stamina.Value = UnityEngine.Random.Range(-equipmentData.StaminaChange.Value, customer.Stamina.Value + 1);
 
             Vector3 position = availableEq.GetEntryPoint(Vector3.zero).Transform.position;
             customer.Position = position;
@@ -350,12 +349,12 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
 
         if (_unsatisfiedCustomersPunishmentCount > 0)
         {
-            var maxUsageTime = _settingsService.GetFurniture().Where(f => f.Purchasable.LevelUnlocked <= _levelXP.Level.Value)
+            var longestFurniture = _settingsService.GetFurniture().Where(f => f.Purchasable.LevelUnlocked <= _levelXP.Level.Value)
                                                 .OrderBy(f => f.Usable.UseTime).LastOrDefault();
             float timeRequiredForMaxReward = 0;
-            if (maxUsageTime)
+            if (longestFurniture)
             {
-                timeRequiredForMaxReward = maxUsageTime.Usable.UseTime;
+                timeRequiredForMaxReward = longestFurniture.Usable.UseTime;
             }
 
             _nextSpawnCountdown += _unsatisfiedCustomersPunishmentCount * Mathf.Max(60, timeRequiredForMaxReward) / 4;
@@ -388,7 +387,7 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         _spawnCountdown = spawnCountdown;
     }
 
-    private void OnConsumeableChanged(ConsumableType type)
+    private void OnConsumableChanged(ConsumableType type)
     {
         RecalculateMaxCustomers();
     }
@@ -410,7 +409,7 @@ public partial class VisitDirector : IInitializable
 
         _timeService.RegisterForTick(this);
         _levelXP.Level.Subscribe(OnLevelChanged).AddTo(this);
-        _consumableTracker.ChosenConsumableType.Subscribe(OnConsumeableChanged).AddTo(this);
+        _consumableTracker.ChosenConsumableType.Subscribe(OnConsumableChanged).AddTo(this);
     }
 
     public Customer SpawnCustomer(CustomerSex sex, CharacterVisualData visualData = null)

@@ -11,8 +11,8 @@ namespace AI
         {
             while (true)
             {
-                var regularHistory = runner.Container.GetEntity<EquipmentUsageHistory>();
-                regularHistory.AlreadyUsed.Clear();
+                var usageHistory = runner.Container.GetEntity<EquipmentUsageHistory>();
+                usageHistory.AlreadyUsed.Clear();
 
                 yield return runner.WaitFor(runner.Run(FindAndUseEquipment(runner)));
                 yield return runner.WaitFor(runner.Run(CustomerBehaviours.FindAndUseFurniture(runner)));
@@ -56,11 +56,6 @@ namespace AI
 
         public static IEnumerator<float> UseGymEquipment<T>(IRunner<T> runner)
         {
-            var container = runner.Container;
-
-            var equipmentUse = container.GetEntity<CustomerEquipmentUse>();
-            var gymEquipment = ((GymEquipmentView)equipmentUse.Target).GymEquipment;
-
             yield return runner.WaitFor(runner.Run(CustomerBehaviours.UseGymEquipment(runner)));
 
             ILevelXPService levelService = Singleton<ServiceLocator>.Instance.GetService<ILevelXPService>();
