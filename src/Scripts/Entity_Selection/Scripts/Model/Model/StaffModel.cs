@@ -36,7 +36,7 @@ namespace EntitySelection
                                                                             return new RegularCustomerAssignmentModel(regular);
                                                                         }
                                                                     ).ToArray();
-        public string PersnalTrainerAssignee
+        public string PersonalTrainerAssignee
         {
             get
             {

@@ -105,12 +105,12 @@ namespace EntitySelection
                 var regularButton = _viewPresenter.InstantiateRegularButtonViewPresenter();
                 regularButtons.Add(regularButton);
                 regularButton.SetName(regular.Name);
-                regularButton.SetSelected(regular.Name == staffModel.PersnalTrainerAssignee);
+                regularButton.SetSelected(regular.Name == staffModel.PersonalTrainerAssignee);
                 regular.Portrait.Subscribe(regularButton.SetPortrait).AddTo(_disposables);
                 regularButton.OnSelected()
                     .Subscribe(_ =>
                     {
-                        staffModel.PersnalTrainerAssignee = regular.Name;
+                        staffModel.PersonalTrainerAssignee = regular.Name;
                         regularButtons.ForEach(button => button.SetSelected(button == regularButton));
                     })
                     .AddTo(_disposables);
