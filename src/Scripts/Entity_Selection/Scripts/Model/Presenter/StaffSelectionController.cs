@@ -39,7 +39,7 @@ namespace EntitySelection
             }
 
             OpenCloseContractExtension(false);
-            OpenCloseTraingStyle(false);
+            OpenCloseTrainingStyle(false);
             OpenCloseAssignment(false);
 
             var contract = staffModel.Contract;
@@ -83,7 +83,7 @@ namespace EntitySelection
             }
 
             _viewPresenter.OnTrainingStyleOpenButtonClicked()
-                .Subscribe(_ => OpenCloseTraingStyle(!_personalStyleTotemIsOpened))
+                .Subscribe(_ => OpenCloseTrainingStyle(!_personalStyleTotemIsOpened))
                 .AddTo(_disposables);
 
             _viewPresenter.OnTrainingStyleSelected()
@@ -131,7 +131,7 @@ namespace EntitySelection
             this._viewPresenter.OpenCloseContractExtensionPanel(_contractExtensionTotemIsOpened);
             if (open)
             {
-                this.OpenCloseTraingStyle(false);
+                this.OpenCloseTrainingStyle(false);
                 this.OpenCloseAssignment(false);
             }
             else
@@ -148,7 +148,7 @@ namespace EntitySelection
         }
 
         private bool _personalStyleTotemIsOpened = false;
-        private void OpenCloseTraingStyle(bool open)
+        private void OpenCloseTrainingStyle(bool open)
         {
             if (open && this._lastSelectedStaffModel.IsDismissed())
             {
@@ -179,7 +179,7 @@ namespace EntitySelection
             if (open)
             {
                 this.OpenCloseContractExtension(false);
-                this.OpenCloseTraingStyle(false);
+                this.OpenCloseTrainingStyle(false);
             }
 
         }
