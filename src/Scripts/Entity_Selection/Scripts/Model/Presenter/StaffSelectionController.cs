@@ -83,7 +83,7 @@ namespace EntitySelection
             }
 
             _viewPresenter.OnTrainingStyleOpenButtonClicked()
-                .Subscribe(_ => OpenCloseTrainingStyle(!_personalStyleTotemIsOpened))
+                .Subscribe(_ => OpenCloseTrainingStyle(!_trainingStyleTotemIsOpened))
                 .AddTo(_disposables);
 
             _viewPresenter.OnTrainingStyleSelected()
@@ -147,7 +147,7 @@ namespace EntitySelection
             }
         }
 
-        private bool _personalStyleTotemIsOpened = false;
+        private bool _trainingStyleTotemIsOpened = false;
         private void OpenCloseTrainingStyle(bool open)
         {
             if (open && this._lastSelectedStaffModel.IsDismissed())
@@ -155,8 +155,8 @@ namespace EntitySelection
                 return;
             }
 
-            _personalStyleTotemIsOpened = open;
-            this._viewPresenter.OpenCloseTrainingStyle(_personalStyleTotemIsOpened);
+            _trainingStyleTotemIsOpened = open;
+            this._viewPresenter.OpenCloseTrainingStyle(_trainingStyleTotemIsOpened);
 
             if (open)
             {
