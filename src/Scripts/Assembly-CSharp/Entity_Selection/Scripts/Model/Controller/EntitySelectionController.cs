@@ -129,8 +129,8 @@ namespace EntitySelection
 
         public void LateInit()
         {
-            IsOpened.Subscribe(OnOpenStaffSelection).AddTo(_disposables);
-            IsRegularSelectionOpen.Subscribe(OnOpenEntitySelection).AddTo(_disposables);
+            IsOpened.Subscribe(OnOpenEntitySelection).AddTo(_disposables);
+            IsRegularSelectionOpen.Subscribe(OnOpenRegularSelection).AddTo(_disposables);
         }
 
         public void Destroy()
@@ -218,7 +218,7 @@ namespace EntitySelection
             }
         }
 
-        private void OnOpenEntitySelection(bool open)
+        private void OnOpenRegularSelection(bool open)
         {
             if (!open)
             {
@@ -226,7 +226,7 @@ namespace EntitySelection
             }
         }
 
-        private void OnOpenStaffSelection(bool open)
+        private void OnOpenEntitySelection(bool open)
         {
             if (!open)
             {
