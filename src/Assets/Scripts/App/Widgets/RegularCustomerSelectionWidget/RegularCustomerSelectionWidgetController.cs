@@ -68,7 +68,6 @@ namespace RegularCustomerSelectionWidget
         private void SelectRegular(IRegularCustomerModel regularCustomerModel)
         {
             _disposables.Clear();
-            var commandsDisposable = _disposables;
 
             if (regularCustomerModel == null)
             {
@@ -83,10 +82,10 @@ namespace RegularCustomerSelectionWidget
             {
                 _baseInfoPresenter.SetPortrait(sprite);
                 _xPLevelWidgetController.SetPortrait(sprite);
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             _baseInfoPresenter.SetName(regularCustomerModel.Name);
-            _baseInfoPresenter.OnCloseButtonClicked.Subscribe((_) => regularCustomerModel.Deselect()).AddTo(commandsDisposable);
+            _baseInfoPresenter.OnCloseButtonClicked.Subscribe((_) => regularCustomerModel.Deselect()).AddTo(_disposables);
 
             regularCustomerModel.Stats.Subscribe((stats) =>
             {
@@ -108,7 +107,7 @@ namespace RegularCustomerSelectionWidget
                 currentXP = stats.BeautyXP;
                 progress = (float)currentXP / (float)targetXP;
                 _infoPanelViewPresenter.SetBeautyProgress(currentXP, progress);
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             regularCustomerModel.Injury.Subscribe((injury) =>
             {
@@ -121,12 +120,12 @@ namespace RegularCustomerSelectionWidget
                     _infoPanelViewPresenter.SetInjury("Injured");
                     _infoPanelViewPresenter.SetInjuryTime(string.Empty);
                 }
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             regularCustomerModel.IsInRecoveryState.Subscribe((inRecovery) =>
             {
                 _infoPanelViewPresenter.SetSpeedUpButtonVisible(inRecovery);
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             _infoPanelViewPresenter.OnInjurySpeedUpButtonPressed().Subscribe((_) =>
             {
@@ -152,7 +151,7 @@ namespace RegularCustomerSelectionWidget
                         );
                     }
                 );
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             regularCustomerModel.InjuryCountdown.Subscribe((injuryCountdown) =>
             {
@@ -166,11 +165,11 @@ namespace RegularCustomerSelectionWidget
                     var seconds = Mathf.FloorToInt(injuryCountdown % 60);
                     _infoPanelViewPresenter.SetInjuryTime(string.Format("{0:00}:{1:00}", minutes, seconds));
                 }
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             this._subscriptionCounter++;
             int closedSubscription = _subscriptionCounter;
-            var queueDisposables = new CompositeDisposable().AddTo(commandsDisposable);
+            var queueDisposables = new CompositeDisposable().AddTo(_disposables);
             Action<IRegularCustomerModel, IQueueViewPresenter> subscribe = delegate (IRegularCustomerModel model, IQueueViewPresenter queueViewPresenter)
             {
                 model.OnCommandsChanged.Subscribe((_) =>
@@ -201,7 +200,7 @@ namespace RegularCustomerSelectionWidget
                     {
                         queueViewPresenter.GetCommandViewPresenterAt(i).SetData(string.Empty);
                     }
-                }).AddTo(commandsDisposable);
+                }).AddTo(_disposables);
             };
 
             subscribe(regularCustomerModel, _queueViewPresenter);
@@ -209,12 +208,12 @@ namespace RegularCustomerSelectionWidget
             _regularCustomerSelectionWidgetViewPresenter.OnAwake().Subscribe((_) =>
             {
                 _queueViewPresenter.Open();
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
 
             _regularCustomerSelectionWidgetViewPresenter.OnClose().Subscribe((_) =>
             {
                 _queueViewPresenter.Close();
-            }).AddTo(commandsDisposable);
+            }).AddTo(_disposables);
         }
     }
 }
