@@ -95,17 +95,17 @@ namespace RegularCustomerSelectionWidget
 
                 var targetXP = stats.GetLevelTarget(StatName.Strength);
                 var currentXP = stats.StrengthXP;
-                var progress = (float)currentXP / (float)targetXP;
+                var progress = (float)currentXP / targetXP;
                 _infoPanelViewPresenter.SetStrengthProgress(currentXP, progress);
 
                 targetXP = stats.GetLevelTarget(StatName.Speed);
                 currentXP = stats.SpeedXP;
-                progress = (float)currentXP / (float)targetXP;
+                progress = (float)currentXP / targetXP;
                 _infoPanelViewPresenter.SetSpeedProgress(currentXP, progress);
 
                 targetXP = stats.GetLevelTarget(StatName.Beauty);
                 currentXP = stats.BeautyXP;
-                progress = (float)currentXP / (float)targetXP;
+                progress = (float)currentXP / targetXP;
                 _infoPanelViewPresenter.SetBeautyProgress(currentXP, progress);
             }).AddTo(_disposables);
 
