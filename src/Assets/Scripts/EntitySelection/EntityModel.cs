@@ -63,9 +63,7 @@ namespace EntitySelection
 
             if (equipment != null)
             {
-                var usageTime = equipment.Usable.UseTime;
-                var timeString = TimeUtil.UsageTimeToString(usageTime);
-                return timeString;
+                return TimeUtil.UsageTimeToString(equipment.Usable.UseTime);
             }
 
             return null;
