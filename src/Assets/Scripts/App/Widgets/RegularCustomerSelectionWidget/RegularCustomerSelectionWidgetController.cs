@@ -168,7 +168,7 @@ namespace RegularCustomerSelectionWidget
             }).AddTo(_disposables);
 
             this._subscriptionCounter++;
-            int closedSubscription = _subscriptionCounter;
+            int subscriptionNumber = _subscriptionCounter;
             var queueDisposables = new CompositeDisposable().AddTo(_disposables);
             Action<IRegularCustomerModel, IQueueViewPresenter> subscribe = delegate (IRegularCustomerModel model, IQueueViewPresenter queueViewPresenter)
             {
@@ -181,7 +181,7 @@ namespace RegularCustomerSelectionWidget
                         var viewPresenter = queueViewPresenter.GetCommandViewPresenterAt(i);
                         RegularUtil.SetUseTimer(cmd.UseTime, (timeleft) =>
                         {
-                            if (closedSubscription != _subscriptionCounter)
+                            if (subscriptionNumber != _subscriptionCounter)
                             {
                                 return;
                             }
