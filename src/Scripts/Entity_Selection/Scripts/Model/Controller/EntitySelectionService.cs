@@ -163,21 +163,21 @@ namespace EntitySelection
 
         private void ShowTargetOutline(GameObject go)
         {
-            Renderer[] models = go.GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 
-            foreach (Renderer model in models)
+            foreach (Renderer renderer in renderers)
             {
-                model.material.SetFloat("_OutlineWidth", OUTLINE_WIDTH);
+                renderer.material.SetFloat("_OutlineWidth", OUTLINE_WIDTH);
             }
 
         }
 
         private void HideTargetOutline(GameObject go)
         {
-            Renderer[] models = go.GetComponentsInChildren<Renderer>();
-            foreach (Renderer model in models)
+            Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+            foreach (Renderer renderer in renderers)
             {
-                model.material.SetFloat("_OutlineWidth", 0);
+                renderer.material.SetFloat("_OutlineWidth", 0);
             }
         }
 
