@@ -54,12 +54,12 @@ namespace RegularCustomerSelectionButton
         public void OpenCloseDrawer(bool open)
         {
             _isOpen = open;
-            var closedPosition = 0f;
+            var targetPosition = 0f;
             if (!_isOpen)
-                closedPosition -= CalculateDrawerClosePosition();
+                targetPosition -= CalculateDrawerClosePosition();
             if (_drawerAnim != null)
                 _drawerAnim.Kill();
-            _drawerAnim = DrawerTransform.DOAnchorPosX(closedPosition, 0.4f, true).SetUpdate(true);
+            _drawerAnim = DrawerTransform.DOAnchorPosX(targetPosition, 0.4f, true).SetUpdate(true);
         }
 
         public void UpdateBuyRegularButtonPosition()
