@@ -39,7 +39,7 @@ namespace EntitySelection
             }
 
             OpenCloseContractExtension(false);
-            OpenCloseTraingStyle(false);
+            OpenCloseTrainingStyle(false);
             OpenCloseAssignment(false);
 
             var contract = staffModel.Contract;
@@ -83,7 +83,7 @@ namespace EntitySelection
             }
 
             _viewPresenter.OnTrainingStyleOpenButtonClicked()
-                .Subscribe(_ => OpenCloseTraingStyle(!_personalStyleTotemIsOpened))
+                .Subscribe(_ => OpenCloseTrainingStyle(!_trainingStyleTotemIsOpened))
                 .AddTo(_disposables);
 
             _viewPresenter.OnTrainingStyleSelected()
@@ -105,12 +105,12 @@ namespace EntitySelection
                 var regularButton = _viewPresenter.InstantiateRegularButtonViewPresenter();
                 regularButtons.Add(regularButton);
                 regularButton.SetName(regular.Name);
-                regularButton.SetSelected(regular.Name == staffModel.PersnalTrainerAssignee);
+                regularButton.SetSelected(regular.Name == staffModel.PersonalTrainerAssignee);
                 regular.Portrait.Subscribe(regularButton.SetPortrait).AddTo(_disposables);
                 regularButton.OnSelected()
                     .Subscribe(_ =>
                     {
-                        staffModel.PersnalTrainerAssignee = regular.Name;
+                        staffModel.PersonalTrainerAssignee = regular.Name;
                         regularButtons.ForEach(button => button.SetSelected(button == regularButton));
                     })
                     .AddTo(_disposables);
@@ -131,7 +131,7 @@ namespace EntitySelection
             this._viewPresenter.OpenCloseContractExtensionPanel(_contractExtensionTotemIsOpened);
             if (open)
             {
-                this.OpenCloseTraingStyle(false);
+                this.OpenCloseTrainingStyle(false);
                 this.OpenCloseAssignment(false);
             }
             else
@@ -147,16 +147,16 @@ namespace EntitySelection
             }
         }
 
-        private bool _personalStyleTotemIsOpened = false;
-        private void OpenCloseTraingStyle(bool open)
+        private bool _trainingStyleTotemIsOpened = false;
+        private void OpenCloseTrainingStyle(bool open)
         {
             if (open && this._lastSelectedStaffModel.IsDismissed())
             {
                 return;
             }
 
-            _personalStyleTotemIsOpened = open;
-            this._viewPresenter.OpenCloseTrainingStyle(_personalStyleTotemIsOpened);
+            _trainingStyleTotemIsOpened = open;
+            this._viewPresenter.OpenCloseTrainingStyle(_trainingStyleTotemIsOpened);
 
             if (open)
             {
@@ -179,7 +179,7 @@ namespace EntitySelection
             if (open)
             {
                 this.OpenCloseContractExtension(false);
-                this.OpenCloseTraingStyle(false);
+                this.OpenCloseTrainingStyle(false);
             }
 
         }

@@ -129,8 +129,8 @@ namespace EntitySelection
 
         public void LateInit()
         {
-            IsOpened.Subscribe(OnOpenStaffSelection).AddTo(_disposables);
-            IsRegularSelectionOpen.Subscribe(OnOpenEntitySelection).AddTo(_disposables);
+            IsOpened.Subscribe(OnOpenEntitySelection).AddTo(_disposables);
+            IsRegularSelectionOpen.Subscribe(OnOpenRegularSelection).AddTo(_disposables);
         }
 
         public void Destroy()
@@ -163,21 +163,21 @@ namespace EntitySelection
 
         private void ShowTargetOutline(GameObject go)
         {
-            Renderer[] models = go.GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 
-            foreach (Renderer model in models)
+            foreach (Renderer renderer in renderers)
             {
-                model.material.SetFloat("_OutlineWidth", OUTLINE_WIDTH);
+                renderer.material.SetFloat("_OutlineWidth", OUTLINE_WIDTH);
             }
 
         }
 
         private void HideTargetOutline(GameObject go)
         {
-            Renderer[] models = go.GetComponentsInChildren<Renderer>();
-            foreach (Renderer model in models)
+            Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+            foreach (Renderer renderer in renderers)
             {
-                model.material.SetFloat("_OutlineWidth", 0);
+                renderer.material.SetFloat("_OutlineWidth", 0);
             }
         }
 
@@ -218,7 +218,7 @@ namespace EntitySelection
             }
         }
 
-        private void OnOpenEntitySelection(bool open)
+        private void OnOpenRegularSelection(bool open)
         {
             if (!open)
             {
@@ -226,7 +226,7 @@ namespace EntitySelection
             }
         }
 
-        private void OnOpenStaffSelection(bool open)
+        private void OnOpenEntitySelection(bool open)
         {
             if (!open)
             {
