@@ -25,7 +25,7 @@ namespace ShopWidget
 
         protected override void ActionUponPurchase(int index)
         {
-            _shopModel.PlaceEnity(_data[index]);
+            _shopModel.PlaceEntity(_data[index]);
         }
         
         IPurchasable IShopSectionController.GetItemAt(int index)

@@ -8,7 +8,7 @@ namespace ShopWidget
 		List<GymEquipment> GetEquipmentData();
 		List<Decoration> GetDecorationData();
 		List<Room> GetRoomsData();
-		void PlaceEnity(PhysicalEntity entity);
+		void PlaceEntity(PhysicalEntity entity);
 		void PlaceRoom(Room room);
 	}
 }

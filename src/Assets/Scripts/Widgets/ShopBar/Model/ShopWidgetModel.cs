@@ -28,7 +28,7 @@ namespace ShopWidget
             return SettingsService.GetRooms();
         }
 
-        public void PlaceEnity(PhysicalEntity entity)
+        public void PlaceEntity(PhysicalEntity entity)
         {
             if(!EntityPlacer.IsOpened.Value)
             {
