@@ -64,36 +64,36 @@ namespace ShopWidget
 			        break;
 
 		        case ManagerOfficePurchasableType.Consumable:
-			        var lowerPricesType = managerOfficePurchasable as LowerPrices;
-			        if (lowerPricesType != null)
+			        var lowerPrices = managerOfficePurchasable as LowerPrices;
+			        if (lowerPrices != null)
 			        {
 				        _consumableTracker.Purchase<LowerPrices>();
 				        break;
 			        }
 			        
-			        var drinksDiscountType = managerOfficePurchasable as DrinksDiscount;
-			        if (drinksDiscountType != null)
+			        var drinksDiscount = managerOfficePurchasable as DrinksDiscount;
+			        if (drinksDiscount != null)
 			        {
 				        _consumableTracker.Purchase<DrinksDiscount>();
 				        break;
 			        }
 
-			        var exclusivityCount = managerOfficePurchasable as Exclusivity;
-			        if (exclusivityCount != null)
+			        var exclusivity = managerOfficePurchasable as Exclusivity;
+			        if (exclusivity != null)
 			        {
 				        _consumableTracker.Purchase<Exclusivity>();
 				        break;
 			        }
 
-			        var freeCarChargingCount = managerOfficePurchasable as FreeCarCharging;
-			        if (freeCarChargingCount != null)
+			        var freeCarCharging = managerOfficePurchasable as FreeCarCharging;
+			        if (freeCarCharging != null)
 			        {
 				        _consumableTracker.Purchase<FreeCarCharging>();
 				        break;
 			        }
 
-			        var internshipCount = managerOfficePurchasable as InternshipDays;
-			        if (internshipCount != null)
+			        var internshipDays = managerOfficePurchasable as InternshipDays;
+			        if (internshipDays != null)
 			        {
 				        _consumableTracker.Purchase<InternshipDays>();
 				        break;
