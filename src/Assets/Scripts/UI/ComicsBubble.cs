@@ -34,7 +34,7 @@ public class ComicsBubble : MonoBehaviour
             Name = equipment.Name
         };
         
-        EnqueBubbleData(data);
+        EnqueueBubbleData(data);
     }
 
     public void ShowDissatisfactionBubbleNoEquipment()
@@ -44,7 +44,7 @@ public class ComicsBubble : MonoBehaviour
             Type = ComicsBubbleType.DissatisfactionNoEquipment,
         };
         
-        EnqueBubbleData(data);
+        EnqueueBubbleData(data);
     }
     
     public void ShowDissatisfactionBubbleNoFurniture()
@@ -54,7 +54,7 @@ public class ComicsBubble : MonoBehaviour
             Type = ComicsBubbleType.DissatisfactionNoFurniture,
         };
         
-        EnqueBubbleData(data);
+        EnqueueBubbleData(data);
     }
 
     public void ShowSatisfaction()
@@ -64,7 +64,7 @@ public class ComicsBubble : MonoBehaviour
             Type = ComicsBubbleType.Satisfied,
         };
         
-        EnqueBubbleData(data);
+        EnqueueBubbleData(data);
     }
 
     public void SetVisibleByCustomer(bool isVisible)
@@ -82,7 +82,7 @@ public class ComicsBubble : MonoBehaviour
         Base.SetActive(isVisible);
     }
 
-    private void EnqueBubbleData(ComicsBubbleData data)
+    private void EnqueueBubbleData(ComicsBubbleData data)
     {
         var lastElement = _queue.LastOrDefault();
         if (_queue.Count == 0 || lastElement != null && !lastElement.Equals(data))
