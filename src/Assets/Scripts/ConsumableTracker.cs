@@ -80,14 +80,14 @@ public class ConsumableTracker : IConsumableTracker, IInitializable, ITickable, 
         T consumable = GetConsumable<T>();
         PurchasableEntityData entityData = consumable.GetPurchasable();
 
-        Action purchaseSuccesfulCallback = () =>
+        Action purchaseSuccessfulCallback = () =>
         {
             ChosenConsumableType.Value = GetConsumableType<T>();
             State.ConsumableStartTime = DateTime.Now;
             Singleton<ServiceLocator>.Instance.GetService<IDotHighlightService>().UpdateShopHighlightStateOfSpecificItem(consumable.GetName(), DotHighlightState.PurchasedAndSeen);
         };
 
-        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(entityData.CoinsCost, entityData.GemsCost, purchaseSuccesfulCallback, "managerBenefit", consumable.GetDisplayName(), "-");
+        Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>().Purchase(entityData.CoinsCost, entityData.GemsCost, purchaseSuccessfulCallback, "managerBenefit", consumable.GetDisplayName(), "-");
     }
 
     public Consumable GetChosenConsumable()
