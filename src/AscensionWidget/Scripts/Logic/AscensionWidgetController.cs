@@ -101,7 +101,7 @@ namespace AscensionWidget
 
             _ascensionService.Ascend();
             
-            _soundService.PlaySfx("Fanfare");
+            _soundService.PlaySfx(SoundNames.FANFARE);
 
             if (_vfx != null)
             {
