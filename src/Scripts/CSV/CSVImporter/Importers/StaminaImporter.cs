@@ -13,12 +13,12 @@ public class StaminaImporter : ICSVImporter
             return;
         }
 
-        var StaminaDelta = int.Parse(data.First(d => d.ColumnName == "stamina per use").Data);
-        var StaminaTier = int.Parse(data.First(d => d.ColumnName == "stamina tier").Data);
+        var staminaDelta = int.Parse(data.First(d => d.ColumnName == "stamina per use").Data);
+        var staminaTier = int.Parse(data.First(d => d.ColumnName == "stamina tier").Data);
 
-        var TypeToEnum = (StaminaType)(StaminaTier - 1);
+        var staminaType = (StaminaType)(staminaTier - 1);
 
-        var Result = new Stamina((int)StaminaDelta, TypeToEnum);
-        field.SetValue(instance, Result);
+        var result = new Stamina(staminaDelta, staminaType);
+        field.SetValue(instance, result);
     }
 }
