@@ -153,7 +153,7 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 	public void OnNewMedalAvailable(Medal medal)
 	{
 		IEnumerable<ShopDotHighlightData> enumerable = (from decoration in _settingsService.GetDecorations()
-			where decoration.Limitation.ToMedal() == medal && ((IPurchasable)decoration).GetPurchasable().LevelUnlocked <= _levelXPService.Level.Value
+			where decoration.Limitation.ToMedal() == medal && decoration.GetPurchasable().LevelUnlocked <= _levelXPService.Level.Value
 			select decoration).Select((Decoration e) => _state.ShopDotHighlightData.FirstOrDefault((ShopDotHighlightData s) => s.EntityName == e.Name));
 		foreach (ShopDotHighlightData item in enumerable)
 		{
