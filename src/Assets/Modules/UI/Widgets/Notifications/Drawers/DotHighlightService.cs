@@ -297,9 +297,9 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 	private void UpdateManagerSectionState()
 	{
 		IEnumerable<ShopDotHighlightData> source = ShopDotHighlightData.Where((ShopDotHighlightData item) => item.ShopSection == ShopWidget.ShopSection.Manager);
-		IConsumableTracker service = Singleton<ServiceLocator>.Instance.GetService<IConsumableTracker>();
-		IEnumerable<string> allConsumableNames = service.GetAllConsumables.Select((ManagerOfficePurchasable consumable) => consumable.Name);
-		if (service.ChosenConsumableType.Value != ConsumableType.None)
+		IConsumableTracker consumableTracker = Singleton<ServiceLocator>.Instance.GetService<IConsumableTracker>();
+		IEnumerable<string> allConsumableNames = consumableTracker.GetAllConsumables.Select((ManagerOfficePurchasable consumable) => consumable.Name);
+		if (consumableTracker.ChosenConsumableType.Value != ConsumableType.None)
 		{
 			source = source.Where((ShopDotHighlightData item) => !allConsumableNames.Contains(item.EntityName));
 		}
