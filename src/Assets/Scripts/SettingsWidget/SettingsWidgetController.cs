@@ -37,7 +37,7 @@ namespace SettingsWidget
                 .AddTo(_viewPresenter);
 
             _viewPresenter
-                .OnSettingsButtonClicked()
+                .OnLoginSettingsButtonClicked()
                 .Subscribe(_ => { _windowService.OpenSpecificWindow(WindowType.AccountLogin);})
                 .AddTo(_viewPresenter);
 

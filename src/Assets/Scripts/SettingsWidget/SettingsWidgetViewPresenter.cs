@@ -22,7 +22,7 @@ namespace SettingsWidget
             Base.SetActive(shouldOpen);
         }
 
-        public IObservable<Unit> OnSettingsButtonClicked()
+        public IObservable<Unit> OnLoginSettingsButtonClicked()
         {
             return LoginSettingsButton.OnClickAsObservable();
         }

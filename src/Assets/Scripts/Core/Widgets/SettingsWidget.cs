@@ -13,7 +13,7 @@ namespace SettingsWidget
 	{
 		void Open(bool shouldOpen);
 
-		IObservable<Unit> OnSettingsButtonClicked();
+		IObservable<Unit> OnLoginSettingsButtonClicked();
 		IObservable<float> OnBgmSliderMoved { get; }
 		IObservable<float> OnSfxSliderMoved { get; }
 		void SetBgmSliderValue(float value);
