@@ -108,7 +108,7 @@ namespace ShopWidget
 
         public void SetScrollPos(float scrollRectPos)
         {
-            Timing.RunCoroutine(SetScrollPosition(scrollRectPos));
+            Timing.RunCoroutine(SetScrollPositionCoroutine(scrollRectPos));
         }
 
         public void SetSectionHighlightDot(ShopSection section, DotHighlightState state)
@@ -130,7 +130,7 @@ namespace ShopWidget
             SetScrollPositionDirectly(pos);
         }
 
-        private IEnumerator<float> SetScrollPosition(float scrollRectPos)
+        private IEnumerator<float> SetScrollPositionCoroutine(float scrollRectPos)
         {
             yield return Timing.WaitForOneFrame;
             yield return Timing.WaitForOneFrame;
