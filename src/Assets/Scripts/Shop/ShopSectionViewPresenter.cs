@@ -29,10 +29,9 @@ namespace ShopWidget
 			if (!gameObject.activeSelf) return;
 
 			SectionBackground.sprite = shouldActivate ? ActiveButtonImg : InactiveButtonImg;
-			var targetText = SectionTitle;
 			var colorization = shouldActivate ? _theme.MainColor2 : _theme.InactiveColor;
 			SectionIcon.color = colorization;
-			targetText.color = colorization;
+			SectionTitle.color = colorization;
 		}
 	}
 }

@@ -8,8 +8,7 @@ namespace MVC
         public TViewPresenter InstantiateView<TViewPresenter>(GameObject prefab, Transform parent) where TViewPresenter : IBaseViewPresenter
         {
             var gameObject = UnityEngine.Object.Instantiate(prefab, parent);
-            var viewPresenter = gameObject.GetComponent<TViewPresenter>();
-            return viewPresenter;
+            return gameObject.GetComponent<TViewPresenter>();
         }
     }
 }
