@@ -65,8 +65,8 @@ public static class CurrencyFormatter
 
     public static string MoneyToString(float value, string languageCode)
     {
-        CultureInfo CC = new CultureInfo(languageCode);
-        return value.ToString("c", CC); //c stands for currency
+        CultureInfo culture = new CultureInfo(languageCode);
+        return value.ToString("c", culture); //c stands for currency
     }
 
     private static int GetDecimalPlacer(int decimalSpaces)

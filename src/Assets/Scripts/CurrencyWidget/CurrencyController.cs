@@ -10,9 +10,9 @@ namespace CurrencyWidget
 	        var model = new CurrencyModel();
 
             // Subscribe to currency changes and set resources in the view presenter
-			model.Currency.Subscribe(p =>
+			model.Currency.Subscribe(currency =>
 			{ 
-				viewPresenter.SetCurrency(CurrencyFormatter.CurrencyToString(p));
+				viewPresenter.SetCurrency(CurrencyFormatter.CurrencyToString(currency));
 			}).AddTo(viewPresenter);
         }
     }
