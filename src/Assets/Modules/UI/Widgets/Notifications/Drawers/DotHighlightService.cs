@@ -100,11 +100,11 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 
 	public void ShopItemSeen(List<string> seenEntities, ShopWidget.ShopSection shopSection)
 	{
-		int num = seenEntities.Count;
-		for (int i = 0; i < num; i++)
+		int count = seenEntities.Count;
+		for (int i = 0; i < count; i++)
 		{
-			ShopDotHighlightData[] array = ShopDotHighlightData.Where((ShopDotHighlightData e) => e.ShopSection == shopSection).ToArray();
-			foreach (ShopDotHighlightData shopDotHighlightData in array)
+			ShopDotHighlightData[] sectionData = ShopDotHighlightData.Where((ShopDotHighlightData e) => e.ShopSection == shopSection).ToArray();
+			foreach (ShopDotHighlightData shopDotHighlightData in sectionData)
 			{
 				if (shopDotHighlightData.EntityName == seenEntities[i])
 				{
@@ -152,10 +152,10 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 
 	public void OnNewMedalAvailable(Medal medal)
 	{
-		IEnumerable<ShopDotHighlightData> enumerable = (from decoration in _settingsService.GetDecorations()
+		IEnumerable<ShopDotHighlightData> medalDecorations = (from decoration in _settingsService.GetDecorations()
 			where decoration.Limitation.ToMedal() == medal && decoration.GetPurchasable().LevelUnlocked <= _levelXPService.Level.Value
 			select decoration).Select((Decoration e) => _state.ShopDotHighlightData.FirstOrDefault((ShopDotHighlightData s) => s.EntityName == e.Name));
-		foreach (ShopDotHighlightData item in enumerable)
+		foreach (ShopDotHighlightData item in medalDecorations)
 		{
 			if (item != null && item.State == DotHighlightState.Unavailable)
 			{
@@ -296,14 +296,14 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 
 	private void UpdateManagerSectionState()
 	{
-		IEnumerable<ShopDotHighlightData> source = ShopDotHighlightData.Where((ShopDotHighlightData item) => item.ShopSection == ShopWidget.ShopSection.Manager);
+		IEnumerable<ShopDotHighlightData> managerItems = ShopDotHighlightData.Where((ShopDotHighlightData item) => item.ShopSection == ShopWidget.ShopSection.Manager);
 		IConsumableTracker consumableTracker = Singleton<ServiceLocator>.Instance.GetService<IConsumableTracker>();
 		IEnumerable<string> allConsumableNames = consumableTracker.GetAllConsumables.Select((ManagerOfficePurchasable consumable) => consumable.Name);
 		if (consumableTracker.ChosenConsumableType.Value != ConsumableType.None)
 		{
-			source = source.Where((ShopDotHighlightData item) => !allConsumableNames.Contains(item.EntityName));
+			managerItems = managerItems.Where((ShopDotHighlightData item) => !allConsumableNames.Contains(item.EntityName));
 		}
-		ShopDotHighlightData shopDotHighlightData = source.FirstOrDefault((ShopDotHighlightData item) => item.State == DotHighlightState.NotSeen);
+		ShopDotHighlightData shopDotHighlightData = managerItems.FirstOrDefault((ShopDotHighlightData item) => item.State == DotHighlightState.NotSeen);
 		ManagerSectionState.Value = ((shopDotHighlightData == null) ? DotHighlightState.PurchasedAndSeen : DotHighlightState.NotSeen);
 	}
 
@@ -315,9 +315,9 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 	private void CheckIfAwardsPending()
 	{
 		DotHighlightState dotHighlightState = DotHighlightState.PurchasedAndSeen;
-		foreach (string item in _playerTasks.GetDailyTasks().Select((Quests.PlayerTask d) => d.ID))
+		foreach (string taskId in _playerTasks.GetDailyTasks().Select((Quests.PlayerTask d) => d.ID))
 		{
-			if (_playerTasks.IsTaskCompleted(item) && !_playerTasks.IsRewardClaimFor(item))
+			if (_playerTasks.IsTaskCompleted(taskId) && !_playerTasks.IsRewardClaimFor(taskId))
 			{
 				dotHighlightState = DotHighlightState.NotSeen;
 				break;
