@@ -40,7 +40,7 @@ namespace XPLevelWidget
             _viewPresenter.SetPortrait(sprite);
         }
 
-        private void UpdateMaxLevel(int temp)
+        private void UpdateMaxLevel(int _)
         {
             var nextAscensionData = _ascensionService.GetNextAscensionData();
             
