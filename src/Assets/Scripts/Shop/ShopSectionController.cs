@@ -125,7 +125,7 @@ namespace ShopWidget
 					msg = value  > 0 ? $"+{value}" : value.ToString();
                     break;
                 case PropertyType.DecorationRadius:
-					msg = ((value) * 0.5f).ToString();
+					msg = (value * CollisionMatrix.COLLISION_TO_WORLD).ToString();
                     break;
                 case PropertyType.Flavor:
 	                msg = ((FurnitureFlavors) value).ToString().ToUpper();
