@@ -45,7 +45,7 @@ namespace CompetitionResultsWindow
 			return _closeSubject;
 		}
 
-		public ICompetitionPlacementViewPresenter GetRegularCustomerViewAt(int index)
+		public ICompetitionPlacementViewPresenter GetPlacementViewAt(int index)
 		{
 			ICompetitionPlacementViewPresenter viewPresenter;
 			if (ResultsContent.childCount <= index)

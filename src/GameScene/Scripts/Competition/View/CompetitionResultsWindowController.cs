@@ -66,7 +66,7 @@ namespace CompetitionResultsWindow
             for (int i = 0; i < placements.Count; i++)
             {
                 var placement = placements[i];
-                var placementView = _viewPresenter.GetRegularCustomerViewAt(i);
+                var placementView = _viewPresenter.GetPlacementViewAt(i);
                 placementView.SetPlace(i);
                 placementView.SetDisplayName(placement.DisplayName);
                 placementView.SetRegularName(placement.RegularName);

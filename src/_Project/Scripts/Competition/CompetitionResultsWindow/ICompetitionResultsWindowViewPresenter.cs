@@ -6,7 +6,7 @@ namespace CompetitionResultsWindow
 {
     public interface ICompetitionResultsWindowViewPresenter : MVC.IBaseWindowViewPresenter
     {
-        ICompetitionPlacementViewPresenter GetRegularCustomerViewAt(int index);
+        ICompetitionPlacementViewPresenter GetPlacementViewAt(int index);
 
         IObservable<Unit> Open();
         IObservable<Unit> Close();
