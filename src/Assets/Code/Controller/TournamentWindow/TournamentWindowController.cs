@@ -285,7 +285,7 @@ namespace TournamentWindow
 				regularModel.Injured.Subscribe(injured =>
 				{
 					regularView.SetInjured(injured);
-					regularView.SetGrayedout(injured);
+					regularView.SetGrayedOut(injured);
 				}).AddTo(_regularCustomersDisposables);
 				_selectedRegular
 					.Subscribe(selected => regularView.SetSelected(selected != null && selected.Name == regularModel.Name))

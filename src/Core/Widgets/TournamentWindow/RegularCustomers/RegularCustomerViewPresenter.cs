@@ -10,7 +10,7 @@ namespace TournamentWindow
     {
 	    IObservable<Unit> OnClicked();
 		void SetSelected(bool selected);
-		void SetGrayedout(bool enabled);
+		void SetGrayedOut(bool grayedOut);
 		void SetName(string name);
 		void SetStrength(string text);
 		void SetSpeed(string text);

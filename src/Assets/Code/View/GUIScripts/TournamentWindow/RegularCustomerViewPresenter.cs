@@ -39,7 +39,7 @@ namespace TournamentWindow
 			return Button.OnClickAsObservable();
 		}
 
-		public void SetGrayedout(bool grayedOut)
+		public void SetGrayedOut(bool grayedOut)
 		{
 			_isGrayedOut = grayedOut;
 			Background.color = grayedOut ? GrayColor : Color.white;
