@@ -223,8 +223,8 @@ namespace TournamentWindow
 
 		public int GetFirstAvailableCompetitionIndex()
 		{
-			var lenght = _competitionModels.Length;
-			for (var i = 0; i < lenght; i++)
+			var length = _competitionModels.Length;
+			for (var i = 0; i < length; i++)
 			{
 				if (_competitionModels[i].HasEquipment)
 				{
