@@ -15,7 +15,7 @@ namespace HeadhunterWidget
 
         void SetActive(bool active);
 
-        void InitItem(String name, String jobTitle, int stars, String description, string hireButtonText, bool SetAsHired);
+        void InitItem(String name, String jobTitle, int stars, String description, string hireButtonText, bool setAsHired);
         void SetPortrait(Sprite portrait);
         void OpenOptions(bool shouldOpen);
 

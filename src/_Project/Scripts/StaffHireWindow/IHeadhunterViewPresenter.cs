@@ -23,7 +23,7 @@ namespace HeadhunterWidget
         void OpenConfirmationDialog();
         void HideConfirmDialog();
         void SetConfirmOpenText(int costToOpen);
-        void SetConfirmButtonTextColor(bool shouldEnable);
+        void SetConfirmButtonTextColor(bool enoughCoins);
         IObservable<float> OnScroll { get; }
     }
 }
