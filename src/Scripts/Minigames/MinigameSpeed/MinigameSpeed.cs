@@ -144,12 +144,12 @@ namespace Minigames
                 toInstantiate.gameObject.SetActive(false);
                 _floatyArray[i] = toInstantiate;
 
-                var partitions = i % 3;
+                var floatyColumn = i % 3;
                 var floatyRow = i / 3;
-                var initX = Random.Range(floatiesLeftRightBorders[partitions], floatiesLeftRightBorders[partitions + 1]);
+                var initX = Random.Range(floatiesLeftRightBorders[floatyColumn], floatiesLeftRightBorders[floatyColumn + 1]);
                 var initY = Random.Range(floatiesUpDownBorders[floatyRow], floatiesUpDownBorders[floatyRow + 1]);
-                _floatyArray[i].Init(new Vector4(floatiesLeftRightBorders[partitions], 
-                        floatiesLeftRightBorders[partitions + 1], 
+                _floatyArray[i].Init(new Vector4(floatiesLeftRightBorders[floatyColumn], 
+                        floatiesLeftRightBorders[floatyColumn + 1], 
                         floatiesUpDownBorders[floatyRow],
                         floatiesUpDownBorders[floatyRow+1]),
                     _minigameSettings.FloatyRegularSpeed,
