@@ -232,8 +232,8 @@ namespace Minigames
                 }
                 else
                 {
-                    var distFromCurrentPos = (floaty.transform.localPosition - _floatyClickModule.transform.localPosition).normalized * _minigameSettings.FloatyBlastDistanceFromCurrentPosition + floaty.transform.localPosition;
-                    floaty.SetTargetPos(distFromCurrentPos);
+                    var blastTarget = (floaty.transform.localPosition - _floatyClickModule.transform.localPosition).normalized * _minigameSettings.FloatyBlastDistanceFromCurrentPosition + floaty.transform.localPosition;
+                    floaty.SetTargetPos(blastTarget);
                 }
             }
         }
