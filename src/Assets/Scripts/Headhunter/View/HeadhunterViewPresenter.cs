@@ -70,9 +70,9 @@ namespace HeadhunterWidget
         public void OpenMainWindow()
         {
             ConfirmOpenDialog.SetActive(false);
-            foreach (var itemPool in _itemsPool)
+            foreach (var item in _itemsPool)
             {
-                itemPool.SetActive(false);
+                item.SetActive(false);
             }
 
             Base.SetActive(true);
