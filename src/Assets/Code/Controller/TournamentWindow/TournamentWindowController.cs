@@ -223,8 +223,8 @@ namespace TournamentWindow
 
 		public int GetFirstAvailableCompetitionIndex()
 		{
-			var lenght = _competitionModels.Length;
-			for (var i = 0; i < lenght; i++)
+			var length = _competitionModels.Length;
+			for (var i = 0; i < length; i++)
 			{
 				if (_competitionModels[i].HasEquipment)
 				{
@@ -285,7 +285,7 @@ namespace TournamentWindow
 				regularModel.Injured.Subscribe(injured =>
 				{
 					regularView.SetInjured(injured);
-					regularView.SetGrayedout(injured);
+					regularView.SetGrayedOut(injured);
 				}).AddTo(_regularCustomersDisposables);
 				_selectedRegular
 					.Subscribe(selected => regularView.SetSelected(selected != null && selected.Name == regularModel.Name))
