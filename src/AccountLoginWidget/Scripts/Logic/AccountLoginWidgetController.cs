@@ -53,7 +53,7 @@ namespace AccountLoginWidget
                          .Take(1)
                          .Subscribe(___ => 
                          {
-                            fbRequest.Excute()
+                            fbRequest.Execute()
                                 .Take(1)
                                 .Subscribe(__ =>
                                 {

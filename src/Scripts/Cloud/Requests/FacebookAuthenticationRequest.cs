@@ -14,7 +14,7 @@ public class FacebookAuthenticationRequest : BaseRequest, IRequest
     public bool IsNewPlayer { get; private set; }
     public string DisplayName { get; private set; }
 
-    public IObservable<Unit> Excute()
+    public IObservable<Unit> Execute()
     {
         Success = false;
 
