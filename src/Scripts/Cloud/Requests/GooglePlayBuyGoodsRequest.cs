@@ -10,7 +10,7 @@ public class GooglePlayBuyGoodsRequest : BaseRequest
 {
 	public bool Success { get; private set; }
 
-	public long AmmountPurchased { get; private set; }
+	public long AmountPurchased { get; private set; }
 
 	public IObservable<Unit> Execute(string INAPP_PURCHASE_DATA, string INAPP_DATA_SIGNATURE)
 	{
@@ -27,7 +27,7 @@ public class GooglePlayBuyGoodsRequest : BaseRequest
 		var gpbgr_response = (BuyVirtualGoodResponse) response;
 		if (gpbgr_response.Currency2Added != null)
 		{
-			AmmountPurchased = (long) gpbgr_response.Currency2Added.Value;
+			AmountPurchased = (long) gpbgr_response.Currency2Added.Value;
 			var gemsService = ServiceLocator.Instance.GetService<IGemsService>();
 			gemsService.Add((int) (gpbgr_response.Currency2Added.Value));
 		}

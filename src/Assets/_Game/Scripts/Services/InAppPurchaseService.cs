@@ -128,11 +128,11 @@ public class InAppPurchaseService : IInAppPurchaseService, IStoreListener, IServ
 			var dialogBoxController = Singleton<ServiceLocator>.Instance.GetService<DialogBox.IDialogBoxController>();
 			dialogBoxController.ShowRewardDialogBox("Successfully purchased currency bag", new Quests.RewardInfo {
 					RewardIcon = _iconSettings.GetIcon(IconType.HardCurrency),
-					RewardAmount = CurrencyFormatter.CurrencyToString((int)googlePlayRequest.AmmountPurchased)
+					RewardAmount = CurrencyFormatter.CurrencyToString((int)googlePlayRequest.AmountPurchased)
 				});
 
 			_analytics.TrackVirtualGoodsPurchase(product.metadata.isoCurrencyCode, product.metadata.localizedPrice, product.definition.storeSpecificId);
-			_analytics.TrackGemsSource("IAP", _itemBeingPurchased.Name, (int)googlePlayRequest.AmmountPurchased);
+			_analytics.TrackGemsSource("IAP", _itemBeingPurchased.Name, (int)googlePlayRequest.AmountPurchased);
 		});
 
 		return PurchaseProcessingResult.Pending;
