@@ -24,12 +24,12 @@ public class GooglePlayBuyGoodsRequest : BaseRequest
 	protected override void OnLoadedSuccess(GSTypedResponse response)
 	{
 
-		var gpbgr_response = (BuyVirtualGoodResponse) response;
-		if (gpbgr_response.Currency2Added != null)
+		var buyResponse = (BuyVirtualGoodResponse) response;
+		if (buyResponse.Currency2Added != null)
 		{
-			AmountPurchased = (long) gpbgr_response.Currency2Added.Value;
+			AmountPurchased = buyResponse.Currency2Added.Value;
 			var gemsService = ServiceLocator.Instance.GetService<IGemsService>();
-			gemsService.Add((int) (gpbgr_response.Currency2Added.Value));
+			gemsService.Add((int) (buyResponse.Currency2Added.Value));
 		}
 
 		Success = true;
