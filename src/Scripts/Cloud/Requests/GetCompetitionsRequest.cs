@@ -39,12 +39,12 @@ public class GetCompetitionsRequest : BaseRequest, IRequest
             CompetitionType type = (CompetitionType) Enum.Parse(typeof(CompetitionType), entry.GetString("type"), true);
 
             int playAttempts = 1;
-            long? playAttems = entry.GetInt("playAttempts");
-            if (playAttems != null) playAttempts = (int)playAttems;
+            long? playAttemptsValue = entry.GetInt("playAttempts");
+            if (playAttemptsValue != null) playAttempts = (int)playAttemptsValue;
             
             int purchasedAttempts = 0;
-            long? purchasedAttems = entry.GetInt("purchasedAttempts");
-            if (purchasedAttems != null) purchasedAttempts = (int) purchasedAttems;
+            long? purchasedAttemptsValue = entry.GetInt("purchasedAttempts");
+            if (purchasedAttemptsValue != null) purchasedAttempts = (int) purchasedAttemptsValue;
             
             Data.Add(new CompetitionData
             {
