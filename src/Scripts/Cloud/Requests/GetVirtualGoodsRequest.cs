@@ -40,29 +40,28 @@ public class GetVirtualGoodsRequest : BaseRequest
 
             long hcAmount = vg.Currency2Cost.Value;
             var product = _products.FirstOrDefault(p => p.definition.storeSpecificId == id);
-            ProductMetadata _productMetadata;
+            ProductMetadata productMetadata;
             if (product != null)
             {
-                _productMetadata = product.metadata;
+                productMetadata = product.metadata;
             }
             else
             {
-                _productMetadata = new ProductMetadata("2 lv", "no title", "no description", "lv", 2);
+                productMetadata = new ProductMetadata("2 lv", "no title", "no description", "lv", 2);
             }
 
             Purchasable purchasableType = InAppPurchaseService.GEM_CHESTS.First(kvp => kvp.Value == id).Key;
-            string displayName = _productMetadata.localizedTitle.Replace(" (Gym World)", string.Empty);
-            var gemItem = new HardCurrencyItem
+            string displayName = productMetadata.localizedTitle.Replace(" (Gym World)", string.Empty);
+            return new HardCurrencyItem
                 {
                     ID = purchasableType,
                     Name = displayName,
-                    Description = _productMetadata.localizedDescription,
+                    Description = productMetadata.localizedDescription,
                     Icon = _iconsSettings.GetGemItemSprite(displayName),
-                    Cost = _productMetadata.localizedPriceString,
+                    Cost = productMetadata.localizedPriceString,
                     HardCurrencyToGain = hcAmount,
                     BonusHardCurrency = bonusHcAmount
                 };
-            return gemItem;
         }).ToArray();
     }
 }
