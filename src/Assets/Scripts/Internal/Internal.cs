@@ -19,19 +19,18 @@ namespace Internal
 		{
 			ServiceLocator servLocator = Singleton<ServiceLocator>.Instance;
 			servLocator.RegisterService(new MVC.UnityService());
-            var cloudLoadSaveService = new Cloud.CloudLoadSaveService();
-			_cloudSaveService = cloudLoadSaveService;
-			servLocator.RegisterService(cloudLoadSaveService);
+            _cloudSaveService = new Cloud.CloudLoadSaveService();
+			servLocator.RegisterService(_cloudSaveService);
 			servLocator.RegisterService(new SettingsService());
-            cloudLoadSaveService.InstantiateEvents();
+            _cloudSaveService.InstantiateEvents();
 			Timing.RunCoroutine(WaitForGSAvailableAndLogin());
 		}
 
 		IEnumerator<float> WaitForGSAvailableAndLogin()
 		{
-			DeviceAuthRequest userPassAuthRequest = new DeviceAuthRequest();
-			yield return Timing.WaitUntilDone(userPassAuthRequest.Execute().Take(1).Subscribe(_ => {
-				if (!userPassAuthRequest.Success) {
+			DeviceAuthRequest deviceAuthRequest = new DeviceAuthRequest();
+			yield return Timing.WaitUntilDone(deviceAuthRequest.Execute().Take(1).Subscribe(_ => {
+				if (!deviceAuthRequest.Success) {
 					Debug.LogError("Could not login with admin!");
 					return;
 				}
