@@ -5,7 +5,7 @@ namespace HardCurrencyShop
 {
     public partial class HardCurrencyShopController : IHardCurrencyShopController
     {
-        private readonly IInAppPurchaseService _purchaseAppService;
+        private readonly IInAppPurchaseService _inAppPurchaseService;
         private readonly IPurchaseService _purchaseService;
         private readonly IWindowService _windowService;
         private IHardCurrencyShopViewPresenter _viewPresenter;
@@ -20,9 +20,9 @@ namespace HardCurrencyShop
             
             _windowService = Singleton<ServiceLocator>.Instance.GetService<IWindowService>();
             _purchaseService = Singleton<ServiceLocator>.Instance.GetService<IPurchaseService>();
-            _purchaseAppService = Singleton<ServiceLocator>.Instance.GetService<IInAppPurchaseService>();
+            _inAppPurchaseService = Singleton<ServiceLocator>.Instance.GetService<IInAppPurchaseService>();
 
-            _purchaseAppService.HasInitialized
+            _inAppPurchaseService.HasInitialized
                 .Subscribe(hasInitialized =>
                 {
                     if (!hasInitialized)
@@ -78,7 +78,7 @@ namespace HardCurrencyShop
 
         private void SendPurchaseToServer(Purchasable purchasable)
         {
-            _purchaseAppService.Purchase(purchasable);
+            _inAppPurchaseService.Purchase(purchasable);
             IsOpened.Value = false;
         }
 

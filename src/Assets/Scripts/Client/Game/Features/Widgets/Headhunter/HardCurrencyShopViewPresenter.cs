@@ -32,9 +32,9 @@ namespace HardCurrencyShop
         
         public void DeactivateAllItems()
         {
-            foreach (IHardCurrencyItemViewPresenter freeContractItemViewPresenter in _itemsPool)
+            foreach (IHardCurrencyItemViewPresenter itemViewPresenter in _itemsPool)
             {
-                freeContractItemViewPresenter.SetActive(false);
+                itemViewPresenter.SetActive(false);
             }
         }
         
