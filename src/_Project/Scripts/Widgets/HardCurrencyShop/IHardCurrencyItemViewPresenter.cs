@@ -6,7 +6,7 @@ namespace HardCurrencyShop
 {
     public interface IHardCurrencyItemViewPresenter : MVC.IBaseViewPresenter
     {
-        void InitItem(String Title, Sprite icon, String price, String currencyGained, String description);
+        void InitItem(String title, Sprite icon, String price, String currencyGained, String description);
         void ShowBonus(String bonus);
         IObservable<Unit> OnPurchaseButtonClicked { get; }
 

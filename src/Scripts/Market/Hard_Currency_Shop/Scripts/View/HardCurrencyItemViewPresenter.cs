@@ -34,13 +34,13 @@ namespace HardCurrencyShop
 
 
         public void InitItem(
-            string Title, Sprite icon,
+            string title, Sprite icon,
             string price, string currencyGained,
             string description
         )
         {
             BonusCurrencyContainer.SetActive(false);
-            ItemDisplayName.text = Title;
+            ItemDisplayName.text = title;
             ItemIcon.sprite = icon;
             ItemPriceText.text = price;
             CurrencyGainedText.text = currencyGained;
