@@ -14,8 +14,8 @@ public class DeviceAuthRequest : BaseRequest, IRequest
     {
         Success = false;
 		DeviceAuthenticationRequest request = new DeviceAuthenticationRequest();
-		string deviceName = "Guest" + TimeUtil.GenRandomDateForDisplayName();
-		request.SetDisplayName(deviceName);
+		string displayName = "Guest" + TimeUtil.GenRandomDateForDisplayName();
+		request.SetDisplayName(displayName);
         request.Send((_) => { OnLoadResponseCallback(_);});
         
         return GetLoadSubject();

@@ -25,8 +25,8 @@ public class UserRegRequest : BaseRequest, IRequest
 
     protected override void OnLoadedSuccess(GSTypedResponse response)
     {
-        var authResponse = (RegistrationResponse) response;
-        Debug.LogFormat("UserPasswordAuthRequest success with UserID:{0} DisplayName:{1}", authResponse.UserId, authResponse.DisplayName);
+        var registrationResponse = (RegistrationResponse) response;
+        Debug.LogFormat("UserPasswordAuthRequest success with UserID:{0} DisplayName:{1}", registrationResponse.UserId, registrationResponse.DisplayName);
         Success = true;
     }
 }
