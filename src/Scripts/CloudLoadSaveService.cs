@@ -14,7 +14,7 @@ namespace Cloud
     public class CloudLoadSaveService : ICloudLoadSaveService, IInitializable, IDestroyable, IService
     {
         private PlayerCloudData _playerCloudData;
-        private readonly List<IRequest> _events;
+        private readonly List<IRequest> _requests;
         private readonly JsonSerializerSettings _jsonSerializerSettings;
         private CoroutineHandle _autosaveCoroutine;
 
@@ -22,7 +22,7 @@ namespace Cloud
 
         public CloudLoadSaveService()
         {
-            _events = new List<IRequest>();
+            _requests = new List<IRequest>();
             _jsonSerializerSettings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.Auto,
@@ -67,11 +67,11 @@ namespace Cloud
         public T GetRequest<T>() where T : IRequest
         {
             var type = typeof(T);
-            for (var i = 0; i < _events.Count; i++)
+            for (var i = 0; i < _requests.Count; i++)
             {
-                if (type.IsAssignableFrom(_events[i].GetType()))
+                if (type.IsAssignableFrom(_requests[i].GetType()))
                 {
-                    return (T) _events[i];
+                    return (T) _requests[i];
                 }
             }
 
@@ -150,9 +150,9 @@ namespace Cloud
             }
         }
 
-        public void AddRequest(IRequest e)
+        public void AddRequest(IRequest request)
         {
-            _events.Add(e);
+            _requests.Add(request);
         }
 
         private void CancelPlace()
