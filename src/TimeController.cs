@@ -101,9 +101,7 @@ public class TimeController : MonoBehaviour, ITimeController, ITickable
     
     private void ChangeTimeScale(int change)
     {
-        var tempTimeScaleIndex = _timeScaleIndex + change;
-        tempTimeScaleIndex = Mathf.Clamp(tempTimeScaleIndex, 0, TIME_SCALES.Length - 1);
-        _timeScaleIndex = tempTimeScaleIndex;
+        _timeScaleIndex = Mathf.Clamp(_timeScaleIndex + change, 0, TIME_SCALES.Length - 1);
         _timeProvider.timeScale = IsPaused ? 0 : TimeScale;
     }
 

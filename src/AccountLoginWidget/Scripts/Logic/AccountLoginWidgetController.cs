@@ -136,8 +136,7 @@ namespace AccountLoginWidget
             accountDetailsRequest.Execute()
                 .Subscribe(_ =>
                 {
-                    bool fbLogin = accountDetailsRequest.HasFBExternalID;
-                    _viewPresenter.SetFacebookLoggedIconVisible(fbLogin);
+                    _viewPresenter.SetFacebookLoggedIconVisible(accountDetailsRequest.HasFBExternalID);
                     _viewPresenter.SetDisplayName(accountDetailsRequest.DisplayName);
                     if (string.IsNullOrEmpty(accountDetailsRequest.DisplayName))
                     {

@@ -27,9 +27,7 @@ public class EntitiesJsonConverter : JsonConverter
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
         var entityName = reader.Value as string;
-        var entity = Settings.GetAllGameEntities().FirstOrDefault(e => e.Name == entityName);
-        
-        return entity;
+        return Settings.GetAllGameEntities().FirstOrDefault(e => e.Name == entityName);
     }
 
     public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

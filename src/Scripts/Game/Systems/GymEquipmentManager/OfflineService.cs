@@ -46,7 +46,7 @@ public class OfflineService : IService, ILateInitializable
 
         // We account for the equipment generating coins as these are "chunks" of minutes 
         var generatedCoins =
-            (int)((coinsPerMinute * ((double)expPerLvl / (double)offlineSettings.NextLevelTotalExperienceDivider)) *
+            (int)((coinsPerMinute * ((double)expPerLvl / offlineSettings.NextLevelTotalExperienceDivider)) *
                   (secondsDiff / chunkLengthInSeconds));
 
         Debug.Log("Coins earned during offline: " + generatedCoins);
