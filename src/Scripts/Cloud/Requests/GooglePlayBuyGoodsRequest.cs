@@ -10,7 +10,7 @@ public class GooglePlayBuyGoodsRequest : BaseRequest
 {
 	public bool Success { get; private set; }
 
-	public long AmmountPurchased { get; private set; }
+	public long AmountPurchased { get; private set; }
 
 	public IObservable<Unit> Execute(string INAPP_PURCHASE_DATA, string INAPP_DATA_SIGNATURE)
 	{
@@ -24,12 +24,12 @@ public class GooglePlayBuyGoodsRequest : BaseRequest
 	protected override void OnLoadedSuccess(GSTypedResponse response)
 	{
 
-		var gpbgr_response = (BuyVirtualGoodResponse) response;
-		if (gpbgr_response.Currency2Added != null)
+		var buyResponse = (BuyVirtualGoodResponse) response;
+		if (buyResponse.Currency2Added != null)
 		{
-			AmmountPurchased = (long) gpbgr_response.Currency2Added.Value;
+			AmountPurchased = buyResponse.Currency2Added.Value;
 			var gemsService = ServiceLocator.Instance.GetService<IGemsService>();
-			gemsService.Add((int) (gpbgr_response.Currency2Added.Value));
+			gemsService.Add((int) (buyResponse.Currency2Added.Value));
 		}
 
 		Success = true;
