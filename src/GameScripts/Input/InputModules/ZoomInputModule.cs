@@ -5,7 +5,7 @@ public class ZoomInputModule : IPinchable
     readonly Camera _camera;
     readonly Camera _ui3dCamera;
     float _initDist;
-    readonly float _androidScrollSpeed;
+    readonly float _androidZoomSpeed;
     readonly float _minSize;
     readonly float _maxSize;
 
@@ -20,7 +20,7 @@ public class ZoomInputModule : IPinchable
         var inputSettings = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<InputSettings>();
         _minSize = inputSettings.MinViewSize;
         _maxSize = inputSettings.MaxViewSize;
-        _androidScrollSpeed = inputSettings.AndroidZoomSpeed;
+        _androidZoomSpeed = inputSettings.AndroidZoomSpeed;
     }
 
     public InputModulePriority Priority
@@ -46,7 +46,7 @@ public class ZoomInputModule : IPinchable
         var cameraSize = _camera.orthographicSize;
         var currentDist = (mousePos1 - mousePos2).magnitude;
         var deltaDist = _initDist - currentDist;
-        deltaDist *= _androidScrollSpeed;
+        deltaDist *= _androidZoomSpeed;
 
         if(deltaDist < 0 && cameraSize > _minSize)
         {
