@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class RotateInputModule : IPinchable
 {
-    Tween _doRotation;
+    Tween _rotationTween;
     readonly Transform _cameraParent;
     readonly GameObject _camera;
     readonly InputSettings _inputSettings;
@@ -48,10 +48,10 @@ public class RotateInputModule : IPinchable
 
     public void OnPinchBegin(Vector2 mousePos1, Vector2 mousePos2)
     {
-        if (_doRotation != null)
+        if (_rotationTween != null)
         {
-            _doRotation.Kill();
-            _doRotation = null;
+            _rotationTween.Kill();
+            _rotationTween = null;
         }
         _angleAccumulator = 0f;
         _shouldTween = false;
@@ -71,7 +71,7 @@ public class RotateInputModule : IPinchable
         {
             targetDegrees = CalculateTarget();
         }
-        _doRotation = _cameraParent.DORotate(new Vector3(0, targetDegrees, 0), 0.4f).SetUpdate(true).OnComplete( () =>
+        _rotationTween = _cameraParent.DORotate(new Vector3(0, targetDegrees, 0), 0.4f).SetUpdate(true).OnComplete( () =>
         {
 	        if (!Mathf.Approximately(_lastTargetDegrees, targetDegrees))
 	        {
