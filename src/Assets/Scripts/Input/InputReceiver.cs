@@ -118,9 +118,9 @@ public class InputReceiver : IInputReceiver, ITickable, IDestroyable, ILateIniti
         _pinchableNonObjects = inputReceiverSettings.PinchableNonObjects ?? new List<IPinchable>();
     }
 
-    private Vector2 GetClickScreenLocation(int touchNumb)
+    private Vector2 GetClickScreenLocation(int touchIndex)
     {
-        return Input.touches[touchNumb].position;
+        return Input.touches[touchIndex].position;
     }
 
     #region Pointer events
@@ -270,7 +270,7 @@ public class InputReceiver : IInputReceiver, ITickable, IDestroyable, ILateIniti
             }
             else
             {
-                IsPointerStationary(); // if pointer is on hold, wait until it reaches a moving state
+                UpdateDragDistanceReached(); // if pointer is on hold, wait until it reaches a moving state
             }
         }
     }
@@ -379,7 +379,7 @@ public class InputReceiver : IInputReceiver, ITickable, IDestroyable, ILateIniti
     {
         _chosenStationaryHold.OnHoldStationary();
 
-        IsPointerStationary();
+        UpdateDragDistanceReached();
 
         if (!_dragDistanceReached)
             return;
@@ -387,7 +387,7 @@ public class InputReceiver : IInputReceiver, ITickable, IDestroyable, ILateIniti
         OnStationaryToMoving();
     }
 
-    private void IsPointerStationary()
+    private void UpdateDragDistanceReached()
     {
         var pos = _camera.GetPointOnPlaneFromScreenPoint(_cameraDragPlane, GetClickScreenLocation(0));
         var posDelta = pos - _lastPlanePos;
