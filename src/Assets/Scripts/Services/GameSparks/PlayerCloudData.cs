@@ -12,7 +12,7 @@ using GameSparks.Api.Responses;
 
 public class PlayerCloudData : BaseRequest
 {
-	readonly JsonSerializerSettings _serilizerSettings;
+	readonly JsonSerializerSettings _serializerSettings;
 	readonly Cloud.ICloudLoadSaveService _cloudLoadSaveService;
 	readonly string _versionString;
 	readonly Subject<Unit> _newLoadSubject;
@@ -22,7 +22,7 @@ public class PlayerCloudData : BaseRequest
 	{
 		_newLoadSubject = new Subject<Unit>();
 		_newSaveSubject = new Subject<Unit>();
-		_serilizerSettings = settings;
+		_serializerSettings = settings;
 		_cloudLoadSaveService = cloudLoadSaveService;
 		_versionString = AppVersionHelper.GetFullAppVersion();
 
@@ -86,14 +86,14 @@ public class PlayerCloudData : BaseRequest
 	public IObservable<bool> LoadFromFile()
 	{
 		var path = GetSaveFilePath();
-		var recoredHashValue = PlayerPrefs.GetString(UserID + "SAVEHASH");
+		var recordedHashValue = PlayerPrefs.GetString(UserID + "SAVEHASH");
 
 		return Observable.Start(() => File.ReadAllText(path)).Select(data => {
 			SaveGameRawData = data;
 			byte[] rawData = Encoding.ASCII.GetBytes(data);
 			SHA1Managed sha1 = new SHA1Managed();
 			string actualHash = sha1.ComputeHash(rawData).ToHex();
-			return recoredHashValue.Equals(actualHash);
+			return recordedHashValue.Equals(actualHash);
 		});
 	}
 
@@ -128,7 +128,7 @@ public class PlayerCloudData : BaseRequest
 
 	public void Deserialize()
 	{
-		SaveGame = JsonConvert.DeserializeObject<SaveGameV1>(SaveGameRawData, _serilizerSettings);
+		SaveGame = JsonConvert.DeserializeObject<SaveGameV1>(SaveGameRawData, _serializerSettings);
 		PersistedWithVersion = SaveGame.ClientVersion;
 	}
 
@@ -139,7 +139,7 @@ public class PlayerCloudData : BaseRequest
 
 	public void SerializeData()
 	{
-		SaveGameRawData = JsonConvert.SerializeObject(SaveGame, _serilizerSettings);
+		SaveGameRawData = JsonConvert.SerializeObject(SaveGame, _serializerSettings);
 	}
 
 	protected override void OnLoadedSuccess(GSTypedResponse response)
@@ -203,7 +203,7 @@ public class PlayerCloudData : BaseRequest
 		}
 	}
 
-	protected override void OnSavedSuccess(GSTypedResponse a)
+	protected override void OnSavedSuccess(GSTypedResponse response)
 	{
         File.Delete(GetSaveFilePath());
 	}
