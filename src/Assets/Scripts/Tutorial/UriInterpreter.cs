@@ -395,16 +395,16 @@ public class UriInterpreter :
         return;
       }
 
-      Segment firstSegmet = _targetSegments[0];
+      Segment firstSegment = _targetSegments[0];
       RemoveFirstSegmentFromTargetSegments();
 
       UriInfo sectionInfo = _uiTargets.FirstOrDefault((UriInfo info) =>
       {
-        return info.SegmentName == firstSegmet.Path;
+        return info.SegmentName == firstSegment.Path;
       });
       if(sectionInfo == null)
       {
-        Debug.LogError("Non existing shop section " + firstSegmet.Path);
+        Debug.LogError("Non existing shop section " + firstSegment.Path);
         return;
       }
 
@@ -433,11 +433,11 @@ public class UriInterpreter :
         return;
       }
 
-      Segment firstSegmet = _targetSegments[0];
+      Segment firstSegment = _targetSegments[0];
       RemoveFirstSegmentFromTargetSegments();
       UriInfo dialog = _uiTargets.FirstOrDefault((UriInfo ui) =>
       {
-        return ui.SegmentName == firstSegmet.Path;
+        return ui.SegmentName == firstSegment.Path;
       });
       TargetData.WindowType = WindowType.HeadhunterDialog;
       _targetObject = dialog.gameObject;
@@ -459,8 +459,8 @@ public class UriInterpreter :
 
       TargetData.WindowType = WindowType.Tournament;
 
-      var firstSegmet = _targetSegments[0];
-      if(firstSegmet.Path == "competition" || firstSegmet.Path == "regular")
+      var firstSegment = _targetSegments[0];
+      if(firstSegment.Path == "competition" || firstSegment.Path == "regular")
       {
         // required for indexing
         return;
@@ -472,7 +472,7 @@ public class UriInterpreter :
         return ui.SegmentName == "tournament_references";
       });
 
-      _targetObject = GetQueryItem(references, firstSegmet.Path);
+      _targetObject = GetQueryItem(references, firstSegment.Path);
     }
 
     private void PreprocessRegularSelectButton()
@@ -539,7 +539,7 @@ public class UriInterpreter :
         return;
       }
 
-      Segment firstSegmet = _targetSegments[0];
+      Segment firstSegment = _targetSegments[0];
       RemoveFirstSegmentFromTargetSegments();
       UriInfo references = _uiTargets.FirstOrDefault((UriInfo ui) =>
       {
@@ -548,7 +548,7 @@ public class UriInterpreter :
 
       TargetData.WindowType = WindowType.RegularSelect;
 
-      _targetObject = GetQueryItem(references, firstSegmet.Path);
+      _targetObject = GetQueryItem(references, firstSegment.Path);
     }
 
     private void PreprocessGymInfo()
@@ -584,16 +584,16 @@ public class UriInterpreter :
         return;
       }
 
-      Segment firstSegmet = _targetSegments[0];
+      Segment firstSegment = _targetSegments[0];
       RemoveFirstSegmentFromTargetSegments();
 
       UriInfo itemInfo = _uiTargets.FirstOrDefault((UriInfo info) =>
       {
-        return info.SegmentName == firstSegmet.Path;
+        return info.SegmentName == firstSegment.Path;
       });
       if (itemInfo == null)
       {
-        Debug.LogError("Non existing ascension item " + firstSegmet.Path);
+        Debug.LogError("Non existing ascension item " + firstSegment.Path);
         return;
       }
 
@@ -676,10 +676,10 @@ public class UriInterpreter :
 
       if(_targetSegments.Length > 0)
       {
-        Segment firstSegmet = _targetSegments[0];
+        Segment firstSegment = _targetSegments[0];
         RemoveFirstSegmentFromTargetSegments();
         UriInfo reference = _targetObject.GetComponent<UriInfo>();
-        _targetObject = GetQueryItem(reference, firstSegmet.Path);
+        _targetObject = GetQueryItem(reference, firstSegment.Path);
       }
     }
 
