@@ -625,12 +625,12 @@ public class UriInterpreter :
       }
       else if (targetParams.ContainsKey("name"))
       {
-        string itemIndex = targetParams["name"];
+        string itemName = targetParams["name"];
         _targetObject = null;
         foreach (Transform child in itemContainer.transform)
         {
           ShopWidget.ShopItemViewPresenter vp = child.GetComponent<ShopWidget.ShopItemViewPresenter>();
-          if (vp.ItemDisplayName.text.ToLower() == itemIndex)
+          if (vp.ItemDisplayName.text.ToLower() == itemName)
           {
             _targetObject = child.gameObject;
             break;
