@@ -44,8 +44,8 @@ namespace Tutorial
         bool _badShaderLevel;
 
         const int ARROW_FOCUS_OFFSET = 80;
-        int SCREEN_WIDTH;
-        int SCREEN_HEIGHT;
+        int _screenWidth;
+        int _screenHeight;
 
         FocusDetails _focusDetails;
         CoroutineHandle _focusWithDelay;
@@ -79,11 +79,11 @@ namespace Tutorial
             _material.SetFloat("_Transparency", _settings.Transparency);
             _grayoutCam.enabled = false;
 
-            SCREEN_WIDTH = Screen.width;
-            SCREEN_HEIGHT = Screen.height;
-            _cameraFocusPosition = new Vector2(SCREEN_WIDTH * _settings.ScreenPosPercentOfWidth, SCREEN_HEIGHT * _settings.ScreenPosPercentOfHeight);
+            _screenWidth = Screen.width;
+            _screenHeight = Screen.height;
+            _cameraFocusPosition = new Vector2(_screenWidth * _settings.ScreenPosPercentOfWidth, _screenHeight * _settings.ScreenPosPercentOfHeight);
             _focusDetails = new FocusDetails(ARROW_FOCUS_OFFSET);
-            _focus3dObjectTextPosition = _focusDetails.ScreenPointToUIPoint(new Vector3(SCREEN_WIDTH - _cameraFocusPosition.x, _cameraFocusPosition.y));
+            _focus3dObjectTextPosition = _focusDetails.ScreenPointToUIPoint(new Vector3(_screenWidth - _cameraFocusPosition.x, _cameraFocusPosition.y));
 
             FocusWidget.ShowWidget(false);
             FocusWidget.OnNextButtonClicked().Subscribe(HandleNextClicked).AddTo(this);
