@@ -210,11 +210,11 @@ namespace Tutorial
                 var rectInfo = UIPositioner.GetRectTransformPositionAndSize(target.GetComponent<RectTransform>());
 
                 focusSize = (rectInfo.Size + _settings.BorderForUIElements) * UIPositioner.HeightFactor / 2.0f;
-                screenPos = (Vector3) rectInfo.ScreenPos;
+                screenPos = rectInfo.ScreenPos;
                 
                 // Arrow
                 var arrow = _focusDetails.CalculateArrowPosAndDirection(screenPos, focusSize);
-                FocusWidget.SetArrowPositionAndDirection((Vector2) arrow, new Vector3(0, 0, arrow.z));
+                FocusWidget.SetArrowPositionAndDirection(arrow, new Vector3(0, 0, arrow.z));
                 
                 // Text
                 FocusWidget.SetTextPosition(_focusDetails.CalculateTextPosition(screenPos));        
