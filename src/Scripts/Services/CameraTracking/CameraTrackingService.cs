@@ -23,11 +23,10 @@ public class CameraTrackingService : ICameraTrackingService
 
     public void Init()
     {
-        float heightScaler = UIPositioner.HeightFactor;
         _camera = Camera.main;
         _cameraHolder = _camera.transform.parent;
         _middleOfScreen = new Vector2(Screen.width / 2, Screen.height / 2);
-        _selectionPointOnScreen = new Vector2(heightScaler * 387f, Screen.height / 2);
+        _selectionPointOnScreen = new Vector2(UIPositioner.HeightFactor * 387f, Screen.height / 2);
     }
 
     public void StopTracking()
@@ -48,14 +47,14 @@ public class CameraTrackingService : ICameraTrackingService
 
         if (focusDetails != null && focusDetails.shouldZoomOut)
         {
-            Camera _camera3dUi = _camera.transform.GetChild(0).GetComponent<Camera>();
+            Camera camera3dUi = _camera.transform.GetChild(0).GetComponent<Camera>();
 
             DOTween.To(
                 () => _camera.orthographicSize,
                 x =>
                 {
                     _camera.orthographicSize = x;
-                    _camera3dUi.orthographicSize = x;
+                    camera3dUi.orthographicSize = x;
                 },
                 6f,
                 0.3f).SetUpdate(isIndependentUpdate: true);
