@@ -377,10 +377,10 @@ public class AnalyticsService : IAnalyticsService
 
         internal void OnLevelChanged(int level)
         {
-            int num = level - prevLevel;
-            if (num > 0)
+            int levelsGained = level - prevLevel;
+            if (levelsGained > 0)
             {
-                GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "level", (float) num, "level",
+                GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "level", levelsGained, "level",
                     "other");
                 GameAnalytics.NewDesignEvent("metagame:playerLevelUp:" + level);
                 GameAnalytics.SetCustomDimension01(service.GetDimensionOnLevel(level));
