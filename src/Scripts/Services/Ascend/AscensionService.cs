@@ -44,8 +44,7 @@ public class AscensionService : IAscensionService
             return null;
         }
 
-        AscensionLevelData ascensionLevelData = _ascensionLevelData[CustomerTier.Value + levelsForward];
-        return ascensionLevelData;
+        return _ascensionLevelData[CustomerTier.Value + levelsForward];
     }
 
     public Stamina GetCustomerStamina(int tiersForward = 0)
