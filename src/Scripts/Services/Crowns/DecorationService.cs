@@ -115,8 +115,7 @@ public class DecorationService : IDecorationService
     Action<Vector2Int> markVisual = null;
     markVisual = (p) =>
     {
-      List<DecorationView> views = default;
-      views = _decorationAuras.Get(p);
+      List<DecorationView> views = _decorationAuras.Get(p);
       if (views == null)
       {
         views = new List<DecorationView>();
