@@ -39,7 +39,7 @@ public class CameraTrackingService : ICameraTrackingService
         _trackedObject = null;
 
         float orthoGraphicSize = _camera.orthographicSize;
-        _camera.orthographicSize = 6f;
+        _camera.orthographicSize = FocuserSettings.FocusZoom;
         Vector3 translate = CalculateCameraTranslate(target, focusDetails == null ? _middleOfScreen : focusDetails.screenPos);
         Vector3 newPos = _cameraHolder.position + translate;
         Vector3 clampedPos = _camera.ClampWithinGymBounds(newPos);
@@ -56,7 +56,7 @@ public class CameraTrackingService : ICameraTrackingService
                     _camera.orthographicSize = x;
                     camera3dUi.orthographicSize = x;
                 },
-                6f,
+                FocuserSettings.FocusZoom,
                 0.3f).SetUpdate(isIndependentUpdate: true);
         }
 
