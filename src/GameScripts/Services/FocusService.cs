@@ -33,7 +33,7 @@ namespace Tutorial
         Vector2 _cameraFocusPosition;
         Vector3 _focus3dObjectTextPosition;
 
-        Queue<ReactiveProperty<bool>> _questCheckNextButtonList;
+        Queue<ReactiveProperty<bool>> _questCheckNextButtonQueue;
 
         public Nullable<Vector3> TutorialTargetPosition { get; set; }
 
@@ -56,7 +56,7 @@ namespace Tutorial
             Singleton<ServiceLocator>.Instance.RegisterService(this);
             _mainCam = Camera.main;
             _focusTarget = null;
-            _questCheckNextButtonList = new Queue<ReactiveProperty<bool>>();
+            _questCheckNextButtonQueue = new Queue<ReactiveProperty<bool>>();
             _enableTargetButton = true;
 
             _grayoutCam = GetComponent<Camera>();
@@ -91,9 +91,9 @@ namespace Tutorial
 
         void OnNextClicked()
         {
-            if (_questCheckNextButtonList.Count > 0)
+            if (_questCheckNextButtonQueue.Count > 0)
             {
-                var nextClicked = _questCheckNextButtonList.Dequeue();
+                var nextClicked = _questCheckNextButtonQueue.Dequeue();
                 nextClicked.Value = true;
             }
             else
@@ -388,7 +388,7 @@ namespace Tutorial
 
         public void RegisterQuestCheck(ReactiveProperty<bool> questCheck)
         {
-            _questCheckNextButtonList.Enqueue(questCheck);
+            _questCheckNextButtonQueue.Enqueue(questCheck);
         }
 
         public void HideDragArrow()
