@@ -42,10 +42,10 @@ public class UriInterpreter :
     {
       _uiTargets.Add(info);
 
-      Button b = info.GetComponent<Button>();
-      if(b != null)
+      Button button = info.GetComponent<Button>();
+      if(button != null)
       {
-        _uiTargetButtons.Add(b, info);
+        _uiTargetButtons.Add(button, info);
       }
 
       ScrollRect scroll = info.GetComponent<ScrollRect>();
