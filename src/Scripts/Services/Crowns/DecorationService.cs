@@ -112,8 +112,7 @@ public class DecorationService : IDecorationService
 
   public void AddDecorationAura(DecorationView view)
   {
-    Action<Vector2Int> markVisual = null;
-    markVisual = (p) =>
+    Action<Vector2Int> markVisual = (p) =>
     {
       List<DecorationView> views = _decorationAuras.Get(p);
       if (views == null)
@@ -145,8 +144,7 @@ public class DecorationService : IDecorationService
 
   public void RemoveDecorationAura(DecorationView view)
   {
-    Action<Vector2Int> markVisible = default;
-    markVisible = (p) =>
+    Action<Vector2Int> markVisible = (p) =>
     {
       List<DecorationView> views = _decorationAuras.Get(p);
       if (views == null)
