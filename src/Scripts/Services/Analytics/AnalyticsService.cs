@@ -371,10 +371,6 @@ public class AnalyticsService : IAnalyticsService
         public int prevLevel;
         public AnalyticsService service;
 
-        public LevelUpTracker()
-        {
-        }
-
         internal void OnLevelChanged(int level)
         {
             int levelsGained = level - prevLevel;
