@@ -33,7 +33,7 @@ namespace Tutorial
         Vector2 _cameraFocusPosition;
         Vector3 _focus3dObjectTextPosition;
 
-        Queue<ReactiveProperty<bool>> _questCheckNextButtonList;
+        Queue<ReactiveProperty<bool>> _questCheckNextButtonQueue;
 
         public Nullable<Vector3> TutorialTargetPosition { get; set; }
 
@@ -44,8 +44,8 @@ namespace Tutorial
         bool _badShaderLevel;
 
         const int ARROW_FOCUS_OFFSET = 80;
-        int SCREEN_WIDTH;
-        int SCREEN_HEIGHT;
+        int _screenWidth;
+        int _screenHeight;
 
         FocusDetails _focusDetails;
         CoroutineHandle _focusWithDelay;
@@ -56,7 +56,7 @@ namespace Tutorial
             Singleton<ServiceLocator>.Instance.RegisterService(this);
             _mainCam = Camera.main;
             _focusTarget = null;
-            _questCheckNextButtonList = new Queue<ReactiveProperty<bool>>();
+            _questCheckNextButtonQueue = new Queue<ReactiveProperty<bool>>();
             _enableTargetButton = true;
 
             _grayoutCam = GetComponent<Camera>();
@@ -79,11 +79,11 @@ namespace Tutorial
             _material.SetFloat("_Transparency", _settings.Transparency);
             _grayoutCam.enabled = false;
 
-            SCREEN_WIDTH = Screen.width;
-            SCREEN_HEIGHT = Screen.height;
-            _cameraFocusPosition = new Vector2(SCREEN_WIDTH * _settings.ScreenPosPercentOfWidth, SCREEN_HEIGHT * _settings.ScreenPosPercentOfHeight);
+            _screenWidth = Screen.width;
+            _screenHeight = Screen.height;
+            _cameraFocusPosition = new Vector2(_screenWidth * _settings.ScreenPosPercentOfWidth, _screenHeight * _settings.ScreenPosPercentOfHeight);
             _focusDetails = new FocusDetails(ARROW_FOCUS_OFFSET);
-            _focus3dObjectTextPosition = _focusDetails.ScreenPointToUIPoint(new Vector3(SCREEN_WIDTH - _cameraFocusPosition.x, _cameraFocusPosition.y));
+            _focus3dObjectTextPosition = _focusDetails.ScreenPointToUIPoint(new Vector3(_screenWidth - _cameraFocusPosition.x, _cameraFocusPosition.y));
 
             FocusWidget.ShowWidget(false);
             FocusWidget.OnNextButtonClicked().Subscribe(HandleNextClicked).AddTo(this);
@@ -91,9 +91,9 @@ namespace Tutorial
 
         void OnNextClicked()
         {
-            if (_questCheckNextButtonList.Count > 0)
+            if (_questCheckNextButtonQueue.Count > 0)
             {
-                var nextClicked = _questCheckNextButtonList.Dequeue();
+                var nextClicked = _questCheckNextButtonQueue.Dequeue();
                 nextClicked.Value = true;
             }
             else
@@ -210,11 +210,11 @@ namespace Tutorial
                 var rectInfo = UIPositioner.GetRectTransformPositionAndSize(target.GetComponent<RectTransform>());
 
                 focusSize = (rectInfo.Size + _settings.BorderForUIElements) * UIPositioner.HeightFactor / 2.0f;
-                screenPos = (Vector3) rectInfo.ScreenPos;
+                screenPos = rectInfo.ScreenPos;
                 
                 // Arrow
                 var arrow = _focusDetails.CalculateArrowPosAndDirection(screenPos, focusSize);
-                FocusWidget.SetArrowPositionAndDirection((Vector2) arrow, new Vector3(0, 0, arrow.z));
+                FocusWidget.SetArrowPositionAndDirection(arrow, new Vector3(0, 0, arrow.z));
                 
                 // Text
                 FocusWidget.SetTextPosition(_focusDetails.CalculateTextPosition(screenPos));        
@@ -388,7 +388,7 @@ namespace Tutorial
 
         public void RegisterQuestCheck(ReactiveProperty<bool> questCheck)
         {
-            _questCheckNextButtonList.Enqueue(questCheck);
+            _questCheckNextButtonQueue.Enqueue(questCheck);
         }
 
         public void HideDragArrow()

@@ -23,11 +23,10 @@ public class CameraTrackingService : ICameraTrackingService
 
     public void Init()
     {
-        float heightScaler = UIPositioner.HeightFactor;
         _camera = Camera.main;
         _cameraHolder = _camera.transform.parent;
         _middleOfScreen = new Vector2(Screen.width / 2, Screen.height / 2);
-        _selectionPointOnScreen = new Vector2(heightScaler * 387f, Screen.height / 2);
+        _selectionPointOnScreen = new Vector2(UIPositioner.HeightFactor * 387f, Screen.height / 2);
     }
 
     public void StopTracking()
@@ -40,7 +39,7 @@ public class CameraTrackingService : ICameraTrackingService
         _trackedObject = null;
 
         float orthoGraphicSize = _camera.orthographicSize;
-        _camera.orthographicSize = 6f;
+        _camera.orthographicSize = FocuserSettings.FocusZoom;
         Vector3 translate = CalculateCameraTranslate(target, focusDetails == null ? _middleOfScreen : focusDetails.screenPos);
         Vector3 newPos = _cameraHolder.position + translate;
         Vector3 clampedPos = _camera.ClampWithinGymBounds(newPos);
@@ -48,16 +47,16 @@ public class CameraTrackingService : ICameraTrackingService
 
         if (focusDetails != null && focusDetails.shouldZoomOut)
         {
-            Camera _camera3dUi = _camera.transform.GetChild(0).GetComponent<Camera>();
+            Camera camera3dUi = _camera.transform.GetChild(0).GetComponent<Camera>();
 
             DOTween.To(
                 () => _camera.orthographicSize,
                 x =>
                 {
                     _camera.orthographicSize = x;
-                    _camera3dUi.orthographicSize = x;
+                    camera3dUi.orthographicSize = x;
                 },
-                6f,
+                FocuserSettings.FocusZoom,
                 0.3f).SetUpdate(isIndependentUpdate: true);
         }
 

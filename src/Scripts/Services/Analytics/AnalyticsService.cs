@@ -371,16 +371,12 @@ public class AnalyticsService : IAnalyticsService
         public int prevLevel;
         public AnalyticsService service;
 
-        public LevelUpTracker()
-        {
-        }
-
         internal void OnLevelChanged(int level)
         {
-            int num = level - prevLevel;
-            if (num > 0)
+            int levelsGained = level - prevLevel;
+            if (levelsGained > 0)
             {
-                GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "level", (float) num, "level",
+                GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "level", levelsGained, "level",
                     "other");
                 GameAnalytics.NewDesignEvent("metagame:playerLevelUp:" + level);
                 GameAnalytics.SetCustomDimension01(service.GetDimensionOnLevel(level));

@@ -112,11 +112,9 @@ public class DecorationService : IDecorationService
 
   public void AddDecorationAura(DecorationView view)
   {
-    Action<Vector2Int> markVisual = null;
-    markVisual = (p) =>
+    Action<Vector2Int> markVisual = (p) =>
     {
-      List<DecorationView> views = default;
-      views = _decorationAuras.Get(p);
+      List<DecorationView> views = _decorationAuras.Get(p);
       if (views == null)
       {
         views = new List<DecorationView>();
@@ -146,8 +144,7 @@ public class DecorationService : IDecorationService
 
   public void RemoveDecorationAura(DecorationView view)
   {
-    Action<Vector2Int> markVisible = default;
-    markVisible = (p) =>
+    Action<Vector2Int> markVisible = (p) =>
     {
       List<DecorationView> views = _decorationAuras.Get(p);
       if (views == null)
