@@ -26,13 +26,13 @@ namespace Quests {
 
         // disposables
         CompositeDisposable _lifecycleDisposable;
-        CompositeDisposable _equipementDisposable;
+        CompositeDisposable _equipmentDisposable;
 
         public override IObservable<bool> OnCheckChanged(string id) {
             _state = ServiceLocator.Instance.GetService<QuestService>().GetQuestState<State>(id);
             _onProgress = new Subject<int>();
             _lifecycleDisposable = new CompositeDisposable();
-            _equipementDisposable = new CompositeDisposable();
+            _equipmentDisposable = new CompositeDisposable();
 
             SelectGymEquipment();
             ServiceLocator.Instance.GetService<IGymService>().AllEntities.ObserveCountChanged(true)
@@ -48,15 +48,15 @@ namespace Quests {
         public void Dispose() {
             if(_lifecycleDisposable != null) {
                 _lifecycleDisposable.Dispose();
-                _equipementDisposable.Dispose();
+                _equipmentDisposable.Dispose();
             }
         }
 
         public IObservable<string> OnDescriptionChange(string description) {
             return
                 OnProgress()
-                .Select(progress => FormatDesciption(description, progress))
-                .StartWith(FormatDesciption(description, _state.EquipmentUsedAccumulator.Value));
+                .Select(progress => FormatDescription(description, progress))
+                .StartWith(FormatDescription(description, _state.EquipmentUsedAccumulator.Value));
         }
 
         public IObservable<int> OnProgress() {
@@ -66,17 +66,17 @@ namespace Quests {
         void SubscribeToEquipmentUse() {
             var gymService = ServiceLocator.Instance.GetService<IGymService>();
 
-            _equipementDisposable.Clear();
+            _equipmentDisposable.Clear();
             gymService.AllEquipmentViews
                 .Where(e => e.Equipment.Name == _state.EquipmentName)
                 .ForEach(e => {
                     e.OnUsed()
                     .Subscribe(_ => _state.EquipmentUsedAccumulator.Value += 1)
-                    .AddTo(_equipementDisposable);
+                    .AddTo(_equipmentDisposable);
                 });
         }
 
-        string FormatDesciption(string description, int progress) {
+        string FormatDescription(string description, int progress) {
             if(progress > GetTargetProgress()) {
                 progress = GetTargetProgress();
             }
