@@ -17,10 +17,10 @@ namespace Quests {
             var state = ServiceLocator.Instance.GetService<QuestService>()
                 .GetQuestState<State>(id);
 
-            var consructionService = ServiceLocator.Instance.GetService<IRoomPlacerService>();
+            var constructionService = ServiceLocator.Instance.GetService<IRoomPlacerService>();
 
             return
-                consructionService.OnRoomPlaced()
+                constructionService.OnRoomPlaced()
                 .Select(e => {
                     ++state.Accumulator;
                     return Operator.Compare<int>(state.Accumulator, Value);
