@@ -16,9 +16,9 @@ namespace Quests {
         }
 
         public IObservable<string> OnDescriptionChange() {
-            IProgressCheck pgc = Check as IProgressCheck;
-            if(pgc != null) {
-                return pgc.OnDescriptionChange(Description);
+            IProgressCheck progressCheck = Check as IProgressCheck;
+            if(progressCheck != null) {
+                return progressCheck.OnDescriptionChange(Description);
             } else {
                 return Observable.Return(Description);
             }
