@@ -31,13 +31,13 @@ namespace Quests
             IVisitDirectorService visitDirectorService = Singleton<ServiceLocator>.Instance.GetService<IVisitDirectorService>();
             ReactiveCollection<RegularCustomer> regulars = visitDirectorService.RegularCustomers;
             if (regulars.Count > 0)
-                return ObserveAffinityChanges(regulars[0], state);
+                return ObserveStatChanges(regulars[0], state);
 
             return regulars.ObserveAdd().Take(1)
-                .SelectMany(e => ObserveAffinityChanges(e.Value, state));
+                .SelectMany(e => ObserveStatChanges(e.Value, state));
         }
 
-        IObservable<bool> ObserveAffinityChanges(RegularCustomer regularCustomer, State state)
+        IObservable<bool> ObserveStatChanges(RegularCustomer regularCustomer, State state)
         {
             if (state.StartingValue < 0)
                 state.StartingValue = regularCustomer.Stats.GetStat(StatName);
