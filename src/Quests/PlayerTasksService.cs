@@ -124,7 +124,7 @@ namespace Quests {
             _onTaskRewardClaimed.OnNext(id);
         }
 
-        public bool IsRewardClaimFor(string id) {
+        public bool IsRewardClaimedFor(string id) {
             return _state.ClaimedRewards.Contains(id);
         }
 

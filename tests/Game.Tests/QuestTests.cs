@@ -140,7 +140,7 @@ public class QuestTests : GameTest
 
         Service<ICloudLoadSaveService>().GetPlayerData().SaveGame.TasksState.LastReset = DateTime.Now.AddDays(-1);
         Engine.Run(1.5f, Host.Frame);
-        Assert.False(Service<IPlayerTasksService>().IsRewardClaimFor("DailyLevelUp"));
+        Assert.False(Service<IPlayerTasksService>().IsRewardClaimedFor("DailyLevelUp"));
         Assert.Equal("0/1", Text(Tasks + "/Task(Clone)/ProgressText"));
         Assert.Null(Host.Find(Tasks + "/Task(Clone)/Claimed"));
     }

@@ -13,7 +13,7 @@ namespace Quests
 
         IObservable<string> OnTaskRewardClaimed();
         void ClaimRewardFor(string id);
-        bool IsRewardClaimFor(string id);
+        bool IsRewardClaimedFor(string id);
 
         ReactiveProperty<double> DailyTasksResetCountdown { get; }
         IObservable<Unit> OnDailyTasksReseted();

@@ -58,7 +58,7 @@ namespace TasksWidget
         public bool IsRewardClaimed()
         {
             var playerTasks = ServiceLocator.Instance.GetService<IPlayerTasksService>();
-            return playerTasks.IsRewardClaimFor(_task.ID);
+            return playerTasks.IsRewardClaimedFor(_task.ID);
         }
     }
 }

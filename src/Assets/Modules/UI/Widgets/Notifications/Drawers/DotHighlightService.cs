@@ -317,7 +317,7 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 		DotHighlightState dotHighlightState = DotHighlightState.PurchasedAndSeen;
 		foreach (string item in _playerTasks.GetDailyTasks().Select((Quests.PlayerTask d) => d.ID))
 		{
-			if (_playerTasks.IsTaskCompleted(item) && !_playerTasks.IsRewardClaimFor(item))
+			if (_playerTasks.IsTaskCompleted(item) && !_playerTasks.IsRewardClaimedFor(item))
 			{
 				dotHighlightState = DotHighlightState.NotSeen;
 				break;
