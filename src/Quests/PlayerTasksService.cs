@@ -128,7 +128,7 @@ namespace Quests {
             return _state.ClaimedRewards.Contains(id);
         }
 
-        public IObservable<Unit> OnDailyTasksReseted() {
+        public IObservable<Unit> OnDailyTasksReset() {
             return _onDailyTasksReseted;
         }
     }

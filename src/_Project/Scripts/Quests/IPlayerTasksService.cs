@@ -16,6 +16,6 @@ namespace Quests
         bool IsRewardClaimedFor(string id);
 
         ReactiveProperty<double> DailyTasksResetCountdown { get; }
-        IObservable<Unit> OnDailyTasksReseted();
+        IObservable<Unit> OnDailyTasksReset();
     }
 }

@@ -36,7 +36,7 @@ namespace TasksWidget
                 string time = "Refresh in " + TimeUtil.TimeToString((float) countdown);
                 _viewPresenter.SetDailiesResetTime(time);
             }).AddTo(_viewPresenter);
-            playerTasks.OnDailyTasksReseted().Subscribe((_) => ResetDailies()).AddTo(_viewPresenter);
+            playerTasks.OnDailyTasksReset().Subscribe((_) => ResetDailies()).AddTo(_viewPresenter);
         }
 
         private void ResetDailies()
