@@ -16,7 +16,6 @@ namespace Quests {
                 questService.State.QuestsStatus.ObserveAdd()
                 .Where(e => e.Key.Equals(QuestID))
                 .Select(e => {
-                    var _ = e.Key;
                     var completed = e.Value;
 
                     Debug.LogFormat("CheckQuestCompleted[{0}] {2} -> {1}",
@@ -30,7 +29,6 @@ namespace Quests {
                 questService.State.QuestsStatus.ObserveReplace()
                 .Where(e => e.Key.Equals(QuestID))
                 .Select(e => {
-                    var _ = e.Key;
                     var completed = e.NewValue;
 
                     Debug.LogFormat("CheckQuestCompleted[{0}] {2} -> {1}",
