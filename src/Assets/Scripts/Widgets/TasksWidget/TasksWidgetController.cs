@@ -50,7 +50,7 @@ namespace TasksWidget
                 daily.OnDescriptionChange().Subscribe((description) => itemViewPresenter.SetDescription(description)).AddTo(itemViewPresenter);
                 daily.OnProgress().Subscribe((progress) =>
                 {
-                    itemViewPresenter.SetProgress((float) progress / (float) target);
+                    itemViewPresenter.SetProgress((float) progress / target);
                     itemViewPresenter.SetProgressText(progress + "/" + target);
                 })
                     .AddTo(itemViewPresenter);
