@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Quests {
     [CreateAssetMenu(menuName="Quests/Check/DailyCheckRandomEquipmentUse")]
-    partial class DailyCheckRandomEquipmentUse : QuestCheck, IProgressCheck, IDisposable {
+    class DailyCheckRandomEquipmentUse : QuestCheck, IProgressCheck, IDisposable {
         class State {
             public string EquipmentName;
             public ReactiveProperty<int> EquipmentUsedAccumulator;
