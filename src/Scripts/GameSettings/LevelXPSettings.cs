@@ -15,8 +15,8 @@ public class LevelXPSettings : GymWorld.Settings
         for (int i = 0; i < data.Count; i++)
         {
             var dataSingleEntry = data[i];
-            var xPValue = dataSingleEntry.Where(d => d.ColumnName == "xp needed").FirstOrDefault();
-            LevelXP[i] = int.Parse(xPValue.Data);
+            var xpValue = dataSingleEntry.Where(d => d.ColumnName == "xp needed").FirstOrDefault();
+            LevelXP[i] = int.Parse(xpValue.Data);
         }
     }
 }
