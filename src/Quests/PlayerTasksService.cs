@@ -124,11 +124,11 @@ namespace Quests {
             _onTaskRewardClaimed.OnNext(id);
         }
 
-        public bool IsRewardClaimFor(string id) {
+        public bool IsRewardClaimedFor(string id) {
             return _state.ClaimedRewards.Contains(id);
         }
 
-        public IObservable<Unit> OnDailyTasksReseted() {
+        public IObservable<Unit> OnDailyTasksReset() {
             return _onDailyTasksReseted;
         }
     }

@@ -36,7 +36,7 @@ namespace TasksWidget
                 string time = "Refresh in " + TimeUtil.TimeToString((float) countdown);
                 _viewPresenter.SetDailiesResetTime(time);
             }).AddTo(_viewPresenter);
-            playerTasks.OnDailyTasksReseted().Subscribe((_) => ResetDailies()).AddTo(_viewPresenter);
+            playerTasks.OnDailyTasksReset().Subscribe((_) => ResetDailies()).AddTo(_viewPresenter);
         }
 
         private void ResetDailies()
@@ -50,7 +50,7 @@ namespace TasksWidget
                 daily.OnDescriptionChange().Subscribe((description) => itemViewPresenter.SetDescription(description)).AddTo(itemViewPresenter);
                 daily.OnProgress().Subscribe((progress) =>
                 {
-                    itemViewPresenter.SetProgress((float) progress / (float) target);
+                    itemViewPresenter.SetProgress((float) progress / target);
                     itemViewPresenter.SetProgressText(progress + "/" + target);
                 })
                     .AddTo(itemViewPresenter);

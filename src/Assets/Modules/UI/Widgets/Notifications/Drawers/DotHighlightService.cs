@@ -317,7 +317,7 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 		DotHighlightState dotHighlightState = DotHighlightState.PurchasedAndSeen;
 		foreach (string taskId in _playerTasks.GetDailyTasks().Select((Quests.PlayerTask d) => d.ID))
 		{
-			if (_playerTasks.IsTaskCompleted(taskId) && !_playerTasks.IsRewardClaimFor(taskId))
+			if (_playerTasks.IsTaskCompleted(taskId) && !_playerTasks.IsRewardClaimedFor(taskId))
 			{
 				dotHighlightState = DotHighlightState.NotSeen;
 				break;
