@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // The gym scene's saves, the account window and the gem shop (issue 15).
+    // The gym scene's saves, the account window and the gem shop.
     private static void GymCloud(Transform hud)
     {
         var saves = new GameObject("Saves", typeof(SaveOnFocusLost), typeof(ResetOnDisconnect)).AddComponent<SaveDialogOnBackButton>();

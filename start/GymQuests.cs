@@ -7,7 +7,7 @@ using static SceneBuilder;
 
 public static partial class Scenes
 {
-    // The gym scene's quests, daily tasks and the tutorial focus (issue 14).
+    // The gym scene's quests, daily tasks and the tutorial focus.
     private static void GymQuests(Transform hud)
     {
         // The tutorial focus: a camera greys the screen out through a quad, leaving a hole around the target the widget points at.

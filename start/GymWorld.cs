@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // The gym scene's gym world, rooms, walls, placement (issue 7).
+    // The gym scene's gym world, rooms, walls, placement.
     private static void GymWorld(Camera camera)
     {
         new GameObject("WorldUIContainer");

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // The room editor tool's scene (issue 17).
+    // The room editor tool's scene.
     public static void BuildRoomEditor()
     {
         new GameObject("Bootstrapper").AddComponent<RoomEditorBootstrapper>();
@@ -71,7 +71,7 @@ public static partial class Scenes
         }
     }
 
-    // The internal support tool's scene: load any save by its upload id (issue 17).
+    // The internal support tool's scene: load any save by its upload id.
     public static void BuildInternal()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();

@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Startup, saves, the account window and the gem shop (issue 15) through the server and store stand-ins (issue 4).
+// Startup, saves, the account window and the gem shop through the server and store stand-ins.
 public class CloudTests : GameTest
 {
     private const string Login = "HUD/AccountWindow/Base/LoginPanel/";

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Coins, gems, crowns, XP, paying, dialogs (issue 6); settings, ascension, time controller, effects (issue 16).
+// Coins, gems, crowns, XP, paying, dialogs; settings, ascension, time controller, effects.
 public class EconomyTests : GameTest
 {
     private static string Text(string path) => Host.Find("HUD/" + path).GetComponent<Text>().text;
@@ -131,7 +131,7 @@ public class EconomyTests : GameTest
         Assert.Equal(0.25f, Volume("Music").value);
     }
 
-    // Issue 30: music asked for while a crossfade still runs fades in after it and keeps playing.
+    // Music asked for while a crossfade still runs fades in after it and keeps playing.
     [Fact]
     public void MusicAskedForDuringACrossfadeKeepsPlaying()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The tutorial and its focus, quests and their rewards, daily tasks (issue 14).
+// The tutorial and its focus, quests and their rewards, daily tasks.
 public class QuestTests : GameTest
 {
     private const string Next = "HUD/Focus/Base/Next", Tasks = "HUD/Tasks/Base/List";

@@ -82,7 +82,7 @@ public class StaffAndCompetitionTests : GameTest
         Assert.NotNull(Staff.GetStaffView<Receptionist>());
     }
 
-    // Issue 23: the HUD button opens the fee dialog again after the window was paid for and closed.
+    // The HUD button opens the fee dialog again after the window was paid for and closed.
     [Fact]
     public void TheHeadhunterOpensAgainAfterItsWindowWasClosed()
     {
