@@ -14,7 +14,7 @@ namespace Quests {
 
         readonly Subject<string> _onTaskCompleted = new Subject<string>();
         readonly Subject<string> _onTaskRewardClaimed = new Subject<string>();
-        readonly Subject<Unit> _onDailyTasksReseted = new Subject<Unit>();
+        readonly Subject<Unit> _onDailyTasksReset = new Subject<Unit>();
         readonly CompositeDisposable _disposables = new CompositeDisposable();
         readonly CompositeDisposable _taskDisposables = new CompositeDisposable();
         QuestsSettings _settings;
@@ -75,7 +75,7 @@ namespace Quests {
             }
             SubscribeTasks();
             DailyTasksResetCountdown.Value = _settings.DailyMinutesReset * 60;
-            _onDailyTasksReseted.OnNext(Unit.Default);
+            _onDailyTasksReset.OnNext(Unit.Default);
         }
 
         void SubscribeTasks() {
@@ -129,7 +129,7 @@ namespace Quests {
         }
 
         public IObservable<Unit> OnDailyTasksReset() {
-            return _onDailyTasksReseted;
+            return _onDailyTasksReset;
         }
     }
 }

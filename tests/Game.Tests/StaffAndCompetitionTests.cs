@@ -288,9 +288,9 @@ public class StaffAndCompetitionTests : GameTest
 
         Decoration trophy = Service<ISettingsService>().GetDecorations().Single(d => d.Limitation == DecorationLimitation.GoldMedal);
         trophy.OnEntityPlaced();
-        Assert.False(medals.CanReserverForDisplay(Medal.Gold));
+        Assert.False(medals.CanReserveForDisplay(Medal.Gold));
         trophy.OnEntityRemoved();
-        Assert.True(medals.CanReserverForDisplay(Medal.Gold));
+        Assert.True(medals.CanReserveForDisplay(Medal.Gold));
     }
 
     // A new player's first regular, playing strength well, beats the weakest rival: the round ends while the game is

@@ -227,7 +227,7 @@ public class Competitions : ICompetitionsService, IMedalsService, ITickable, IIn
             });
     }
 
-    public bool CanReserverForDisplay(Medal medal)
+    public bool CanReserveForDisplay(Medal medal)
     {
         int earned = MedalsEarned[medal];
         int displayed = MedalsDisplayed[medal];
@@ -237,7 +237,7 @@ public class Competitions : ICompetitionsService, IMedalsService, ITickable, IIn
 
     public void ReserveForDisplay(Medal medal)
     {
-        if (!CanReserverForDisplay(medal))
+        if (!CanReserveForDisplay(medal))
         {
             throw new UnityException("Medal cannot be reserved for display!");
         }

@@ -10,7 +10,7 @@ public class FloorHighlighter : IHighlightService
     private readonly Dictionary<int, List<GameObject>> _layers = new Dictionary<int, List<GameObject>>();
     private Transform _container;
 
-    public void HiglightPositions(Vector3[] positions, Color color, int layer = TUTORIAL_LAYER)
+    public void HighlightPositions(Vector3[] positions, Color color, int layer = TUTORIAL_LAYER)
     {
         foreach (Vector3 position in positions)
         {

@@ -37,7 +37,7 @@ namespace ShopWidget
 	        {
 		        var medal = item.Limitation.ToMedal();
 
-		        bool notInInventory = !_medalsService.CanReserverForDisplay(medal);
+		        bool notInInventory = !_medalsService.CanReserveForDisplay(medal);
 		        if (notInInventory)
 		        {
 			        bool isLevelLocked = _dataPurchasables[index].LevelUnlocked > _levelXP.Level.Value;

@@ -100,7 +100,7 @@ public class DecorationService : IDecorationService
         }
 
         _highlightService.HideHighlight(HighlightId.CrownGathering);
-        _highlightService.HiglightPositions(highlights.ToArray(), _highlightColor, HighlightId.CrownGathering);
+        _highlightService.HighlightPositions(highlights.ToArray(), _highlightColor, HighlightId.CrownGathering);
       });
   }
 
@@ -172,7 +172,7 @@ public class DecorationService : IDecorationService
   {
     for (int i = 0; i < 8; i++)
     {
-      Visibility.MarkVisbleInRadius(origin, range, i, (p) => { return !_collisionService.IsFloorAt(p); }, markVisible);
+      Visibility.MarkVisibleInRadius(origin, range, i, (p) => { return !_collisionService.IsFloorAt(p); }, markVisible);
     }
   }
 
@@ -181,7 +181,7 @@ public class DecorationService : IDecorationService
     int[] octants = _angleToOctants[Mathf.RoundToInt(angle / 90f) * 90 % 360];
     for (int i = 0; i < octants.Length; i++)
     {
-      Visibility.MarkVisbleInRadius(origin, range, octants[i], (p) => { return !_collisionService.IsFloorAt(p); },
+      Visibility.MarkVisibleInRadius(origin, range, octants[i], (p) => { return !_collisionService.IsFloorAt(p); },
         markVisible);
     }
   }

@@ -4,7 +4,7 @@ using UnityEngine;
 // Field of view by shadow casting, one octant at a time. Octants 3|4 flank +y, 5|0 flank +x, 1|6 flank -y, 2|7 flank -x.
 public static class Visibility
 {
-  public static void MarkVisbleInRadius(Vector2Int origin, int range, int octant, Func<Vector2Int, bool> blocksView, Action<Vector2Int> markVisible)
+  public static void MarkVisibleInRadius(Vector2Int origin, int range, int octant, Func<Vector2Int, bool> blocksView, Action<Vector2Int> markVisible)
   {
     CastLight(origin, range, octant, 1, 1f, 0f, blocksView, markVisible);
   }

@@ -27,7 +27,7 @@ public interface IMedalsService : IService
 {
     ReactiveDictionary<Medal, int> MedalsEarned { get; }
     ReactiveDictionary<Medal, int> MedalsDisplayed { get; }
-    bool CanReserverForDisplay(Medal medal);
+    bool CanReserveForDisplay(Medal medal);
     void ReserveForDisplay(Medal medal);
     void ReturnFromDisplay(Medal medal);
 }

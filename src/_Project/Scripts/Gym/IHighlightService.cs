@@ -8,7 +8,7 @@ public static class GameLayer
 
 public interface IHighlightService : IService
 {
-    void HiglightPositions(Vector3[] positions, Color color, int layer = 0);
+    void HighlightPositions(Vector3[] positions, Color color, int layer = 0);
     void HighlightCollisions(Vector3 worldPos, CollisionMatrix collisionMatrix, bool[] collisions, int layer);
     void HideHighlight(int layer = 0);
     void HideNontutorialHighlight();

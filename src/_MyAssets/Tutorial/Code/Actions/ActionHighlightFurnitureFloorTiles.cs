@@ -16,7 +16,7 @@ namespace Quests
 
             var loungeFloors = gymService.AllFloors.Where(entityView => ((Floor)entityView.Entity).FloorType == FloorType.Lounge);
             var furnitures = loungeFloors.SelectMany(entityView => entityView.Entity.CollisionMatrix.GetWorldCollisionPoints(entityView.transform.position));
-            highlightService.HiglightPositions(furnitures.ToArray(), HighlightColor);
+            highlightService.HighlightPositions(furnitures.ToArray(), HighlightColor);
         }
     }
 }

@@ -209,7 +209,7 @@ public partial class DotHighlightService : IDotHighlightService, IService, IInit
 	private void OnNewEntitiesAvailable(int newLevel)
 	{
 		IEnumerable<ShopDotHighlightData> physicalEntities = (from e in _settingsService.GetAllPhysicalGameEntities()
-			where !((e as Decoration) != null && (e as Decoration).Limitation != DecorationLimitation.None && !_medalsService.CanReserverForDisplay((e as Decoration).Limitation.ToMedal())) && (e as IPurchasable)?.GetPurchasable().LevelUnlocked == newLevel
+			where !((e as Decoration) != null && (e as Decoration).Limitation != DecorationLimitation.None && !_medalsService.CanReserveForDisplay((e as Decoration).Limitation.ToMedal())) && (e as IPurchasable)?.GetPurchasable().LevelUnlocked == newLevel
 			select e).Select(delegate(PhysicalEntity e)
 		{
 			ShopDotHighlightData shopDotHighlightData = _state.ShopDotHighlightData.FirstOrDefault((ShopDotHighlightData s) => s.EntityName == e.Name);
