@@ -118,8 +118,8 @@ namespace RoomEditor
 
 		public void OnEntityRemoved(EntityView entityView, CollisionMatrix collisionMatrix)
 		{
-			var tempPos = entityView.transform.position;
-			var position = new Vector2(tempPos.x, tempPos.z);
+			var worldPosition = entityView.transform.position;
+			var position = new Vector2(worldPosition.x, worldPosition.z);
 
 			SaveButton.interactable = true;
 
@@ -138,9 +138,9 @@ namespace RoomEditor
 		{
 			_collisionService.ClearAllCollisionData();
 			
-			foreach (Transform container in RoomContainer)
+			foreach (Transform child in RoomContainer)
 			{
-				GameObject.Destroy(container.gameObject);
+				GameObject.Destroy(child.gameObject);
 			}
 		}
 
