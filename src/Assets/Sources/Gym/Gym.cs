@@ -190,10 +190,10 @@ public class Gym : IGymService
             Vector2 planePos = new Vector2(position.x, position.z);
 
             int floor = floorService.GetFloor(entityGo);
-            EntityView entity = entityGo.GetComponent<EntityView>();
+            EntityView entityView = entityGo.GetComponent<EntityView>();
 
             RoomFloor roomFloor = data.Floors[floor];
-            roomFloor.Entities.Add(new PositionEntityTuple(planePos, rotation, entity.Entity.Name));
+            roomFloor.Entities.Add(new PositionEntityTuple(planePos, rotation, entityView.Entity.Name));
 
             GymEquipmentView eq = entityGo.GetComponent<GymEquipmentView>();
             if (eq != null)
