@@ -294,9 +294,7 @@ public class EntityPlacer : MonoBehaviour, IEntityPlacerService
         _highlightService.HideHighlight(layer);
         _highlightService.HighlightCollisions(transform.position, _collisionMatrix, collisions, layer);
 
-        var canPlace = !collisions.Any(b => b);
-
-        return canPlace;
+        return !collisions.Any(b => b);
     }
 
     private void EnablePlace(bool enable)

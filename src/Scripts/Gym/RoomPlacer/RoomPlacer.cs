@@ -405,8 +405,7 @@ public class RoomPlacer : MonoBehaviour, IRoomPlacerService
         var tiles = filteredTiles.SelectMany(tuple =>
         {
             var floor = floorTiles.First(f => f.Name == tuple.Name);
-            var points = floor.CollisionMatrix.GetWorldCollisionPoints(new Vector3(tuple.Position.x, 0, tuple.Position.y)).Select(v => _roomRotation * v);
-            return points;
+            return floor.CollisionMatrix.GetWorldCollisionPoints(new Vector3(tuple.Position.x, 0, tuple.Position.y)).Select(v => _roomRotation * v);
         }).Distinct();
 
         // Enter room empty space around the room
