@@ -43,8 +43,8 @@ public class VFXService : MonoBehaviour, IVFXService, IService
     {
         var locator = Singleton<ServiceLocator>.Instance;
         locator.RegisterService(this);
-        var camForward = -VfxCamera.transform.forward;
-        _plane = new Plane(camForward, VfxCamera.transform.forward * 5);
+        var planeNormal = -VfxCamera.transform.forward;
+        _plane = new Plane(planeNormal, VfxCamera.transform.forward * 5);
     }
 
     private void Start()
