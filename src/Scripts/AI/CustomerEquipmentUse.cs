@@ -28,7 +28,7 @@ namespace AI
             }
         }
 
-        public float PreferedFurnitureBonusMultiplier => _settings.PreferedFurnitureBonusMultiplier;
+        public float PreferredFurnitureBonusMultiplier => _settings.PreferedFurnitureBonusMultiplier;
         
         public UsableEntityView Target 
         { 

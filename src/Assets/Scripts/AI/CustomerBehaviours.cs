@@ -346,39 +346,39 @@ namespace AI
                     .ThenBy(e => gym.SquareDistanceBetween(e.transform, physical.Transform));
 
             var withRightStaminaType = availableFurniture.Where(f => f.Furniture.Usable.StaminaChange.Type == maxStamina.Type);
-            var withPreferedType = withRightStaminaType
+            var withPreferredType = withRightStaminaType
                 .FirstOrDefault(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture);
-            if (withPreferedType)
+            if (withPreferredType)
             {
-                return withPreferedType;
+                return withPreferredType;
             }
 
-            var withoutPreferedType = withRightStaminaType.FirstOrDefault();
-            if (withoutPreferedType)
+            var withoutPreferredType = withRightStaminaType.FirstOrDefault();
+            if (withoutPreferredType)
             {
-                return withoutPreferedType;
+                return withoutPreferredType;
             }
 
             if (maxStamina.Type != StaminaType.Type5)
             {
                 var oneHigherStaminaType = maxStamina.Type + 1;
-                var withPreferedTypeButOneHigherStamina = availableFurniture
+                var withPreferredTypeButOneHigherStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneHigherStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
-                if (withPreferedTypeButOneHigherStamina)
-                    return withPreferedTypeButOneHigherStamina;
+                if (withPreferredTypeButOneHigherStamina)
+                    return withPreferredTypeButOneHigherStamina;
             }
             
             if (maxStamina.Type != StaminaType.Type0)
             {
                 var oneLowerStaminaType = maxStamina.Type - 1;
-                var withPreferedTypeButOneLowerStamina = availableFurniture
+                var withPreferredTypeButOneLowerStamina = availableFurniture
                     .Where(f => f.Furniture.Usable.StaminaChange.Type == oneLowerStaminaType)
                     .Where(f => f.Furniture.Flavour == customerInitialSettings.PreferedFurniture)
                     .FirstOrDefault();
-                if (withPreferedTypeButOneLowerStamina)
-                    return withPreferedTypeButOneLowerStamina;
+                if (withPreferredTypeButOneLowerStamina)
+                    return withPreferredTypeButOneLowerStamina;
             }
 
             return null;
@@ -407,7 +407,7 @@ namespace AI
             var change = new Stamina(furniture.Usable.StaminaChange);
             if (furniture.Flavour == customerInitialSettings.PreferedFurniture)
             {
-                change.Value = Mathf.RoundToInt(change.Value * equipmentUse.PreferedFurnitureBonusMultiplier);
+                change.Value = Mathf.RoundToInt(change.Value * equipmentUse.PreferredFurnitureBonusMultiplier);
             }
             customerState.Stamina.Modify(change, maxStamina);
             if (furnitureRetention != null)

@@ -277,9 +277,9 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         foreach (Customer customer in spawnedCustomers)
         {
             var agentEquipmentUse = customer.EntityContainer.GetEntity<AI.CustomerEquipmentUse>();
-            var withPreferedFurniture = availableFurniture.Where(f => f.Furniture.Flavour == customer.PreferedFurniture);
-            var withoutPreferedFurniture = availableFurniture.Except(withPreferedFurniture);
-            var furnitureToTest = withPreferedFurniture.Union(withoutPreferedFurniture).Where(f => f.IsAvailable).ToList();
+            var withPreferredFurniture = availableFurniture.Where(f => f.Furniture.Flavour == customer.PreferedFurniture);
+            var withoutPreferredFurniture = availableFurniture.Except(withPreferredFurniture);
+            var furnitureToTest = withPreferredFurniture.Union(withoutPreferredFurniture).Where(f => f.IsAvailable).ToList();
             while (furnitureToTest.Count > 0)
             {
                 customer.Stamina.Value = 0;
