@@ -8,7 +8,7 @@ namespace AI
 {
     public class OfflineRunner : IRunner<int>, IDisposable
     {
-        private static int _handlerIDs = -1;
+        private static int _lastHandle = -1;
 
         private float _wait = -1f;
 
@@ -61,9 +61,9 @@ namespace AI
 
         public int Run(IEnumerator<float> coroutine)
         {
-            var handlerID = ++_handlerIDs;
-            _coroutines.Add(handlerID, coroutine);
-            return handlerID;
+            var handle = ++_lastHandle;
+            _coroutines.Add(handle, coroutine);
+            return handle;
         }
 
 
