@@ -283,18 +283,18 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             while (furnitureToTest.Count > 0)
             {
                 customer.Stamina.Value = 0;
-                FurnitureView hitFurnitureView = furnitureToTest.First();
-                Furniture furniture = hitFurnitureView.Furniture;
+                FurnitureView furnitureView = furnitureToTest.First();
+                Furniture furniture = furnitureView.Furniture;
                 UsableEntityData usableEntityData = furniture.Usable;
                 furnitureToTest.RemoveAt(0);
 
-                customer.Position = hitFurnitureView.transform.position;
+                customer.Position = furnitureView.transform.position;
 
-                agentEquipmentUse.Target = hitFurnitureView;
+                agentEquipmentUse.Target = furnitureView;
                 agentEquipmentUse.SpeedUp = false;
                 agentEquipmentUse.UsageCountdown.Value = usableEntityData.UseTime;
 
-                availableFurniture.Remove(hitFurnitureView);
+                availableFurniture.Remove(furnitureView);
 
                 break;
             }
@@ -313,9 +313,9 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var character = characterGO.GetComponent<RegularCustomer>();
             character.State = state;
 
-            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
+            foreach (CustomerCommand command in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
             {
-                target.EntityView.Reserve(character);
+                command.EntityView.Reserve(character);
             }
 
             chars[i] = character;
