@@ -72,9 +72,9 @@ namespace AI
             if(roll < injuryChance) {
                 Singleton<ServiceLocator>.Instance.GetService<ISoundService>().PlaySfx("Injury");
 
-                RegularHistory service = Singleton<ServiceLocator>.Instance.GetService<RegularHistory>();
+                RegularHistory regularHistory = Singleton<ServiceLocator>.Instance.GetService<RegularHistory>();
                 injury.Injury.Value = true;
-                service.AddHistoryLog(new History.InjuryChangeLog() { CustomerName = regularCustomer.Name });
+                regularHistory.AddHistoryLog(new History.InjuryChangeLog() { CustomerName = regularCustomer.Name });
             }
         }
 
