@@ -277,24 +277,24 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
         foreach (Customer customer in spawnedCustomers)
         {
             var agentEquipmentUse = customer.EntityContainer.GetEntity<AI.CustomerEquipmentUse>();
-            var withPreferedFurniture = availableFurniture.Where(f => f.Furniture.Flavour == customer.PreferedFurniture);
-            var withoutPreferedFurniture = availableFurniture.Except(withPreferedFurniture);
-            var furnitureToTest = withPreferedFurniture.Union(withoutPreferedFurniture).Where(f => f.IsAvailable).ToList();
+            var withPreferredFurniture = availableFurniture.Where(f => f.Furniture.Flavour == customer.PreferedFurniture);
+            var withoutPreferredFurniture = availableFurniture.Except(withPreferredFurniture);
+            var furnitureToTest = withPreferredFurniture.Union(withoutPreferredFurniture).Where(f => f.IsAvailable).ToList();
             while (furnitureToTest.Count > 0)
             {
                 customer.Stamina.Value = 0;
-                FurnitureView hitFurnitureView = furnitureToTest.First();
-                Furniture furniture = hitFurnitureView.Furniture;
+                FurnitureView furnitureView = furnitureToTest.First();
+                Furniture furniture = furnitureView.Furniture;
                 UsableEntityData usableEntityData = furniture.Usable;
                 furnitureToTest.RemoveAt(0);
 
-                customer.Position = hitFurnitureView.transform.position;
+                customer.Position = furnitureView.transform.position;
 
-                agentEquipmentUse.Target = hitFurnitureView;
+                agentEquipmentUse.Target = furnitureView;
                 agentEquipmentUse.SpeedUp = false;
                 agentEquipmentUse.UsageCountdown.Value = usableEntityData.UseTime;
 
-                availableFurniture.Remove(hitFurnitureView);
+                availableFurniture.Remove(furnitureView);
 
                 break;
             }
@@ -313,9 +313,9 @@ public partial class VisitDirector : MonoBehaviour, IVisitDirectorService, ILate
             var character = characterGO.GetComponent<RegularCustomer>();
             character.State = state;
 
-            foreach (CustomerCommand target in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
+            foreach (CustomerCommand command in character.Commands.Where(c => c.Name == "Use" && c.EntityView != null))
             {
-                target.EntityView.Reserve(character);
+                command.EntityView.Reserve(character);
             }
 
             chars[i] = character;
