@@ -106,7 +106,7 @@ namespace EntitySelection
 
         private void PopulateDecorationView(Decoration decoration)
         {
-            _decorationViewPresenter.SetDecorationRadius((decoration.Range * 0.5f).ToString() + 'm');
+            _decorationViewPresenter.SetDecorationRadius((decoration.Range * CollisionMatrix.COLLISION_TO_WORLD).ToString() + 'm');
             _decorationViewPresenter.SetDecorationType(decoration.Type.ToString());
             _decorationViewPresenter.SetDecorationBonus(decoration.Bonus.ToString("0.00"));
         }
