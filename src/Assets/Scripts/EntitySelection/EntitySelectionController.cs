@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace EntitySelection
 {
-    public partial class EntitySelectionController : IEntitySelectionController, IService
+    public class EntitySelectionController : IEntitySelectionController, IService
     {
         private readonly CompositeDisposable _disposables;
 

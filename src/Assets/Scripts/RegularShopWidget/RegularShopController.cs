@@ -4,7 +4,7 @@ using UniRx;
 
 namespace RegularShopWidget
 {
-	public partial class RegularShopController : IRegularShopController
+	public class RegularShopController : IRegularShopController
 	{
 		private readonly IRegularShopViewPresenter _viewPresenter;
 		private readonly IWindowService _windowService;

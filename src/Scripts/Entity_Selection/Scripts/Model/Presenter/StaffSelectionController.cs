@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace EntitySelection
 {
-    public partial class StaffSelectionController : IStaffSelectionController, IService
+    public class StaffSelectionController : IStaffSelectionController, IService
     {
         private readonly IStaffViewPresenter _viewPresenter;
 
