@@ -12,7 +12,7 @@ namespace RegularCustomerSelectionWidget
         private readonly IInfoPanelViewPresenter _infoPanelViewPresenter;
         private readonly IBaseInfoViewPresenter _baseInfoPresenter;
         private readonly IQueueViewPresenter _queueViewPresenter;
-        private readonly IXPLevelWidgetController _xPLevelWidgetController;
+        private readonly IXPLevelWidgetController _xpLevelWidgetController;
         private readonly IAnalyticsService _analytics;
         private readonly CustomerSettings _customerSettings;
         private readonly CompositeDisposable _disposables;
@@ -23,7 +23,7 @@ namespace RegularCustomerSelectionWidget
             IInfoPanelViewPresenter infoPanelViewPresenter,
             IBaseInfoViewPresenter baseInfoPresenter,
             IQueueViewPresenter queueViewPresenter,
-            IXPLevelWidgetController xPLevelWidgetController
+            IXPLevelWidgetController xpLevelWidgetController
             )
         {
             SelectedRegular = new ReactiveProperty<IRegularCustomerModel>();
@@ -31,7 +31,7 @@ namespace RegularCustomerSelectionWidget
             _infoPanelViewPresenter = infoPanelViewPresenter;
             _baseInfoPresenter = baseInfoPresenter;
             _queueViewPresenter = queueViewPresenter;
-            _xPLevelWidgetController = xPLevelWidgetController;
+            _xpLevelWidgetController = xpLevelWidgetController;
 
             _analytics = Singleton<ServiceLocator>.Instance.GetService<IAnalyticsService>();
             _customerSettings = Singleton<ServiceLocator>.Instance.GetService<ISettingsService>().Load<CustomerSettings>();
@@ -81,7 +81,7 @@ namespace RegularCustomerSelectionWidget
             regularCustomerModel.Portrait.Subscribe((sprite) =>
             {
                 _baseInfoPresenter.SetPortrait(sprite);
-                _xPLevelWidgetController.SetPortrait(sprite);
+                _xpLevelWidgetController.SetPortrait(sprite);
             }).AddTo(_disposables);
 
             _baseInfoPresenter.SetName(regularCustomerModel.Name);
