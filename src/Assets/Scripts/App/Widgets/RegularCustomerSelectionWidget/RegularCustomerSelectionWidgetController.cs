@@ -179,14 +179,14 @@ namespace RegularCustomerSelectionWidget
                     {
                         var cmd = model.Commands[i];
                         var viewPresenter = queueViewPresenter.GetCommandViewPresenterAt(i);
-                        RegularUtil.SetUseTimer(cmd.UseTime, (timeleft) =>
+                        RegularUtil.SetUseTimer(cmd.UseTime, (timeLeft) =>
                         {
                             if (subscriptionNumber != _subscriptionCounter)
                             {
                                 return;
                             }
 
-                            viewPresenter.SetData(timeleft, cmd.GetIcon());
+                            viewPresenter.SetData(timeLeft, cmd.GetIcon());
                         }).AddTo(queueDisposables);
 
                         var index = i;
