@@ -5,7 +5,7 @@ using UniRx;
 
 namespace DialogBox
 {
-    public partial class DialogBoxController : IDialogBoxController, IService
+    public class DialogBoxController : IDialogBoxController, IService
     {
         private readonly Queue<IDialogBoxInfo> _queue;
         private readonly IDialogBoxViewPresenter _viewPresenter;

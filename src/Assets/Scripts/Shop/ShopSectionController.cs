@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace ShopWidget
 {
-    public abstract partial class ShopSectionController<T> where T : IPurchasable
+    public abstract class ShopSectionController<T> where T : IPurchasable
     {
         protected readonly ICoinsService _coinsService;
         protected readonly IGemsService _gemsService;

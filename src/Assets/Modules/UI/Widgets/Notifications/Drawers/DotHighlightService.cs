@@ -6,7 +6,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 
-public partial class DotHighlightService : IDotHighlightService, IService, IInitializable, ILateInitializable, IDestroyable
+public class DotHighlightService : IDotHighlightService, IService, IInitializable, ILateInitializable, IDestroyable
 {
 	public class State
 	{
