@@ -46,14 +46,14 @@ namespace Minigames
             if (_isPinned)
                 return false;
 
-            var col = Physics.OverlapSphere(transform.position, _collisionSphereRadius); 
+            var colliders = Physics.OverlapSphere(transform.position, _collisionSphereRadius); 
 
             bool line1 = false;
             bool line2 = false;
             
-            for (var i = 0; i < col.Length; i++)
+            for (var i = 0; i < colliders.Length; i++)
             {
-                var segment = col[i].GetComponent<SegmentCollider>();
+                var segment = colliders[i].GetComponent<SegmentCollider>();
                 if (segment != null)
                 {
                     if (segment.IsLine1)
