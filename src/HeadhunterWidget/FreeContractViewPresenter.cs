@@ -20,10 +20,10 @@ namespace HeadhunterWidget
             SetContractStats(MonthlyContract, MonthlyContractNumbText, month);
         }
 
-        private void SetContractStats(GameObject contract, Text numbText, int numbValue)
+        private void SetContractStats(GameObject contract, Text countText, int count)
         {
-            contract.SetActive(numbValue > 0);
-            numbText.text = String.Format("x{0}", numbValue);
+            contract.SetActive(count > 0);
+            countText.text = String.Format("x{0}", count);
         }
 
     }
