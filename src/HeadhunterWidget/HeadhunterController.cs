@@ -375,7 +375,7 @@ namespace HeadhunterWidget
 
 		private void HireStaffMember(IStaffItemController controller, ContractLength contractLength)
 		{
-			Action Hire = () =>
+			Action hire = () =>
 			{
 				IncreaseContractsBought(contractLength);
 				controller.Hire(contractLength);
@@ -392,12 +392,12 @@ namespace HeadhunterWidget
 					() =>
 					{
 						DismissStaff(_staffItemControllers.FirstOrDefault(c => c.StaffType == replacedStaffType && c.IsHired));
-						Hire.Invoke();
+						hire.Invoke();
 					});
 			}
 			else
 			{
-				Hire.Invoke();
+				hire.Invoke();
 			}
 		}
 
@@ -429,9 +429,9 @@ namespace HeadhunterWidget
 
 		private void CloseAllItems()
 		{
-			for (int i = _staffItemControllers.Count, j = 0; j < i; j++)
+			for (int count = _staffItemControllers.Count, i = 0; i < count; i++)
 			{
-				_staffItemControllers[j].OpenOptions(false);
+				_staffItemControllers[i].OpenOptions(false);
 			}
 
 			_currentlySelectedHireOptions.Value = null;
