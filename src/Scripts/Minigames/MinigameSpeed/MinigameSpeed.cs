@@ -342,7 +342,7 @@ namespace Minigames
         {
             var segmentCount = line.TargetPoints.Count;
             var time = _minigameSettings.LineTravelTime / (segmentCount - 1);
-            var oscillationOffset = segmentCount / 2;
+            var slowedSegmentCount = segmentCount / 2;
             var distance = 0f;
 
             for (int i = 0; i < segmentCount - 1; i++)
@@ -353,7 +353,7 @@ namespace Minigames
                 }
                 var multiplier = 1;
 
-                if(i < oscillationOffset)
+                if(i < slowedSegmentCount)
                 {
                     multiplier = -1;
                 }
