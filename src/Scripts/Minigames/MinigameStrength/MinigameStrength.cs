@@ -98,7 +98,7 @@ namespace Minigames
             {
                 _keyPoints[i] = CheckPoints[i].position.y;
             }
-            _attemptsLeft.Subscribe(Hint).AddTo(this);
+            _attemptsLeft.Subscribe(ShowTriesLeft).AddTo(this);
             gameObject.SetActive(false);
             HidePointsPopup();
         }
@@ -186,7 +186,7 @@ namespace Minigames
             MakePointPopUp(score, position);
         }
 
-        void Hint(int attemptsLeft)
+        void ShowTriesLeft(int attemptsLeft)
         {
             TopText.text = string.Format(_minigameSettings.TriesLeft, attemptsLeft);
         }
