@@ -293,7 +293,7 @@ namespace Minigames
             //generate random points alternating between up and down (e.g. up, down, up, down), BUT offset by a random int to have less likeness to if-else
             var pointCount = Random.Range(_minigameSettings.MinLineDirectionChanges, _minigameSettings.MaxLineDirectionChanges);
             var currentDist = 0f;
-            var remainingDist = _maxDistanceLR / pointCount;
+            var distPerPoint = _maxDistanceLR / pointCount;
             var oscillationOffset = Random.Range(0, 2);
             var existingPoints = line.TargetPoints;
 
@@ -330,7 +330,7 @@ namespace Minigames
                     }
                     else
                     {
-                        xDist = Random.Range(_minigameSettings.MinSegmentDistance, remainingDist + _minigameSettings.MinSegmentDistance);
+                        xDist = Random.Range(_minigameSettings.MinSegmentDistance, distPerPoint + _minigameSettings.MinSegmentDistance);
                     }
                     currentDist += xDist;
                     line.TargetPoints.Add(new Vector3(existingPoints[existingPoints.Count - 1].x + xDist, newHeight, 0));
