@@ -293,7 +293,7 @@ namespace Minigames
             //generate random points alternating between up and down (e.g. up, down, up, down), BUT offset by a random int to have less likeness to if-else
             var pointCount = Random.Range(_minigameSettings.MinLineDirectionChanges, _minigameSettings.MaxLineDirectionChanges);
             var currentDist = 0f;
-            var remainingDist = _maxDistanceLR / pointCount;
+            var distPerPoint = _maxDistanceLR / pointCount;
             var oscillationOffset = Random.Range(0, 2);
             var existingPoints = line.TargetPoints;
 
@@ -330,7 +330,7 @@ namespace Minigames
                     }
                     else
                     {
-                        xDist = Random.Range(_minigameSettings.MinSegmentDistance, remainingDist + _minigameSettings.MinSegmentDistance);
+                        xDist = Random.Range(_minigameSettings.MinSegmentDistance, distPerPoint + _minigameSettings.MinSegmentDistance);
                     }
                     currentDist += xDist;
                     line.TargetPoints.Add(new Vector3(existingPoints[existingPoints.Count - 1].x + xDist, newHeight, 0));
@@ -342,7 +342,7 @@ namespace Minigames
         {
             var segmentCount = line.TargetPoints.Count;
             var time = _minigameSettings.LineTravelTime / (segmentCount - 1);
-            var oscillationOffset = segmentCount / 2;
+            var slowedSegmentCount = segmentCount / 2;
             var distance = 0f;
 
             for (int i = 0; i < segmentCount - 1; i++)
@@ -353,7 +353,7 @@ namespace Minigames
                 }
                 var multiplier = 1;
 
-                if(i < oscillationOffset)
+                if(i < slowedSegmentCount)
                 {
                     multiplier = -1;
                 }
