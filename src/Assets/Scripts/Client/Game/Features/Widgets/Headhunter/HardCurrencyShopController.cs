@@ -3,7 +3,7 @@ using UniRx;
 
 namespace HardCurrencyShop
 {
-    public partial class HardCurrencyShopController : IHardCurrencyShopController
+    public class HardCurrencyShopController : IHardCurrencyShopController
     {
         private readonly IInAppPurchaseService _inAppPurchaseService;
         private readonly IPurchaseService _purchaseService;
