@@ -44,7 +44,7 @@ namespace Cloud
             Timing.KillCoroutines(_autosaveCoroutine);
         }
 
-        public void InstantiateEvents()
+        public void InstantiateRequests()
         {
             _playerCloudData = new PlayerCloudData(this, _jsonSerializerSettings);
 

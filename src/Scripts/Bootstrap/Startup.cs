@@ -19,7 +19,7 @@ public class Startup : MonoBehaviour
         _cloudSaveService = new CloudLoadSaveService();
         servLocator.RegisterService(_cloudSaveService);
         servLocator.RegisterService(new SettingsService());
-        _cloudSaveService.InstantiateEvents();
+        _cloudSaveService.InstantiateRequests();
         _playerCloudData = _cloudSaveService.GetPlayerData();
     }
 

@@ -22,7 +22,7 @@ namespace Internal
             _cloudSaveService = new Cloud.CloudLoadSaveService();
 			servLocator.RegisterService(_cloudSaveService);
 			servLocator.RegisterService(new SettingsService());
-            _cloudSaveService.InstantiateEvents();
+            _cloudSaveService.InstantiateRequests();
 			Timing.RunCoroutine(WaitForGSAvailableAndLogin());
 		}
 
