@@ -46,7 +46,6 @@ namespace Internal
 			string uploadId = UploadIDInputField.text.Trim();
             GetServerTimeRequest serverTime = _cloudSaveService.GetRequest<GetServerTimeRequest>();
             PlayerCloudData playerCloudData = _cloudSaveService.GetPlayerData();
-            GetCompetitionsRequest getCompetitions = _cloudSaveService.GetRequest<GetCompetitionsRequest>();
             serverTime.Execute().Take(1).Subscribe(_ => {
                 playerCloudData.LoadNew(uploadId).Take(1).Subscribe(__ => {
                     SceneManager.LoadScene("_Gym");
