@@ -394,18 +394,18 @@ public class Competitions : ICompetitionsService, IMedalsService, ITickable, IIn
 
         return getEvent.Execute(competition)
             .Select(_ => {
-                if (getEvent.CompetitionPlacement == null)
+                if (getEvent.CompetitionPlacements == null)
                 {
                     return Unit.Default;
                 }
 
                 var compResults = Singleton<ServiceLocator>.Instance.GetService<CompetitionResultsWindow.ICompetitionResultsWindowController>();
-                compResults.ShowResults(getEvent.CompetitionPlacement); 
+                compResults.ShowResults(getEvent.CompetitionPlacements); 
                 
                 Medal medalWon = Medal.None;
-                for (int i = 0; i < getEvent.CompetitionPlacement.Count; i++)
+                for (int i = 0; i < getEvent.CompetitionPlacements.Count; i++)
                 {
-                    if (getEvent.CompetitionPlacement[i].OwnResult && i <= 2)
+                    if (getEvent.CompetitionPlacements[i].OwnResult && i <= 2)
                     {
                         medalWon = (Medal)i;
                     }

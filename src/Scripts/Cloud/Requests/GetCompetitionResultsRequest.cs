@@ -14,7 +14,7 @@ public class CompetitionPlacement
 }
 public class GetCompetitionResultsRequest : BaseRequest
 {
-    public List<CompetitionPlacement> CompetitionPlacement { get; private set; }
+    public List<CompetitionPlacement> CompetitionPlacements { get; private set; }
 
     public IObservable<Unit> Execute(Competition competition)
     {
@@ -33,10 +33,10 @@ public class GetCompetitionResultsRequest : BaseRequest
         List<GSData> ranking = competitionData.GetGSDataList("ranking");
         if (ranking == null) return;
 
-        CompetitionPlacement = new List<CompetitionPlacement>(ranking.Count);
+        CompetitionPlacements = new List<CompetitionPlacement>(ranking.Count);
         foreach (var entry in ranking)
         {
-            CompetitionPlacement.Add(new CompetitionPlacement
+            CompetitionPlacements.Add(new CompetitionPlacement
             {
                 DisplayName = entry.GetString("displayName"),
                 RegularName = entry.GetString("regularName"),
