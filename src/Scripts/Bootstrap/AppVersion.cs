@@ -61,10 +61,10 @@ public static class AppVersionHelper
         }
         
         var match = _regex.Match(versionString);
-        var g = match.Groups;
-        for ( int i = 0; i < g.Count; ++i )
+        var groups = match.Groups;
+        for ( int i = 0; i < groups.Count; ++i )
         {
-            string groupValue = g[i].Value;
+            string groupValue = groups[i].Value;
             if ( i == 1 )
             {
                 try { appVersion.Major = int.Parse(groupValue); } catch {}

@@ -28,8 +28,8 @@ public class GetVirtualGoodsRequest : BaseRequest
     protected override void OnLoadedSuccess(GSTypedResponse response)
     {
         GSData bonuses = response.ScriptData.GetGSData("bonuses");
-        var virtualGoods = (ListVirtualGoodsResponse) response;
-        VirtualGoods = virtualGoods.VirtualGoods.Select(vg =>
+        var virtualGoodsResponse = (ListVirtualGoodsResponse) response;
+        VirtualGoods = virtualGoodsResponse.VirtualGoods.Select(vg =>
         {
             string id = vg.GooglePlayProductId;
             int bonusHcAmount = 0;
