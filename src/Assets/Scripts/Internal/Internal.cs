@@ -22,7 +22,7 @@ namespace Internal
             _cloudSaveService = new Cloud.CloudLoadSaveService();
 			servLocator.RegisterService(_cloudSaveService);
 			servLocator.RegisterService(new SettingsService());
-            _cloudSaveService.InstantiateEvents();
+            _cloudSaveService.InstantiateRequests();
 			Timing.RunCoroutine(WaitForGSAvailableAndLogin());
 		}
 
@@ -46,7 +46,6 @@ namespace Internal
 			string uploadId = UploadIDInputField.text.Trim();
             GetServerTimeRequest serverTime = _cloudSaveService.GetRequest<GetServerTimeRequest>();
             PlayerCloudData playerCloudData = _cloudSaveService.GetPlayerData();
-            GetCompetitionsRequest getCompetitions = _cloudSaveService.GetRequest<GetCompetitionsRequest>();
             serverTime.Execute().Take(1).Subscribe(_ => {
                 playerCloudData.LoadNew(uploadId).Take(1).Subscribe(__ => {
                     SceneManager.LoadScene("_Gym");
