@@ -29,13 +29,13 @@ public static class UIPositioner
         if (!Mathf.Approximately(target.anchorMin.x, target.anchorMax.x))
         {
             SizeChange change = GetParentSize(target, true, target.sizeDelta.x / 2f);
-            sizeDelta.x = change.Parameter;
+            sizeDelta.x = change.Size;
             correction.x = change.Offset;
         }
         if (!Mathf.Approximately(target.anchorMin.y, target.anchorMax.y))
         {
             SizeChange change = GetParentSize(target, false, target.sizeDelta.y / 2f);
-            sizeDelta.y = change.Parameter;
+            sizeDelta.y = change.Size;
             correction.y = change.Offset;
         }
         Vector2 pivotOffset = new Vector2(sizeDelta.x * (0.5f - target.pivot.x) * HeightFactor + correction.x, sizeDelta.y * (0.5f - target.pivot.y) * HeightFactor + correction.y);
@@ -49,7 +49,7 @@ public static class UIPositioner
 
     private struct SizeChange
     {
-        public float Parameter;
+        public float Size;
         public float Offset;
     }
 
@@ -78,7 +78,7 @@ public static class UIPositioner
             }
             return new SizeChange()
             {
-                Parameter = parentRect.sizeDelta.x,
+                Size = parentRect.sizeDelta.x,
                 Offset = currentSizeChange,
             };
         }
@@ -89,7 +89,7 @@ public static class UIPositioner
         }
         return new SizeChange()
         {
-            Parameter = parentRect.sizeDelta.y,
+            Size = parentRect.sizeDelta.y,
             Offset = currentSizeChange,
         };
     }
