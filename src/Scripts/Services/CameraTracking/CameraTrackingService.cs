@@ -38,12 +38,12 @@ public class CameraTrackingService : ICameraTrackingService
     {
         _trackedObject = null;
 
-        float orthoGraphicSize = _camera.orthographicSize;
+        float orthographicSize = _camera.orthographicSize;
         _camera.orthographicSize = FocuserSettings.FocusZoom;
         Vector3 translate = CalculateCameraTranslate(target, focusDetails == null ? _middleOfScreen : focusDetails.screenPos);
         Vector3 newPos = _cameraHolder.position + translate;
         Vector3 clampedPos = _camera.ClampWithinGymBounds(newPos);
-        _camera.orthographicSize = orthoGraphicSize;
+        _camera.orthographicSize = orthographicSize;
 
         if (focusDetails != null && focusDetails.shouldZoomOut)
         {
