@@ -101,8 +101,7 @@ public class CameraTrackingService : ICameraTrackingService
         if (plane.Raycast(ray, out enter))
         {
             Vector3 positionOnFarPlane = ray.GetPoint(enter);
-            Vector3 translate = position - positionOnFarPlane;
-            return translate;
+            return position - positionOnFarPlane;
         }
 
         return Vector3.zero;
