@@ -19,11 +19,11 @@ public class CollisionMatrixImporter : ICSVImporter
         var value = data.First().Data;
 
         //test against regex
-        var match = _regex.Matches(value);
-        var points = new Vector2Int[match.Count];
-        for ( int i = 0; i < match.Count; ++i )
+        var matches = _regex.Matches(value);
+        var points = new Vector2Int[matches.Count];
+        for ( int i = 0; i < matches.Count; ++i )
         {
-            var g = match[i].Groups;
+            var g = matches[i].Groups;
             var x = int.Parse(g["x"].Value);
             var y = int.Parse(g["y"].Value);
             points[i] = new Vector2Int(x, y);
